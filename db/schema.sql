@@ -13,3 +13,67 @@ CREATE TABLE WidgTempMapp (TempID int NOT NULL, WidgID int NOT NULL, WidgOrde in
 -- Commission receivable of insurance policies.
 CREATE TABLE CommRece (CommReceID serial PRIMARY KEY, PoliKey int NOT NULL, DueDate date NOT NULL,
     PremAmou numeric(18,2) NOT NULL, CommRate numeric(9,4) NOT NULL, CommAmou numeric(18,2) NOT NULL);
+
+-- ===== Core tables shared by MF and MI =====
+
+-- Groups (families) and their members (customers).
+CREATE TABLE GrouMast (GrouID serial PRIMARY KEY, GrouCode varchar(20) NOT NULL UNIQUE, GrouName varchar(100) NOT NULL,
+    HeadMembID int);
+CREATE TABLE MembMast (MembID serial PRIMARY KEY, GrouID int REFERENCES GrouMast, MembName varchar(100) NOT NULL,
+    ShorName varchar(30), MembBirtDate date, Gender char(1), Addr1 varchar(200), Addr2 varchar(200), City varchar(50),
+    PinCode varchar(10), EmaiID varchar(100), MobiNumb varchar(20), PAN varchar(10));
+
+-- ===== MF core =====
+
+-- AMCs, fund categories (FundCateID 2 = liquid), fund types, fund classes and funds.
+CREATE TABLE AMCMast (AMCID serial PRIMARY KEY, AMCName varchar(100) NOT NULL, AMCShorName varchar(30));
+CREATE TABLE FundCate (FundCateID int PRIMARY KEY, FundCateName varchar(50) NOT NULL);
+CREATE TABLE FundType (FundTypeID int PRIMARY KEY, FundTypeName varchar(50) NOT NULL);
+CREATE TABLE FundClas (FundClasID int PRIMARY KEY, FundClasName varchar(50) NOT NULL);
+CREATE TABLE FundMast (FundID serial PRIMARY KEY, AMCID int NOT NULL REFERENCES AMCMast, FundFullName varchar(200) NOT NULL,
+    FundShorName varchar(60), FundCateID int, FundTypeID int, FundClasID int);
+
+-- Distributors and folios.
+CREATE TABLE DistMast (DistID serial PRIMARY KEY, DistName varchar(100) NOT NULL, ARN varchar(20));
+CREATE TABLE FoliMast (FoliID serial PRIMARY KEY, AMCID int NOT NULL REFERENCES AMCMast, MembID int NOT NULL REFERENCES MembMast,
+    FoliNumb varchar(30) NOT NULL);
+
+-- NAV history.
+CREATE TABLE NAVHist (FundID int NOT NULL, NAVDate date NOT NULL, NAV numeric(18,4) NOT NULL, PRIMARY KEY (FundID, NAVDate));
+
+-- Transactions: IsInward 1 for purchases (inward lots), 0 for redemptions (outward).
+-- AdjUnits are the units of an inward lot already matched against redemptions.
+CREATE TABLE MFTran (TranID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
+    TranTypeID int NOT NULL, IsInward smallint NOT NULL, TranDate date NOT NULL,
+    Units numeric(18,4) NOT NULL DEFAULT 0, AdjUnits numeric(18,4) NOT NULL DEFAULT 0, TranAdjUnits numeric(18,4),
+    Amount numeric(18,2) NOT NULL DEFAULT 0, NAV numeric(18,4), NettNAV numeric(18,4),
+    TranLoadPerc numeric(9,4), TranLoadAmou numeric(18,2), STT numeric(18,2), PaymMode varchar(10), EntrMode varchar(10),
+    LockInUnit varchar(10), LockInPeri int, WithAvaiDate date, Remarks varchar(500), DiviOpti varchar(10),
+    ApplNumb varchar(30), DiviRemiBy varchar(10), PaymBankName varchar(100), PaymBankBran varchar(100),
+    MICRNumb varchar(20), PaymBankAccoNumb varchar(30), CheqNumb varchar(20), CheqDate date,
+    DistID int, ARN varchar(20), SaleChanID int, BranID int, BrokFrom int, BrokFromID int,
+    BrokRate numeric(9,4), BrokRateOffe numeric(9,4), BrokBillAmou numeric(18,2), SweeFundID int,
+    SIPID int, STPID int, SWPID int, TranSharFoliID int, RegiTranNumb varchar(30), ModiBy int,
+    ModiDate timestamp NOT NULL DEFAULT now());
+
+-- SIP, STP and SWP plans. Frequency is one of D W F M Q H Y S.
+CREATE TABLE SIPMast (SIPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
+    Frequency char(1) NOT NULL, Amount numeric(18,2) NOT NULL, EntrLoad numeric(9,4), PaymMode varchar(10),
+    BankName varchar(100), BankBran varchar(100), BankAccoNumb varchar(30), MICRNumb varchar(20),
+    BrokFrom int, BrokFromID int, SaleChanID int, BranID int, DistID int, ModiBy int, DiviOpti varchar(10),
+    DiviRemiBy varchar(10), SweeFundID int, BrokRateOffe numeric(9,4), CalcOn varchar(10),
+    StarDate date NOT NULL, EndDate date, CeasDate date, SIPDay int, SIPDay2 int, SIPDay3 int, SIPDay4 int, SIPDay5 int);
+CREATE TABLE STPMast (STPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundIDFrom int NOT NULL,
+    FundIDTo int NOT NULL, TranType int, Frequency char(1) NOT NULL, StarDate date NOT NULL, EndDate date,
+    ExitLoad numeric(9,4), EntrLoad numeric(9,4), WithAmou numeric(18,2), WithUnit numeric(18,4),
+    WithBasi smallint NOT NULL DEFAULT 1, NoOfTran int, IsAutoCrea boolean NOT NULL DEFAULT true,
+    BrokFrom int, BrokFromID int, SaleChanID int, BranID int, NextSTPDate date, DistID int, ModiBy int,
+    DiviOpti varchar(10), DiviRemiBy varchar(10), SweeFundID int, BrokRate numeric(9,4), BrokRateOffe numeric(9,4),
+    CalcOn varchar(10), CeasDate date);
+CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
+    Frequency char(1) NOT NULL, StarDate date NOT NULL, EndDate date, WithAmou numeric(18,2), WithUnit numeric(18,4),
+    WithBasi smallint NOT NULL DEFAULT 1, CeasDate date);
+
+-- Settings of each user and application (SettMastID 15 = FIFO basis).
+CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
+    PRIMARY KEY (UserID, ApplID, SettMastID));
