@@ -445,7 +445,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// Adds (WidgetID 0, made by CBy) or edits (modified by MBy) a widget; false when there is no such widget.
-        /// A new widget without a name takes its title as name.
+        /// A new widget without a name takes its title as name; an edit without a name keeps the name.
         /// </summary>
         public bool SaveWidgetMaster(WidgetMaster WidgetMasterInfo)
         {
@@ -453,7 +453,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             try
             {
                 dbParameters.Add(new DBParameter("WidgID", WidgetMasterInfo.WidgetID));
-                dbParameters.Add(new DBParameter("WidgName", WidgetMasterInfo.WidgetName ?? WidgetMasterInfo.WidgetTitle));
+                dbParameters.Add(new DBParameter("WidgName", WidgetMasterInfo.WidgetID == 0 && WidgetMasterInfo.WidgetName == null
+                    ? WidgetMasterInfo.WidgetTitle : WidgetMasterInfo.WidgetName));
                 dbParameters.Add(new DBParameter("WidgTitle", WidgetMasterInfo.WidgetTitle));
                 dbParameters.Add(new DBParameter("WidgSett", WidgetMasterInfo.WidgetSetting));
                 dbParameters.Add(new DBParameter("WidgThumb", WidgetMasterInfo.WidgetThumb));

@@ -494,26 +494,36 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// Counts MFTran rows (with the folio's MembID and the member's GrouID) matching the caller's
-        /// WHERE text, of one transaction type when tranTypeID is given.
+        /// WHERE text, of one transaction type when tranTypeID is given. The text is used as given: a
+        /// condition, or one starting with WHERE or AND.
         /// </summary>
         private int CountTransForMailBack(string whereclause, int? tranTypeID)
         {
             DBParameters dbParameters = new DBParameters();
             try
             {
-                string sql = "SELECT COUNT(*) FROM (SELECT t.*, f.MembID, m.GrouID FROM MFTran t JOIN FoliMast f ON f.FoliID = t.FoliID"
-                    + " JOIN MembMast m ON m.MembID = f.MembID) x WHERE (@TranTypeID IS NULL OR x.TranTypeID = @TranTypeID)";
+                string callerWhere = "";
                 if (!string.IsNullOrWhiteSpace(whereclause))
                 {
-                    string callerWhere = whereclause.Trim();
-                    if (callerWhere.StartsWith("WHERE ", StringComparison.OrdinalIgnoreCase))
+                    string start = whereclause.TrimStart();
+                    if (start.StartsWith("WHERE ", StringComparison.OrdinalIgnoreCase))
                     {
-                        callerWhere = callerWhere.Substring(6);
+                        callerWhere = " " + whereclause;
                     }
-                    sql += " AND (" + callerWhere + ")";
+                    else if (start.StartsWith("AND ", StringComparison.OrdinalIgnoreCase))
+                    {
+                        callerWhere = " WHERE true " + whereclause;
+                    }
+                    else
+                    {
+                        callerWhere = " WHERE " + whereclause;
+                    }
                 }
                 dbParameters.Add(new DBParameter("TranTypeID", tranTypeID));
-                return Convert.ToInt32(dataLibrary.ExecuteScalar(sql, dbParameters));
+                return Convert.ToInt32(dataLibrary.ExecuteScalar(
+                    "SELECT COUNT(*) FROM (SELECT x.* FROM (SELECT t.*, f.MembID, m.GrouID FROM MFTran t JOIN FoliMast f ON f.FoliID = t.FoliID"
+                    + " JOIN MembMast m ON m.MembID = f.MembID) x" + callerWhere + "\n) y"
+                    + " WHERE CAST(@TranTypeID AS int) IS NULL OR y.TranTypeID = @TranTypeID", dbParameters));
             }
             catch
             {
@@ -680,12 +690,12 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         #region Part B2 Helpers
 
         /// <summary>
-        /// The value of the caller's parameter of that name, or null when there is none.
+        /// The value of the caller's parameter of that name, or null when there is none or it is DBNull.
         /// </summary>
         private static object CallerValue(DBParameters parameters, string name)
         {
             DBParameter parameter = parameters == null ? null : parameters.Item(name);
-            return parameter == null ? null : parameter.Value;
+            return parameter == null || parameter.Value == DBNull.Value ? null : parameter.Value;
         }
 
         #endregion
