@@ -77,3 +77,7 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 -- Settings of each user and application (SettMastID 15 = FIFO basis).
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
+
+-- ===== Add-on licences =====
+-- Issued by the vendor: ScheDeta is the encrypted "schemeKey~addon" lookup value.
+CREATE TABLE AddonLice (AddoLiceID serial PRIMARY KEY, ScheType varchar(50), ScheDeta text NOT NULL, NAVUpto varchar(50));

@@ -25,5 +25,10 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
         {
             return new WidgetDAL(dataLibrary);
         }
+
+        public IAddonLicenseTypeDAL GetAddonLicenseDAL()
+        {
+            return new AddonLicenseTypeDAL(dataLibrary);
+        }
     }
 }

@@ -20,5 +20,10 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
         {
             return new CommissionCalculatorDALMI(dataLibrary);
         }
+
+        public IAddonLicenseTypeDALMI GetAddonLicenseDAL()
+        {
+            return new AddonLicenseTypeDALMI(dataLibrary);
+        }
     }
 }
