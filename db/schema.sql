@@ -77,3 +77,18 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 -- Settings of each user and application (SettMastID 15 = FIFO basis).
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
+
+-- ===== MF core =====
+
+-- Funds shown in each user's NAV ticker.
+CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
+
+-- Equity ('Q') or non-equity ('N') fund types, for XIRR by fund type.
+ALTER TABLE FundType ADD COLUMN EquiType char(1);
+
+-- Absolute and annualised returns of each fund over 1W, 1M, 3M, 6M, 1Y, 3Y and 5Y, as of CurrNAVDate.
+CREATE TABLE FundRetu (FundID int PRIMARY KEY, CurrNAV numeric(18,4) NOT NULL, CurrNAVDate date NOT NULL,
+    Abs1Week numeric(12,2), Anu1Week numeric(12,2), Abs1Month numeric(12,2), Anu1Month numeric(12,2),
+    Abs3Month numeric(12,2), Anu3Month numeric(12,2), Abs6Month numeric(12,2), Anu6Month numeric(12,2),
+    Abs1Year numeric(12,2), Anu1Year numeric(12,2), Abs3Year numeric(12,2), Anu3Year numeric(12,2),
+    Abs5Year numeric(12,2), Anu5Year numeric(12,2), ModiDate timestamp NOT NULL DEFAULT now());

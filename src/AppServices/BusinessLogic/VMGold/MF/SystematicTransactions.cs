@@ -579,7 +579,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 throw ex;
             }
@@ -942,7 +942,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     progressTask.CounterValue = Shared.CommonFunctions.CalculatePercentage(count, totalRows);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 throw ex;
             }
