@@ -92,3 +92,6 @@ CREATE TABLE FundRetu (FundID int PRIMARY KEY, CurrNAV numeric(18,4) NOT NULL, C
     Abs3Month numeric(12,2), Anu3Month numeric(12,2), Abs6Month numeric(12,2), Anu6Month numeric(12,2),
     Abs1Year numeric(12,2), Anu1Year numeric(12,2), Abs3Year numeric(12,2), Anu3Year numeric(12,2),
     Abs5Year numeric(12,2), Anu5Year numeric(12,2), ModiDate timestamp NOT NULL DEFAULT now());
+-- TranTypeID codes of the rows the MF core builds: 2 SIP purchase, 6 STP transfer in, 7 STP transfer out, 8 SWP;
+-- the business logic itself treats 4 as a flow XIRR nets out (dividend reinvestment) and 5 as zero cost (bonus).
+-- EntrMode of generated rows: 2 back-dated generation, 3 SIP posting.
