@@ -81,3 +81,20 @@ CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int 
 -- ===== Add-on licences =====
 -- Issued by the vendor: ScheDeta is the encrypted "schemeKey~addon" lookup value.
 CREATE TABLE AddonLice (AddoLiceID serial PRIMARY KEY, ScheType varchar(50), ScheDeta text NOT NULL, NAVUpto varchar(50));
+-- ===== MF core =====
+
+-- Funds shown in each user's NAV ticker.
+CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
+
+-- Equity ('Q') or non-equity ('N') fund types, for XIRR by fund type.
+ALTER TABLE FundType ADD COLUMN EquiType char(1);
+
+-- Absolute and annualised returns of each fund over 1W, 1M, 3M, 6M, 1Y, 3Y and 5Y, as of CurrNAVDate.
+CREATE TABLE FundRetu (FundID int PRIMARY KEY, CurrNAV numeric(18,4) NOT NULL, CurrNAVDate date NOT NULL,
+    Abs1Week numeric(12,2), Anu1Week numeric(12,2), Abs1Month numeric(12,2), Anu1Month numeric(12,2),
+    Abs3Month numeric(12,2), Anu3Month numeric(12,2), Abs6Month numeric(12,2), Anu6Month numeric(12,2),
+    Abs1Year numeric(12,2), Anu1Year numeric(12,2), Abs3Year numeric(12,2), Anu3Year numeric(12,2),
+    Abs5Year numeric(12,2), Anu5Year numeric(12,2), ModiDate timestamp NOT NULL DEFAULT now());
+-- TranTypeID codes of the rows the MF core builds: 2 SIP purchase, 6 STP transfer in, 7 STP transfer out, 8 SWP;
+-- the business logic itself treats 4 as a flow XIRR nets out (dividend reinvestment) and 5 as zero cost (bonus).
+-- EntrMode of generated rows: 2 back-dated generation, 3 SIP posting.
