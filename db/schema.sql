@@ -77,3 +77,24 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 -- Settings of each user and application (SettMastID 15 = FIFO basis).
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
+
+-- ===== CommonLibBL part A =====
+
+-- Database versions: DBVersion holds one row per upgrade applied (the newest is current);
+-- MinDBVersion holds, per application version, the lowest database version it can run on.
+CREATE TABLE DBVersion (VersID serial PRIMARY KEY, MajoVer smallint NOT NULL, MinoVer smallint NOT NULL,
+    BuilVer smallint NOT NULL, UpdaDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE MinDBVersion (ApplMajoVer smallint NOT NULL, ApplMinoVer smallint NOT NULL, ApplBuilVer smallint NOT NULL,
+    MajoVer smallint NOT NULL, MinoVer smallint NOT NULL, BuilVer smallint NOT NULL,
+    PRIMARY KEY (ApplMajoVer, ApplMinoVer, ApplBuilVer));
+-- The checksum stored for the database structure when it was last upgraded.
+CREATE TABLE CheckSumData (CheckSum varchar(64) NOT NULL);
+
+-- Scheme (licence) data: one row per licence type, ScheID = the LicenseType value. Data only.
+CREATE TABLE SchemeData (ScheID int PRIMARY KEY, ScheInfo text, OtheInfo text, LiceType smallint);
+
+-- UI theme settings (name, value) and the letterhead printed on reports.
+CREATE TABLE Theme (ThemName varchar(50) PRIMARY KEY, ThemValue varchar(200));
+CREATE TABLE LettHead (LettHeadID serial PRIMARY KEY, CompName varchar(200) NOT NULL, Addr1 varchar(200),
+    Addr2 varchar(200), City varchar(50), PinCode varchar(10), PhonNumb varchar(50), FaxNumb varchar(50),
+    EmaiID varchar(100), WebSite varchar(100), Logo bytea);

@@ -15,5 +15,20 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         DateTime CheckDate(DateTime sipNextDate, int fundID, DataTable holidayDateTable, bool isConsiderSaturdaySundayHoliday);
 
         #endregion
+
+        #region Part A
+
+        DataTable GetCurrentDBVersion();
+        DataTable GetMinDBVersion(byte applMajorVer, byte applMinorVer, byte applBuildVersion);
+        string GetCurrentCheckSum();
+        string GetCheckSumData();
+        DataTable GetServerHostName();
+        DataRow GetSchemeData(int schemeId);
+        DataRow GetSchemeData(string scheInfo);
+        DataSet GetTheme();
+        bool SaveTheme(DataTable themeTable);
+        DataTable GetLetterHead();
+
+        #endregion
     }
 }
