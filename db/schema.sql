@@ -98,3 +98,34 @@ CREATE TABLE Theme (ThemName varchar(50) PRIMARY KEY, ThemValue varchar(200));
 CREATE TABLE LettHead (LettHeadID serial PRIMARY KEY, CompName varchar(200) NOT NULL, Addr1 varchar(200),
     Addr2 varchar(200), City varchar(50), PinCode varchar(10), PhonNumb varchar(50), FaxNumb varchar(50),
     EmaiID varchar(100), WebSite varchar(100), Logo bytea);
+
+-- Funds shown in each user's NAV ticker.
+CREATE TABLE NAVTickFund (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
+
+-- Entry-load slabs (AmouTo NULL = no upper limit) and exit-load periods in days (PeriTo NULL = no
+-- upper limit), each from its EffeFrom date; the default exit load of a fund.
+CREATE TABLE EntrLoad (EntrLoadID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, EffeFrom date NOT NULL,
+    AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2), LoadPerc numeric(9,4) NOT NULL);
+CREATE TABLE ExitLoad (ExitLoadID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
+    PeriFrom int NOT NULL DEFAULT 0, PeriTo int, LoadPerc numeric(9,4) NOT NULL);
+ALTER TABLE FundMast ADD COLUMN DefaExitLoad numeric(9,4);
+
+-- STT rates by tax, stamp-duty rates and minimum transaction amounts, each from its EffeFrom date.
+CREATE TABLE STTRate (TaxID int NOT NULL, EffeFrom date NOT NULL, STTRate numeric(9,4) NOT NULL, PRIMARY KEY (TaxID, EffeFrom));
+CREATE TABLE StamDutyRate (EffeFrom date PRIMARY KEY, StamDutyRate numeric(9,4) NOT NULL);
+CREATE TABLE MiniSize (FundID int NOT NULL, TranTypeID int NOT NULL, EffeFrom date NOT NULL, MiniAmou numeric(18,2) NOT NULL,
+    PRIMARY KEY (FundID, TranTypeID, EffeFrom));
+
+-- Brokerage received (BrokRate) and offered on (BrokRateOffe) by brokerage source (BrokFrom,
+-- BrokFromID), amount slab and EffeFrom date; an offer row with FoliID NULL is for every folio.
+-- Upfront and trail commission receivable from the AMC (trail periods in months).
+CREATE TABLE BrokRateMast (BrokRateID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, BrokFrom int NOT NULL,
+    BrokFromID int NOT NULL, EffeFrom date NOT NULL, AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2),
+    BrokRate numeric(9,4) NOT NULL);
+CREATE TABLE BrokOffeMast (BrokOffeID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, BrokFrom int NOT NULL,
+    BrokFromID int NOT NULL, FoliID int, EffeFrom date NOT NULL, AmouFrom numeric(18,2) NOT NULL DEFAULT 0,
+    AmouTo numeric(18,2), BrokRateOffe numeric(9,4) NOT NULL);
+CREATE TABLE UpfrReceMast (UpfrReceID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
+    AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2), UpfrRate numeric(9,4) NOT NULL);
+CREATE TABLE TrailReceMast (TrailReceID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
+    PeriFrom int NOT NULL DEFAULT 0, PeriTo int, TrailRate numeric(9,4) NOT NULL);

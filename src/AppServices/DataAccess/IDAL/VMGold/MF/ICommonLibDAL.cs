@@ -28,6 +28,21 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         DataSet GetTheme();
         bool SaveTheme(DataTable themeTable);
         DataTable GetLetterHead();
+        DataTable GetNextDayNAV(int fundID, DateTime transactionDate);
+        DataTable GetLatestInwardTranDateAndNAV(int fundID, int folioID);
+        DataTable GetLatestNAVDateAndNAV(int fundID);
+        DataTable GetNAVTickerData(object userID);
+        DataTable GetEntryLoad(int fundID, int tranType);
+        object GetEntryLoad(int fundID, int tranType, decimal amount, DateTime transactionDate);
+        DataTable GetExitLoad(int fundID);
+        object GetDefaultExitLoad(int fundID);
+        decimal GetSTT(int taxID, DateTime transactionDate, decimal stt);
+        decimal GetStampDutyRate(DateTime transactionDate);
+        decimal GetMinimumSize(int fundID, DateTime transactionDate, int transactionType, decimal minimumSize);
+        Bralerio.Shared.DBParameters GetBrokerageRate(DateTime transactionDate, int fundID, int tranTypeID, decimal transactionAmount, int brokageFrom, int brokageFromID);
+        Bralerio.Shared.DBParameters GetBrokerageOffered(DateTime transactionDate, int fundID, int tranTypeID, decimal transactionAmount, decimal transactionUnit, int brokageFrom, int brokageFromID, int folioID);
+        DataTable GetUpfrontReceivableMasterDetail(int fundID, DateTime effectiveFrom);
+        DataTable GetTrailReceivableMasterDetail(int fundID, DateTime effectiveFrom);
 
         #endregion
     }
