@@ -77,3 +77,72 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 -- Settings of each user and application (SettMastID 15 = FIFO basis).
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
+
+-- ===== MI =====
+
+-- Insurers (IsLIC marks the Life Insurance Corporation for the LIC benefit reports), product groups
+-- (ProdGrouId: the product categories, e.g. the RTD codes) and products.
+CREATE TABLE InsuMast (InsuID serial PRIMARY KEY, InsuName varchar(100) NOT NULL, InsuShorName varchar(30),
+    IsLIC boolean NOT NULL DEFAULT false);
+CREATE TABLE ProdGrou (ProdGrouId int PRIMARY KEY, ProdGrouName varchar(100) NOT NULL);
+CREATE TABLE ProdMast (ProdID serial PRIMARY KEY, InsuID int NOT NULL REFERENCES InsuMast, ProdName varchar(200) NOT NULL,
+    ProdGrouId int REFERENCES ProdGrou, IsJointLife boolean NOT NULL DEFAULT false);
+
+-- Agencies (the advisor's agency codes with each insurer).
+CREATE TABLE AgenMast (AgenID serial PRIMARY KEY, InsuID int REFERENCES InsuMast, AgenCode varchar(30) NOT NULL,
+    AgenName varchar(100) NOT NULL);
+
+-- Policies. PaymMode is one of Y H Q M S. BeneMembID is the member who receives the maturity (NULL: the
+-- policy holder). IsVMPro marks policies kept for the mutual-fund application.
+CREATE TABLE PoliMast (PoliKey serial PRIMARY KEY, InsuID int NOT NULL REFERENCES InsuMast, PoliNumb varchar(30) NOT NULL,
+    ProdID int NOT NULL REFERENCES ProdMast, MembID int NOT NULL REFERENCES MembMast, AgenID int REFERENCES AgenMast,
+    BeneMembID int REFERENCES MembMast, CommDate date NOT NULL, Term smallint NOT NULL, PremTerm smallint NOT NULL,
+    SumAssu numeric(18,2) NOT NULL DEFAULT 0, PaymMode char(1) NOT NULL DEFAULT 'Y', BasiPrem numeric(18,2) NOT NULL DEFAULT 0,
+    ExtrPrem numeric(18,2) NOT NULL DEFAULT 0, TotaRidePrem numeric(18,2) NOT NULL DEFAULT 0, AnnuPrem numeric(18,2),
+    TaxBene varchar(20), PoliStatCode varchar(10), IsVMPro boolean NOT NULL DEFAULT false,
+    UNIQUE (InsuID, PoliNumb));
+
+-- Premium deposits of policies, by due date.
+CREATE TABLE PremDepo (PremDepoID serial PRIMARY KEY, PoliKey int NOT NULL REFERENCES PoliMast, DueDate date NOT NULL,
+    DepoDate date, PremAmou numeric(18,2) NOT NULL DEFAULT 0);
+
+-- Survival benefits due on policies.
+CREATE TABLE PoliSurvBene (PoliSurvBeneID serial PRIMARY KEY, PoliKey int NOT NULL REFERENCES PoliMast, DueDate date NOT NULL,
+    Amount numeric(18,2) NOT NULL);
+
+-- Insurance (ULIP) funds, their NAVs, and the funds each user shows in the NAV ticker.
+CREATE TABLE MIFundMast (FundID serial PRIMARY KEY, InsuID int REFERENCES InsuMast, FundName varchar(200) NOT NULL);
+CREATE TABLE MIFundNAV (FundID int NOT NULL REFERENCES MIFundMast, NAVDate date NOT NULL, NAV numeric(18,4) NOT NULL,
+    ModiDate timestamp NOT NULL DEFAULT now(), PRIMARY KEY (FundID, NAVDate));
+CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL REFERENCES MIFundMast, PRIMARY KEY (UserID, FundID));
+
+-- Unit/fund transactions of policies. TranTypeID as MIUlipTransactionTypeMI: 1 premium deposit, 2 top-up,
+-- 3 withdrawal, 4 switching (Amount negative out of a fund, positive into it), 5 adjustment.
+CREATE TABLE PoliTran (PoliTranID serial PRIMARY KEY, PoliKey int NOT NULL REFERENCES PoliMast, FundID int REFERENCES MIFundMast,
+    TranTypeID smallint NOT NULL, TranDate date NOT NULL, Amount numeric(18,2) NOT NULL, Units numeric(18,4));
+
+-- Commission rates of products (CommID unique; NULL or 0 limits mean none; PaymMode "M|Q" style, empty for all)
+-- and commission bills of agencies.
+CREATE TABLE CommRateMast (CommID serial PRIMARY KEY, ProdID int NOT NULL REFERENCES ProdMast, InsuID int NOT NULL REFERENCES InsuMast,
+    WEFDate date NOT NULL, PoliYearFrom int, PoliYearTo int, TermFrom int, TermTo int, PPTFrom int, PPTTo int,
+    SumFrom numeric(18,2), SumTo numeric(18,2), AnnuPremFrom numeric(18,2), AnnuPremTo numeric(18,2), AgeFrom int, AgeTo int,
+    PaymMode varchar(20), TopUpRate numeric(9,4), CommRate numeric(9,4) NOT NULL);
+CREATE TABLE CommBill (CommBillID serial PRIMARY KEY, BillCode varchar(30) NOT NULL, AgenID int NOT NULL REFERENCES AgenMast,
+    BillDate date, BillAmou numeric(18,2));
+
+-- Settings and flags of the insurance application, by name (BackPath, BackNoOfDays, BackMode, LastBackDate,
+-- HideSMSMenu, HidePortMenu, ShowCustLogiMenu, VmproInstalled, ClearDEForm).
+CREATE TABLE MISett (SettName varchar(30) PRIMARY KEY, SettValue varchar(500));
+
+-- The licensed company, the SMS server key and sender ID of each advisor, the flash files of each
+-- application type, report schedule configurations and import structures.
+CREATE TABLE CompMast (CompID serial PRIMARY KEY, CompName varchar(200) NOT NULL);
+CREATE TABLE SMSServ (IFAID int PRIMARY KEY, ServerKey varchar(200), SenderID varchar(30));
+CREATE TABLE FlasFile (FlasFileID serial PRIMARY KEY, MIApplTypeID int NOT NULL, FileName varchar(200));
+CREATE TABLE ScheConf (ScheConfID serial PRIMARY KEY, ScheName varchar(100) NOT NULL, IsRepoInti boolean NOT NULL DEFAULT false,
+    TempScheConf text);
+CREATE TABLE ImpoStru (StruID serial PRIMARY KEY, StruName varchar(100) NOT NULL, LastImpoDate timestamp);
+
+-- The last ID handed out by GetNewID (one row).
+CREATE TABLE MINewID (LastID int NOT NULL);
+INSERT INTO MINewID (LastID) VALUES (0);
