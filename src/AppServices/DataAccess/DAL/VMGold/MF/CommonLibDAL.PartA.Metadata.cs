@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Bralerio.Shared;
+using Bralerio.Shared.VMGold;
 
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
@@ -157,6 +158,35 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 parameters = null;
                 schemeTable = null;
+            }
+        }
+
+        /// <summary>
+        /// Saves the scheme row of the licence type (ScheID = the LicenseType value, LiceType the
+        /// same): inserted, or its ScheInfo and OtheInfo replaced.
+        /// </summary>
+        public void SaveSchemeData(string scheInfo, string otheInfo, LicenseType licenseType)
+        {
+            DBParameters parameters = null;
+            try
+            {
+                parameters = new DBParameters();
+                parameters.Add(new DBParameter("ScheID", (int)licenseType));
+                parameters.Add(new DBParameter("ScheInfo", scheInfo));
+                parameters.Add(new DBParameter("OtheInfo", otheInfo));
+                parameters.Add(new DBParameter("LiceType", (short)licenseType));
+                dataLibrary.ExecuteNonQuery(
+                    "INSERT INTO SchemeData (ScheID, ScheInfo, OtheInfo, LiceType) VALUES (@ScheID, @ScheInfo, @OtheInfo, @LiceType) " +
+                    "ON CONFLICT (ScheID) DO UPDATE SET ScheInfo = EXCLUDED.ScheInfo, OtheInfo = EXCLUDED.OtheInfo, LiceType = EXCLUDED.LiceType",
+                    parameters);
+            }
+            catch
+            {
+                throw;
+            }
+            finally
+            {
+                parameters = null;
             }
         }
 

@@ -25,6 +25,7 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         DataTable GetServerHostName();
         DataRow GetSchemeData(int schemeId);
         DataRow GetSchemeData(string scheInfo);
+        void SaveSchemeData(string scheInfo, string otheInfo, Bralerio.Shared.VMGold.LicenseType licenseType);
         DataSet GetTheme();
         bool SaveTheme(DataTable themeTable);
         DataTable GetLetterHead();
