@@ -16,6 +16,11 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
             dataLibrary = datalib;
         }
 
+        public ICommonLibDALMI GetCommonLibDAL()
+        {
+            return new CommonLibDALMI(dataLibrary);
+        }
+
         public ICommissionCalculatorDALMI GetCommissionCalculatorDAL()
         {
             return new CommissionCalculatorDALMI(dataLibrary);
