@@ -260,9 +260,19 @@ namespace Bralerio.Tests
             {
                 registration.SetValue("MSMP", security.Encrypt256(key, "LIC-3000~x"));
             }
-            string[] keySerial = bl.GetLicenceKeySerialCode(LicenceApplication.InsureMagic_Pro);
-            Assert.Equal("LIC-3000", keySerial[0]);
-            Assert.Equal(new Licence(LicenceApplication.InsureMagic_Pro).GetSerialCode(), keySerial[1]);
+            try
+            {
+                string[] keySerial = bl.GetLicenceKeySerialCode(LicenceApplication.InsureMagic_Pro);
+                Assert.Equal("LIC-3000", keySerial[0]);
+                Assert.Equal(new Licence(LicenceApplication.InsureMagic_Pro).GetSerialCode(), keySerial[1]);
+            }
+            finally
+            {
+                using (RegistryKey registration = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion", true))
+                {
+                    registration.DeleteValue("MSMP", false);
+                }
+            }
         }
 
         [Fact]
@@ -305,6 +315,16 @@ namespace Bralerio.Tests
             Assert.Equal(now, bl.GetXIRR(3020, 2500, XIRRType.Member, false, till));
             double tillNow = bl.GetXIRR(3001, 3020, 3020, 1500, false, till);
             Assert.Equal(tillNow, bl.GetXIRR(3020, 1500, XIRRType.Group, false, till, true));
+
+            // An advisor's database is a schema holding the same tables.
+            Database.Exec("DROP SCHEMA IF EXISTS adv3000 CASCADE; CREATE SCHEMA adv3000;"
+                + "CREATE TABLE adv3000.PoliMast (LIKE PoliMast INCLUDING DEFAULTS); CREATE TABLE adv3000.PoliTran (LIKE PoliTran INCLUDING DEFAULTS);"
+                + "CREATE TABLE adv3000.MembMast (LIKE MembMast INCLUDING DEFAULTS);"
+                + "INSERT INTO adv3000.PoliMast SELECT * FROM PoliMast WHERE PoliKey = 3020;"
+                + "INSERT INTO adv3000.PoliTran (PoliTranID, PoliKey, TranTypeID, TranDate, Amount) VALUES (1, 3020, 1, '2023-01-01', 1000);");
+            var advisor = new CommonLibBLMI("adv3000", Database.NewDataLib());
+            Assert.Equal(0.21, advisor.GetXIRR(3001, 3020, 0, 1210, false, till, true), 6);
+            Database.Exec("DROP SCHEMA adv3000 CASCADE");
         }
 
         #endregion
