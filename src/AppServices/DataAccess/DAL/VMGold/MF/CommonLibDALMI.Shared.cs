@@ -22,6 +22,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #region Shared metadata
 
+        /// <summary>
+        /// The letterhead printed on reports (CommonLibDAL).
+        /// </summary>
         public DataTable GetLetterHead()
         {
             try
@@ -34,6 +37,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The database server's host name (CommonLibDAL).
+        /// </summary>
         public DataTable GetServerHostName()
         {
             try
@@ -46,6 +52,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The checksum of the current database structure (CommonLibDAL).
+        /// </summary>
         public string GetCurrentCheckSum()
         {
             try
@@ -58,6 +67,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The checksum stored at the last upgrade (CommonLibDAL).
+        /// </summary>
         public string GetCheckSumData()
         {
             try
@@ -70,6 +82,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The current database version (CommonLibDAL).
+        /// </summary>
         public DataTable GetCurrentDBVersion()
         {
             try
@@ -82,6 +97,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The lowest database version the application version runs on (CommonLibDAL).
+        /// </summary>
         public DataTable GetMinDBVersion(byte applMajorVer, byte applMinorVer, byte applBuildVersion)
         {
             try
@@ -94,6 +112,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The UI theme settings (CommonLibDAL).
+        /// </summary>
         public DataSet GetTheme()
         {
             try
@@ -110,6 +131,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #region Licence data
 
+        /// <summary>
+        /// Stores the licence type's scheme data (CommonLibDAL).
+        /// </summary>
         public void SaveSchemeData(string scheInfo, string otheInfo, LicenseType licenseType)
         {
             try
@@ -122,6 +146,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The scheme row of that ID, always a row (CommonLibDAL).
+        /// </summary>
         public DataRow GetSchemeData(int schemeId)
         {
             try
@@ -134,6 +161,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             }
         }
 
+        /// <summary>
+        /// The scheme row holding that ScheInfo, or null (CommonLibDAL).
+        /// </summary>
         public DataRow GetSchemeData(string scheInfo)
         {
             try
