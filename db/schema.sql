@@ -134,7 +134,7 @@ CREATE TABLE PoliSurvBene (PoliSurvBeneID serial PRIMARY KEY, PoliKey int NOT NU
 CREATE TABLE MIFundMast (FundID serial PRIMARY KEY, InsuID int REFERENCES InsuMast, FundName varchar(200) NOT NULL);
 CREATE TABLE MIFundNAV (FundID int NOT NULL REFERENCES MIFundMast, NAVDate date NOT NULL, NAV numeric(18,4) NOT NULL,
     ModiDate timestamp NOT NULL DEFAULT now(), PRIMARY KEY (FundID, NAVDate));
-CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL REFERENCES MIFundMast, PRIMARY KEY (UserID, FundID));
+CREATE TABLE MINAVTick (UserID int NOT NULL, FundID int NOT NULL REFERENCES MIFundMast, PRIMARY KEY (UserID, FundID));
 
 -- Unit/fund transactions of policies. TranTypeID as MIUlipTransactionTypeMI: 1 premium deposit, 2 top-up,
 -- 3 withdrawal, 4 switching (Amount negative out of a fund, positive into it), 5 adjustment.

@@ -64,7 +64,7 @@ namespace Bralerio.Tests
             Database.Exec("INSERT INTO MIFundMast (FundID, InsuID, FundName) VALUES (3000, 3000, 'Alpha Growth'), (3001, 3000, 'Beta Debt');"
                 + "INSERT INTO MIFundNAV (FundID, NAVDate, NAV, ModiDate) VALUES (3000, '2026-03-02', 10.5, '2026-03-03 09:00'), (3000, '2026-02-27', 10.25, '2026-02-28 09:00'),"
                 + " (3001, '2026-03-02', 22.1, '2026-03-03 10:00');"
-                + "INSERT INTO NAVTick (UserID, FundID) VALUES (3000, 3000), (3000, 3001);");
+                + "INSERT INTO MINAVTick (UserID, FundID) VALUES (3000, 3000), (3000, 3001);");
 
             Assert.True(bl.GetLastNAVDate() >= new DateTime(2026, 3, 2));
             Assert.True(bl.GetLastUpdatedNAVDate() >= new DateTime(2026, 3, 3, 10, 0, 0));
@@ -377,7 +377,7 @@ namespace Bralerio.Tests
             CommonLibBLMI bl = Seed();
             Database.Exec("INSERT INTO MIFundMast (FundID, InsuID, FundName) VALUES (3040, 3000, 'Only Fund');"
                 + "INSERT INTO MIFundNAV (FundID, NAVDate, NAV) VALUES (3040, '2026-01-01', 12);"
-                + "INSERT INTO NAVTick (UserID, FundID) VALUES (3040, 3040);");
+                + "INSERT INTO MINAVTick (UserID, FundID) VALUES (3040, 3040);");
 
             Assert.Equal("", bl.GetNavTicker(3041));
             Assert.Equal("Only Fund : 12.0000", bl.GetNavTicker(3040));

@@ -110,7 +110,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             try
             {
                 return dataLibrary.FillDataTable(
-                    "SELECT f.FundName, n.NAV FROM NAVTick t JOIN MIFundMast f ON f.FundID = t.FundID " +
+                    "SELECT f.FundName, n.NAV FROM MINAVTick t JOIN MIFundMast f ON f.FundID = t.FundID " +
                     "JOIN LATERAL (SELECT NAV FROM MIFundNAV WHERE FundID = f.FundID ORDER BY NAVDate DESC LIMIT 1) n ON true " +
                     "WHERE t.UserID = @UserID ORDER BY f.FundName",
                     Parameters(new DBParameter("UserID", Convert.ToInt32(userID))));
@@ -131,7 +131,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 return dataLibrary.FillDataTable(
                     "SELECT f.FundID, f.FundName, n.NAVDate, n.NAV, p.NAVDate AS PrevNAVDate, p.NAV AS PrevNAV, n.NAV - p.NAV AS NAVChange " +
-                    "FROM NAVTick t JOIN MIFundMast f ON f.FundID = t.FundID " +
+                    "FROM MINAVTick t JOIN MIFundMast f ON f.FundID = t.FundID " +
                     "JOIN LATERAL (SELECT NAVDate, NAV FROM MIFundNAV WHERE FundID = f.FundID ORDER BY NAVDate DESC LIMIT 1) n ON true " +
                     "LEFT JOIN LATERAL (SELECT NAVDate, NAV FROM MIFundNAV WHERE FundID = f.FundID AND NAVDate < n.NAVDate ORDER BY NAVDate DESC LIMIT 1) p ON true " +
                     "WHERE t.UserID = @UserID ORDER BY f.FundName",
