@@ -77,3 +77,87 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 -- Settings of each user and application (SettMastID 15 = FIFO basis).
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
+
+-- ===== CommonLibBL part B1 =====
+
+-- Mail texts: MailCate G general, I intimation, S service request; UserID 0 holds the default texts.
+CREATE TABLE MailText (MailTextID serial PRIMARY KEY, UserID int NOT NULL DEFAULT 0, MailCate char(1) NOT NULL DEFAULT 'G',
+    MailType varchar(50) NOT NULL, Subject varchar(200), MailBody text, ModiDate timestamp NOT NULL DEFAULT now(),
+    UNIQUE (UserID, MailCate, MailType));
+-- Further mail IDs of a user, and the e-mail (QuotType E) and SMS (S) quotas of each user.
+CREATE TABLE UserMailID (UserMailID serial PRIMARY KEY, UserID int NOT NULL, EmaiID varchar(100) NOT NULL);
+CREATE TABLE MailSMSQuota (UserID int NOT NULL, QuotType char(1) NOT NULL, QuotTotal int NOT NULL DEFAULT 0,
+    QuotUsed int NOT NULL DEFAULT 0, PRIMARY KEY (UserID, QuotType));
+
+-- Advisors (IFAs) and their databases (a database is a schema; DBName empty = the default schema).
+CREATE TABLE IFADBList (IFADBID serial PRIMARY KEY, DBName varchar(63) NOT NULL UNIQUE);
+CREATE TABLE IFALogiMast (IFAID int PRIMARY KEY, IFAName varchar(100), EmaiID varchar(100) NOT NULL UNIQUE,
+    IFADBID int REFERENCES IFADBList, DBKey varchar(100));
+-- Lock states of a database: LockType e.g. WalkInCusto, ImportData.
+CREATE TABLE DBLockMode (LockType varchar(30) PRIMARY KEY, IsLocked boolean NOT NULL DEFAULT false, LockBy int,
+    LockDate timestamp);
+
+-- Investor mobile app: each group's app password and invite, and the SMS logos.
+CREATE TABLE MobiAppUser (GrouID int PRIMARY KEY, Password varchar(100), IsInvited boolean NOT NULL DEFAULT false,
+    InviDate timestamp);
+CREATE TABLE MobiSMSLogo (LogoID serial PRIMARY KEY, LogoName varchar(100), LogoPath varchar(500));
+
+-- WMPRO app usage: menu accesses, logins, chat initiations, banner clicks.
+CREATE TABLE WMPROMenuLog (MenuLogID serial PRIMARY KEY, GrouID int, MembID int, MenuID int NOT NULL,
+    MenuName varchar(100), MenuType varchar(30), AcceDate timestamp NOT NULL DEFAULT now(), DeviType varchar(30));
+CREATE TABLE WMPROLogiLog (LogiLogID serial PRIMARY KEY, GrouID int, MembID int, LogiDate timestamp NOT NULL DEFAULT now(),
+    DeviType varchar(30), AppVers varchar(20));
+CREATE TABLE WMPROChatInitLog (ChatInitID serial PRIMARY KEY, GrouID int, MembID int, InitDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE WMPROBannClickLog (ClickID serial PRIMARY KEY, BannerID int NOT NULL, GrouID int, MembID int,
+    ClickDate timestamp NOT NULL DEFAULT now());
+
+-- Documents downloaded by investors.
+CREATE TABLE Downloads (DownID serial PRIMARY KEY, DocuID int NOT NULL, GrouID int, MembID int, DocuName varchar(200),
+    DownDate timestamp NOT NULL DEFAULT now());
+
+-- Subscriptions, add-on modules (IsTrial for trials), the new-modules reminder and app renewals.
+CREATE TABLE IFASubscription (SubsID serial PRIMARY KEY, IFAID int NOT NULL, PlanName varchar(100) NOT NULL,
+    StarDate date NOT NULL, EndDate date NOT NULL, NoOfUsers int);
+CREATE TABLE AddonModule (ModuID serial PRIMARY KEY, ModuName varchar(100) NOT NULL, ModuDesc varchar(500));
+CREATE TABLE IFAAddonModule (IFAID int NOT NULL, ModuID int NOT NULL, StarDate date NOT NULL, EndDate date,
+    IsTrial boolean NOT NULL DEFAULT false, PRIMARY KEY (IFAID, ModuID));
+CREATE TABLE IFAModuRemi (IFAID int PRIMARY KEY, RemiDate date);
+CREATE TABLE FOIFAAppReneLog (ReneLogID serial PRIMARY KEY, IFAID int NOT NULL, ReneDate timestamp NOT NULL DEFAULT now(),
+    ValiTillDate date, Remarks varchar(500));
+
+-- Home-page alerts (UserID NULL = for all), version notes, their viewing and privacy-policy acceptance.
+CREATE TABLE HomePageAlert (AlertID serial PRIMARY KEY, UserID int, AlertType varchar(30), AlertText varchar(1000) NOT NULL,
+    StarDate date NOT NULL, EndDate date NOT NULL);
+CREATE TABLE VersionNote (NoteID serial PRIMARY KEY, VersNumb varchar(20) NOT NULL, ReleDate date NOT NULL, NoteText text);
+CREATE TABLE IFAVersView (IFAID int PRIMARY KEY, VersNumb varchar(20), ViewDate timestamp);
+CREATE TABLE PrivPoliAcce (UserID int PRIMARY KEY, IsAccepted boolean NOT NULL, AcceDate timestamp NOT NULL DEFAULT now());
+
+-- Transactions marked as not duplicate; frozen folios; upload file logs of SIPs and transactions.
+ALTER TABLE MFTran ADD COLUMN IsNotDupl boolean NOT NULL DEFAULT false;
+ALTER TABLE MFTran ADD COLUMN UploFileLogID varchar(50);
+ALTER TABLE SIPMast ADD COLUMN UploFileLogID varchar(50);
+ALTER TABLE FoliMast ADD COLUMN IsFrozen boolean NOT NULL DEFAULT false;
+
+-- Units the registrar reports per distributor, folio and fund (AUM reconciliation).
+CREATE TABLE AUMMisMatch (AUMMisID serial PRIMARY KEY, DistID int, FoliID int NOT NULL, FundID int NOT NULL,
+    RTAUnits numeric(18,4) NOT NULL, AsOnDate date);
+
+-- ARN corrections of a folio's transactions between two dates.
+CREATE TABLE ARNCorrection (ARNCorrID serial PRIMARY KEY, FoliID int NOT NULL, OldARN varchar(20), NewARN varchar(20) NOT NULL,
+    FromDate date, ToDate date, AppliDate timestamp);
+
+-- Health-insurance quote enquiries and their members.
+CREATE TABLE HealInsuQuote (QuotID serial PRIMARY KEY, GrouID int NOT NULL, SumInsu numeric(18,2), PoliType varchar(20),
+    QuotDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE HealInsuQuoteMemb (QuotID int NOT NULL REFERENCES HealInsuQuote ON DELETE CASCADE, MembID int NOT NULL,
+    PRIMARY KEY (QuotID, MembID));
+
+-- Model portfolios and their fund allocations.
+CREATE TABLE ModePortMast (ModelID serial PRIMARY KEY, ModelName varchar(100) NOT NULL, ModelDesc varchar(500),
+    ModiDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE ModePortDeta (ModelID int NOT NULL REFERENCES ModePortMast ON DELETE CASCADE, FundID int NOT NULL,
+    AlloPerc numeric(9,4) NOT NULL, PRIMARY KEY (ModelID, FundID));
+
+-- Recommended funds (PRISM).
+CREATE TABLE RecoFund (RecoFundID serial PRIMARY KEY, FundID int NOT NULL UNIQUE, Remarks varchar(500),
+    RecoDate date NOT NULL DEFAULT current_date);

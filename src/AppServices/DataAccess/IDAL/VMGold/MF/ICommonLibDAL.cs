@@ -15,5 +15,93 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         DateTime CheckDate(DateTime sipNextDate, int fundID, DataTable holidayDateTable, bool isConsiderSaturdaySundayHoliday);
 
         #endregion
+
+        #region Part B1
+
+        DataSet GetMailText(Bralerio.Shared.DBParameters parameters);
+        void SaveMailText(Bralerio.Shared.DBParameters parameters);
+        DataSet GetIntimationMailText(Bralerio.Shared.DBParameters parameters);
+        DataSet GetSerRequMailText(Bralerio.Shared.DBParameters parameters);
+        DataTable GetMultipleEmailIDForMail(int UserID);
+        DataSet SMSEmailExhaustAlert();
+        DataTable GetLoginIFAID(string userEmail);
+        DataTable GetLoginIFADBName(int ifaDbID);
+        string GetIFADBName(string emaiID);
+        string GetDBKey(int IFAID, string IFAEmail);
+        bool CreateNewDataBase(string backPath, string restorePath);
+        bool IsLockedDWTDataUpdateMode(Bralerio.Shared.DBParameters parameters);
+        string GetIFADBNameForMobile(int IFAID);
+        string GetPasswordForMobile(int GroupID, string DBUsed);
+        DataTable GetMobileInvite(int GroupID, string DBUsed);
+        string GetMobilesmsLogo(int ID, string DBUsed);
+        string GetMobilesmsLogoName(int ID, string DBUsed);
+        DataTable GetGroupheadDetailsForApp(int GrouID);
+        DataTable GetGroupHeadData(int GrouID);
+        bool AllDetailWMPROMenuLogSave(DataTable dtMenuLog);
+        bool WMPROLogiLogSave(DataTable dtMenuLogiLog);
+        DataTable GetLoginRecords();
+        DataTable GetAppUsageCountDetail(string pCategory, int pNoofDays);
+        DataTable GetAppUsageMenuDetail(int pGrouID);
+        DataTable GetAppUsageLIQuotesUserDetails(int QuotID);
+        DataTable GetUserwiseUsageHist(int GrouID);
+        DataTable GetFeatwiseUsageLog(Int32 MenuId, string MenuType);
+        DataTable GetMostAcceFeature();
+        DataTable GetMostAcceFeatureDrill1(Int32 MenuId, string MenuType);
+        DataTable GetAppChatInitCount();
+        DataTable GetAppChatInitDrill1(int pNoofDays);
+        DataTable GetBannerClickCount();
+        DataTable GetBannerClickDrill1Count(int pNoofDays);
+        bool DownloadsSave(DataTable dtdownloadsQuote);
+        DataTable GetDownloadsData(int docuId, int GrouID);
+        DataSet GetSubscriptionDetails(int IFAID);
+        DataSet AddonModulesGet(Bralerio.Shared.DBParameters param);
+        bool AddonTrialModuleSave(DataTable dtAddon);
+        bool UpdateNewModulesReminderDate(Bralerio.Shared.DBParameters param);
+        void SaveFOIFAAppReneLog(Bralerio.Shared.DBParameters parameters);
+        DataTable GetCAMPSExpiryDetail();
+        DataSet GetHomePageAlertData(Bralerio.Shared.DBParameters param);
+        DataTable GetUpdatedVersionDetails(Bralerio.Shared.DBParameters parameters);
+        bool UpdateVersionViewStatus(int IFAID);
+        string GetWMPROLatestModiDate();
+        bool UpdatePrivacyPolicyStatus(Bralerio.Shared.DBParameters param);
+        DataSet GetCommonFilterData(Bralerio.Shared.DBParameters param);
+        void MarkAsNotDuplicate(DataRow[] transactions);
+        bool UpdateTransactionData(Bralerio.Shared.DBParameters param);
+        DataSet GetAumReconciliationSummary(Object DistId);
+        bool DeleteAUMMisMatchData(DataTable dtTranDeta);
+        bool FreezeFolios(DataTable dtTranDeta);
+        bool UpdateTransactions(DataTable dtTranDeta);
+        DataSet ARNCorrectionGet(Bralerio.Shared.DBParameters dbparam);
+        bool ARNCorrectionUpdate(Bralerio.Shared.DBParameters dbparam);
+        bool ARNCorrectionDelete(Bralerio.Shared.DBParameters dbparam);
+        DataSet ArnCorrectiontransactiondetails(Bralerio.Shared.DBParameters dbparam);
+        bool ARNCorrectionUpdateTrans(Bralerio.Shared.DBParameters dbparam);
+        decimal GetBalanceUnits(int fundID, int folioID, decimal CBUnits, decimal BalanceUnit, DateTime transactionDate);
+        decimal GetBalanceUnitsBeforeDividend(int membID, int foliID, int fundID, DateTime diviDate);
+        string GetCWPNAV(int fundID, DateTime transactionDate, double NAV);
+        double GetAverageCost(int folioID, int fundID, DateTime transactionsUpTo);
+        DataSet PairingSwtOutSwtIn(int Membid, DataTable dtFolio, DateTime Date, Boolean IsNotRedeemed, bool isGroupWise, int groupID,
+            int FlagCategoryType, bool IncludeRedeemedUnits, int fundCateID, string StartDate);
+        bool HealthInsuQuote(DataTable dtHealInsuQuote);
+        int InsertHealthInsuQuote(DataTable dtHealInsuQuote);
+        DataSet GetHealQuoteMemb(int GrouID);
+        DataSet GetInwardOutwardTransForActiveSIP(int foliID, int fundID, DateTime sipEndDate);
+        bool UpdateSystematicID(Bralerio.Shared.DBParameters param);
+        DataSet GetSIPTransactions(DateTime ceaseDate, int sipID);
+        void DeleteSIPTransactions(DateTime ceaseDate, int sipID);
+        void UpdateSIPAsCeased(int sipID, string lastDebitDate, bool isSIPCeased);
+        void GetUpdateMappSIPTrans(int TranID, int sipID, string Type);
+        bool UpdateSIPMapping(int sipID);
+        void UpdateSIPMappedData(IDbTransaction trans, int sipID, int foliID, int fundID, string sipMasterUploadFileLogID, string tranUploadFileLogID);
+        DataRow GetMasterRow(object quotationID);
+        int SaveModelPortFolio(DataRow detailRow, DataSet detailData);
+        DataTable GetModelPortFolio(int ModelId);
+        bool DeleteModelDetail(Object ModelID);
+        void SaveRecommendedFunds(DataTable dtSaveRecommended);
+        DataSet GetRecoFund(object RecodFundID);
+        void DeleteRecommendedFund(DataTable dtDeleteRecommended);
+        DataTable GetAMCListInfo(string AMCName);
+
+        #endregion
     }
 }
