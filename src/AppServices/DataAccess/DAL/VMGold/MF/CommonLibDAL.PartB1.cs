@@ -305,9 +305,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// Makes a new advisor database: the schema restorePath, holding every table of the
-        /// schema backPath ("" = the default schema) with its columns, keys, defaults and
-        /// indexes, empty, each serial column on a sequence of its own. False when a schema of
-        /// that name is there already.
+        /// schema backPath (the default schema when backPath names no schema, e.g. "") with its
+        /// columns, keys, defaults and indexes, empty, each serial column on a sequence of its
+        /// own. False when a schema of that name is there already.
         /// </summary>
         public bool CreateNewDataBase(string backPath, string restorePath)
         {
@@ -325,8 +325,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 trans = dataLibrary.Connection.BeginTransaction();
                 statements = dataLibrary.FillDataTable("SELECT format('CREATE SCHEMA %I', @NewSchema::text) AS Stmt UNION ALL "
                     + "SELECT * FROM (SELECT format('CREATE TABLE %I.%I (LIKE %I.%I INCLUDING ALL)', @NewSchema::text, table_name, "
-                    + "COALESCE(NULLIF(@SrcSchema::text, ''), current_schema()), table_name) FROM information_schema.tables "
-                    + "WHERE table_schema = COALESCE(NULLIF(@SrcSchema::text, ''), current_schema()) AND table_type = 'BASE TABLE' "
+                    + "COALESCE((SELECT nspname::text FROM pg_namespace WHERE nspname = @SrcSchema::text), current_schema()), table_name) FROM information_schema.tables "
+                    + "WHERE table_schema = COALESCE((SELECT nspname::text FROM pg_namespace WHERE nspname = @SrcSchema::text), current_schema()) AND table_type = 'BASE TABLE' "
                     + "ORDER BY table_name) t", dbParameters, trans);
                 foreach (DataRow statement in statements.Rows)
                 {
