@@ -60,6 +60,8 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         decimal CalculateAmount(decimal units, decimal nettNAV);
         decimal CalculateWithdrawlUnits(decimal amount, decimal exitLoad, decimal nav);
         DateTime GetTransactionDate(DateTime nextDate, DateTime planStartDate);
+        #endregion
+
         #region Part B1
 
         DataSet GetMailText(Bralerio.Shared.DBParameters parameters);
