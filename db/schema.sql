@@ -197,3 +197,7 @@ CREATE TABLE UpfrReceMast (UpfrReceID serial PRIMARY KEY, FundID int NOT NULL, E
     AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2), UpfrRate numeric(9,4) NOT NULL);
 CREATE TABLE TrailReceMast (TrailReceID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
     PeriFrom int NOT NULL DEFAULT 0, PeriTo int, TrailRate numeric(9,4) NOT NULL);
+
+-- Folios shared with a sale channel from EffeFrom to EffeTo (NULL = open); FundID NULL = every fund.
+CREATE TABLE FoliShar (FoliSharID serial PRIMARY KEY, FoliID int NOT NULL, FundID int, SaleChanID int NOT NULL,
+    EffeFrom date NOT NULL, EffeTo date);

@@ -44,6 +44,18 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         Bralerio.Shared.DBParameters GetBrokerageOffered(DateTime transactionDate, int fundID, int tranTypeID, decimal transactionAmount, decimal transactionUnit, int brokageFrom, int brokageFromID, int folioID);
         DataTable GetUpfrontReceivableMasterDetail(int fundID, DateTime effectiveFrom);
         DataTable GetTrailReceivableMasterDetail(int fundID, DateTime effectiveFrom);
+        bool CheckDuplicateRec(int fundID, int foliID, DateTime tranDate, double amount, int tranTypeID);
+        bool CheckDuplicateSTP(int amcID, int foliID, int fundIDFrom, int fundIDTo, DateTime startDate, double amount, int stpID, int validateID);
+        int CheckDuplicateNAVEntry(int fundID, DateTime navDate);
+        string CheckSWPDuplication(int AMCID, int FoliID, int FundID, DateTime StarDate, decimal WithAmou, int SwpID);
+        string CheckSIPDuplication(int AMCID, int FoliID, int FundID, DateTime StarDate, decimal Amount, int Sipday, int SipID);
+        Bralerio.Shared.DBParameters CheckTransactionUniqueValidation(DataRow masterRow, Bralerio.Shared.VMGold.MF.MFTransaction mfTransactionMaster, bool isThrowException);
+        object GetAutoFolioNumber();
+        int GetTransactionsOfFolio(int folioID);
+        bool IsFolioShared(IDbTransaction trans, int foliID, int fundID, DateTime tranDate, out int saleChanID);
+        bool IsBackDatedTransaction(IDbTransaction trans, int foliID, int fundID, DateTime tranDate);
+        bool IsFolioShareTransactionExist(IDbTransaction trans, int foliID, int fundID, DateTime tranDate, decimal amount, decimal units, int tranType, string regiTranNumb, out int tranShareFoliID);
+        DataTable GetDividendTypeCount(int amcID, int fundID, DateTime tranDate);
 
         #endregion
     }
