@@ -201,3 +201,16 @@ CREATE TABLE TrailReceMast (TrailReceID serial PRIMARY KEY, FundID int NOT NULL,
 -- Folios shared with a sale channel from EffeFrom to EffeTo (NULL = open); FundID NULL = every fund.
 CREATE TABLE FoliShar (FoliSharID serial PRIMARY KEY, FoliID int NOT NULL, FundID int, SaleChanID int NOT NULL,
     EffeFrom date NOT NULL, EffeTo date);
+
+-- Forms (menus) locked by a machine.
+CREATE TABLE FormLock (MenuID int PRIMARY KEY, MachName varchar(100) NOT NULL, LockDate timestamp NOT NULL DEFAULT now());
+
+-- Add-on menus (AddoMenuID = the AddonLicenseType value) and the MFWE licence register (data only).
+CREATE TABLE AddoMenu (AddoMenuID smallint PRIMARY KEY, AddoMenuName varchar(100) NOT NULL);
+CREATE TABLE MFWELiceRegi (RegiID serial PRIMARY KEY, IFAID int, SeriCode varchar(50), LiceKey varchar(100),
+    NoOfUser int, RegiDate date, ExpiDate date);
+
+-- Mobile-data requests of an IFA and their processing (DateMo: when the data reached the mobile app).
+CREATE TABLE MobiRequ (RequID serial PRIMARY KEY, IFAID int NOT NULL, RequDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE MobiRequProc (RequProcID serial PRIMARY KEY, RequID int NOT NULL REFERENCES MobiRequ,
+    ProcDate timestamp NOT NULL DEFAULT now(), DateMo timestamp);

@@ -56,6 +56,19 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         bool IsBackDatedTransaction(IDbTransaction trans, int foliID, int fundID, DateTime tranDate);
         bool IsFolioShareTransactionExist(IDbTransaction trans, int foliID, int fundID, DateTime tranDate, decimal amount, decimal units, int tranType, string regiTranNumb, out int tranShareFoliID);
         DataTable GetDividendTypeCount(int amcID, int fundID, DateTime tranDate);
+        string GetFormLocked(int menuID);
+        void LockUnlockForm(int menuID, string machName, bool lockUnLock);
+        DataRow GetLockFormDetails(int menuID);
+        DataTable GetAddonMenu();
+        DataTable GetMFWELicenseRegister();
+        bool SaveMobileData(int ifaID);
+        DataTable GetMobileData(int ifaID);
+        DataTable UpdateDateMo(int requProcID);
+        DataTable GetIFADBName(int ifaID);
+        DataTable GetIFAID(string ifaDbName);
+        DataTable GetLastRequestData(int ifaID);
+        DataTable GetLastRequestProcessData(int ifaID);
+        DataTable GetCustomerTransactionData(DataView dvCustomer);
 
         #endregion
     }
