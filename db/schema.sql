@@ -270,9 +270,6 @@ CREATE TABLE LettHead (LettHeadID serial PRIMARY KEY, CompName varchar(200) NOT 
     Addr2 varchar(200), City varchar(50), PinCode varchar(10), PhonNumb varchar(50), FaxNumb varchar(50),
     EmaiID varchar(100), WebSite varchar(100), Logo bytea);
 
--- Funds shown in each user's NAV ticker.
-CREATE TABLE NAVTickFund (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
-
 -- Entry-load slabs (AmouTo NULL = no upper limit) and exit-load periods in days (PeriTo NULL = no
 -- upper limit), each from its EffeFrom date; the default exit load of a fund.
 CREATE TABLE EntrLoad (EntrLoadID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, EffeFrom date NOT NULL,

@@ -84,7 +84,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         }
 
         /// <summary>
-        /// The user's NAV ticker funds (NAVTickFund) with their latest NAV: FundID, FundFullName,
+        /// The user's NAV ticker funds (NAVTick) with their latest NAV: FundID, FundFullName,
         /// FundShorName, NAVDate, NAV, PrevNAV (the NAV before it) and NAVChan (NAV - PrevNAV).
         /// A null or DBNull user gives the ticker funds of every user. Funds without a NAV are left out.
         /// </summary>
@@ -100,7 +100,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     + " JOIN LATERAL (SELECT NAVDate, NAV FROM NAVHist WHERE FundID = f.FundID ORDER BY NAVDate DESC LIMIT 1) n ON true"
                     + " LEFT JOIN LATERAL (SELECT NAV FROM NAVHist WHERE FundID = f.FundID AND NAVDate < n.NAVDate"
                     + " ORDER BY NAVDate DESC LIMIT 1) p ON true"
-                    + " WHERE f.FundID IN (SELECT FundID FROM NAVTickFund WHERE @UserID::int IS NULL OR UserID = @UserID::int)"
+                    + " WHERE f.FundID IN (SELECT FundID FROM NAVTick WHERE @UserID::int IS NULL OR UserID = @UserID::int)"
                     + " ORDER BY f.FundFullName", dbParameters);
             }
             catch
