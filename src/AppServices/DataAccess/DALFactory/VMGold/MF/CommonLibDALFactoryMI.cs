@@ -20,5 +20,15 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
         {
             return new CommissionCalculatorDALMI(dataLibrary);
         }
+
+        public ICalculatorDALMI GetCommonCalculatorDAL()
+        {
+            return new CalculatorDALMI(dataLibrary);
+        }
+
+        public IULIPCalculatorDALMI GetULIPCalculatorDAL()
+        {
+            return new ULIPCalculatorDALMI(dataLibrary);
+        }
     }
 }

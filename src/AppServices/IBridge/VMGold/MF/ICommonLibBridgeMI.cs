@@ -1,0 +1,12 @@
+using System.Data;
+
+namespace Bralerio.AppServices.IBridge.VMGold.MF
+{
+    /// <summary>
+    /// What the calculators read from the insurance common library (CommonLibBLMI).
+    /// </summary>
+    public interface ICommonLibBridgeMI
+    {
+        DataTable GetProductCategory(int productId);
+    }
+}

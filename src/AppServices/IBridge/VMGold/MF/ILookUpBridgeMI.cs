@@ -1,0 +1,14 @@
+using System.Data;
+using Bralerio.Shared;
+using Bralerio.Shared.VMGold.MF;
+
+namespace Bralerio.AppServices.IBridge.VMGold.MF
+{
+    /// <summary>
+    /// Insurance look-ups (LookUpBLMI).
+    /// </summary>
+    public interface ILookUpBridgeMI
+    {
+        DataTable LookUpData(MILookUpType lookUpType, DBParameters parameters);
+    }
+}

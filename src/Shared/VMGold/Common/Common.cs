@@ -1,0 +1,2 @@
+// Namespace the ULIP calculator imports without using a type from it.
+namespace Bralerio.Shared.VMGold.Common { }
