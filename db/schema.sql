@@ -78,57 +78,6 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
 
--- ===== MI calculators =====
-
--- Calculator settings of products: AgeCalcBase 'N' = age at the nearest birthday (else last birthday),
--- CashFlowRuleID (ProdCashFlowRule), MortChargePara 'S' = mortality by the age at commencement,
--- ModeAllo 'S' = single allocation, LookUpID (the plan-type code), UnitLink, IsTerm (1 = term plan).
-ALTER TABLE ProdMast ADD COLUMN AgeCalcBase varchar(1);
-ALTER TABLE ProdMast ADD COLUMN CashFlowRuleID int;
-ALTER TABLE ProdMast ADD COLUMN MortChargePara varchar(1);
-ALTER TABLE ProdMast ADD COLUMN ModeAllo varchar(1);
-ALTER TABLE ProdMast ADD COLUMN LookUpID int;
-ALTER TABLE ProdMast ADD COLUMN UnitLink boolean NOT NULL DEFAULT false;
-ALTER TABLE ProdMast ADD COLUMN IsTerm smallint NOT NULL DEFAULT 0;
--- Service-tax rates (percent) from WEFDate on: of a product, of an insurer, or (both NULL) of all premiums.
-CREATE TABLE ServTaxRate (ServTaxID serial PRIMARY KEY, WEFDate date NOT NULL, ProdID int, InsuID int, TaxRate numeric(9,4) NOT NULL);
--- Product cash-flow rules: yearly payouts of AmtExpePer percent of a base (AmtExpePerOf 0 SA, 1 premiums paid,
--- 2 annual premium, 3 simple GA, 4 compound GA) from a year to a year (…YearOf 1-8: commencement, DOB,
--- maturity, term -/+, PPT, PPT -/+), every Intervals years. NULL term/PPT bounds mean any.
-CREATE TABLE ProdCashFlowRule (RuleID serial PRIMARY KEY, CashFlowRuleID int NOT NULL, CashFlowType varchar(30), CashFlowDesc varchar(100),
-  TermFrom smallint, TermTo smallint, PPTFrom smallint, PPTTo smallint,
-  AmouReceFromYear smallint NOT NULL, AmouReceFromYearOf smallint NOT NULL, AmouReceUptoYear smallint NOT NULL, AmouReceUptoYearOf smallint NOT NULL,
-  Intervals smallint NOT NULL DEFAULT 1, AmtExpePerOf smallint NOT NULL, AmtExpePer real NOT NULL, IsComp boolean NOT NULL DEFAULT false);
--- ULIP policy-admin charges. Mode R regular / S single; PaymMode holds the pay modes ("YHQM");
--- InitCharUnit P percent, T per thousand, L slab, R amount; IncrMode C/F/P, IncrUnit P percent else amount;
--- CharBaseOn P premium, else sum assured.
-CREATE TABLE PoliAdminChar (PoliAdminCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
-  Mode varchar(1) NOT NULL, PaymMode varchar(10) NOT NULL, SumFrom numeric(18,2) NOT NULL, SumTo numeric(18,2) NOT NULL,
-  PremFrom numeric(18,2) NOT NULL, PremTo numeric(18,2) NOT NULL, TermFrom smallint NOT NULL, TermTo smallint NOT NULL,
-  PPTFrom smallint NOT NULL, PPTTo smallint NOT NULL, InitCharFromMont smallint NOT NULL, InitCharToMont smallint NOT NULL,
-  InitChar numeric(18,4) NOT NULL, InitCharUnit varchar(1) NOT NULL, NotExceTo numeric(18,2), IncrMode varchar(1),
-  IncrRate numeric(9,4) NOT NULL DEFAULT 0, IncrUnit varchar(1), CharBaseOn varchar(1), AddiChar numeric(18,2), AddiCharUnit varchar(1));
--- ULIP premium-allocation charges by policy year (PremFrom/PremTo on the annual premium); Unit P percent, R amount.
-CREATE TABLE PremAlloChar (PremAlloCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
-  TermFrom smallint NOT NULL, TermTo smallint NOT NULL, PPTFrom smallint NOT NULL, PPTTo smallint NOT NULL,
-  PremFrom numeric(18,2) NOT NULL, PremTo numeric(18,2) NOT NULL, PoliYearFrom smallint NOT NULL, PoliYearTo smallint NOT NULL,
-  PaymMode varchar(10) NOT NULL, Mode varchar(1) NOT NULL, AlloChar numeric(18,4) NOT NULL, Unit varchar(1) NOT NULL);
--- ULIP mortality rates by age (yearly; Unit T per thousand, else percent). SumAtRisk is the code of the
--- sum-at-risk formula (1, 2, 3, 5, 10, 11). NULL PaymMode or term/PPT bounds mean all.
-CREATE TABLE MortRate (MortRateID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
-  PaymMode varchar(10), TermFrom smallint, TermTo smallint, PPTFrom smallint, PPTTo smallint,
-  Age smallint NOT NULL, SumAtRisk smallint NOT NULL, Unit varchar(1), FemaChar numeric(18,6) NOT NULL, MaleChar numeric(18,6) NOT NULL);
--- ULIP miscellaneous charge (annual percent of the fund).
-CREATE TABLE MescChar (MescCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
-  Charge numeric(9,4) NOT NULL);
--- ULIP fund-management charges (annual percent) of a product's funds; NULL PremFrom/PremTo mean any instalment premium.
-CREATE TABLE FundManaChar (FundManaCharID serial PRIMARY KEY, ProdID int NOT NULL, FundID int NOT NULL, CharStarDate date NOT NULL,
-  CharEndDate date NOT NULL, PremFrom numeric(18,2), PremTo numeric(18,2), Charges numeric(9,4) NOT NULL);
--- ULIP calculation rules: the charges (CharID A D R F C G M) in the order applied, and whether service tax is added.
-CREATE TABLE UlipCalcRule (ProdID int NOT NULL, RuleOrde smallint NOT NULL, CharID varchar(1) NOT NULL,
-  AddServTax boolean NOT NULL DEFAULT false, PRIMARY KEY (ProdID, RuleOrde));
--- Fund performance: a fund's return (percent) over the last PerfMonth months.
-CREATE TABLE FundPerf (FundID int NOT NULL, PerfMonth smallint NOT NULL, Perf numeric(9,4) NOT NULL, PRIMARY KEY (FundID, PerfMonth));
 -- ===== MI =====
 
 -- Insurers (IsLIC marks the Life Insurance Corporation for the LIC benefit reports), product groups
@@ -217,3 +166,55 @@ CREATE TABLE Theme (ThemName varchar(50) PRIMARY KEY, ThemValue varchar(200));
 CREATE TABLE LettHead (LettHeadID serial PRIMARY KEY, CompName varchar(200) NOT NULL, Addr1 varchar(200),
     Addr2 varchar(200), City varchar(50), PinCode varchar(10), PhonNumb varchar(50), FaxNumb varchar(50),
     EmaiID varchar(100), WebSite varchar(100), Logo bytea);
+
+-- ===== MI calculators =====
+
+-- Calculator settings of products: AgeCalcBase 'N' = age at the nearest birthday (else last birthday),
+-- CashFlowRuleID (ProdCashFlowRule), MortChargePara 'S' = mortality by the age at commencement,
+-- ModeAllo 'S' = single allocation, LookUpID (the plan-type code), UnitLink, IsTerm (1 = term plan).
+ALTER TABLE ProdMast ADD COLUMN AgeCalcBase varchar(1);
+ALTER TABLE ProdMast ADD COLUMN CashFlowRuleID int;
+ALTER TABLE ProdMast ADD COLUMN MortChargePara varchar(1);
+ALTER TABLE ProdMast ADD COLUMN ModeAllo varchar(1);
+ALTER TABLE ProdMast ADD COLUMN LookUpID int;
+ALTER TABLE ProdMast ADD COLUMN UnitLink boolean NOT NULL DEFAULT false;
+ALTER TABLE ProdMast ADD COLUMN IsTerm smallint NOT NULL DEFAULT 0;
+-- Service-tax rates (percent) from WEFDate on: of a product, of an insurer, or (both NULL) of all premiums.
+CREATE TABLE ServTaxRate (ServTaxID serial PRIMARY KEY, WEFDate date NOT NULL, ProdID int, InsuID int, TaxRate numeric(9,4) NOT NULL);
+-- Product cash-flow rules: yearly payouts of AmtExpePer percent of a base (AmtExpePerOf 0 SA, 1 premiums paid,
+-- 2 annual premium, 3 simple GA, 4 compound GA) from a year to a year (…YearOf 1-8: commencement, DOB,
+-- maturity, term -/+, PPT, PPT -/+), every Intervals years. NULL term/PPT bounds mean any.
+CREATE TABLE ProdCashFlowRule (RuleID serial PRIMARY KEY, CashFlowRuleID int NOT NULL, CashFlowType varchar(30), CashFlowDesc varchar(100),
+  TermFrom smallint, TermTo smallint, PPTFrom smallint, PPTTo smallint,
+  AmouReceFromYear smallint NOT NULL, AmouReceFromYearOf smallint NOT NULL, AmouReceUptoYear smallint NOT NULL, AmouReceUptoYearOf smallint NOT NULL,
+  Intervals smallint NOT NULL DEFAULT 1, AmtExpePerOf smallint NOT NULL, AmtExpePer real NOT NULL, IsComp boolean NOT NULL DEFAULT false);
+-- ULIP policy-admin charges. Mode R regular / S single; PaymMode holds the pay modes ("YHQM");
+-- InitCharUnit P percent, T per thousand, L slab, R amount; IncrMode C/F/P, IncrUnit P percent else amount;
+-- CharBaseOn P premium, else sum assured.
+CREATE TABLE PoliAdminChar (PoliAdminCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  Mode varchar(1) NOT NULL, PaymMode varchar(10) NOT NULL, SumFrom numeric(18,2) NOT NULL, SumTo numeric(18,2) NOT NULL,
+  PremFrom numeric(18,2) NOT NULL, PremTo numeric(18,2) NOT NULL, TermFrom smallint NOT NULL, TermTo smallint NOT NULL,
+  PPTFrom smallint NOT NULL, PPTTo smallint NOT NULL, InitCharFromMont smallint NOT NULL, InitCharToMont smallint NOT NULL,
+  InitChar numeric(18,4) NOT NULL, InitCharUnit varchar(1) NOT NULL, NotExceTo numeric(18,2), IncrMode varchar(1),
+  IncrRate numeric(9,4) NOT NULL DEFAULT 0, IncrUnit varchar(1), CharBaseOn varchar(1), AddiChar numeric(18,2), AddiCharUnit varchar(1));
+-- ULIP premium-allocation charges by policy year (PremFrom/PremTo on the annual premium); Unit P percent, R amount.
+CREATE TABLE PremAlloChar (PremAlloCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  TermFrom smallint NOT NULL, TermTo smallint NOT NULL, PPTFrom smallint NOT NULL, PPTTo smallint NOT NULL,
+  PremFrom numeric(18,2) NOT NULL, PremTo numeric(18,2) NOT NULL, PoliYearFrom smallint NOT NULL, PoliYearTo smallint NOT NULL,
+  PaymMode varchar(10) NOT NULL, Mode varchar(1) NOT NULL, AlloChar numeric(18,4) NOT NULL, Unit varchar(1) NOT NULL);
+-- ULIP mortality rates by age (yearly; Unit T per thousand, else percent). SumAtRisk is the code of the
+-- sum-at-risk formula (1, 2, 3, 5, 10, 11). NULL PaymMode or term/PPT bounds mean all.
+CREATE TABLE MortRate (MortRateID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  PaymMode varchar(10), TermFrom smallint, TermTo smallint, PPTFrom smallint, PPTTo smallint,
+  Age smallint NOT NULL, SumAtRisk smallint NOT NULL, Unit varchar(1), FemaChar numeric(18,6) NOT NULL, MaleChar numeric(18,6) NOT NULL);
+-- ULIP miscellaneous charge (annual percent of the fund).
+CREATE TABLE MescChar (MescCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  Charge numeric(9,4) NOT NULL);
+-- ULIP fund-management charges (annual percent) of a product's funds; NULL PremFrom/PremTo mean any instalment premium.
+CREATE TABLE FundManaChar (FundManaCharID serial PRIMARY KEY, ProdID int NOT NULL, FundID int NOT NULL, CharStarDate date NOT NULL,
+  CharEndDate date NOT NULL, PremFrom numeric(18,2), PremTo numeric(18,2), Charges numeric(9,4) NOT NULL);
+-- ULIP calculation rules: the charges (CharID A D R F C G M) in the order applied, and whether service tax is added.
+CREATE TABLE UlipCalcRule (ProdID int NOT NULL, RuleOrde smallint NOT NULL, CharID varchar(1) NOT NULL,
+  AddServTax boolean NOT NULL DEFAULT false, PRIMARY KEY (ProdID, RuleOrde));
+-- Fund performance: a fund's return (percent) over the last PerfMonth months.
+CREATE TABLE FundPerf (FundID int NOT NULL, PerfMonth smallint NOT NULL, Perf numeric(9,4) NOT NULL, PRIMARY KEY (FundID, PerfMonth));
