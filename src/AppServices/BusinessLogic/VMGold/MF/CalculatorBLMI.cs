@@ -16,7 +16,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
     /// <summary>
     /// This class will handle whole of the calculation for the MI projects.
     /// </summary>
-    public class CalculatorBLMI
+    public class CalculatorBLMI : IBridgeNS.ICalculatorBridgeMI
     {
         /// <summary>
         /// These bridges are set only inside GeneratePolicyPremiumSchedule and cleared in its

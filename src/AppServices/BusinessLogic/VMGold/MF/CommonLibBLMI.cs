@@ -13,7 +13,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 	/// data-access instance exists, then forwards the call, so callers never touch the data layer
 	/// directly.
 	/// </summary>
-	public class CommonLibBLMI
+	public class CommonLibBLMI : Bralerio.AppServices.IBridge.VMGold.MF.ICommonLibBridgeMI
 	{
 		private const string REGISTRY_PATH = "Software\\Microsoft\\Windows\\CurrentVersion";
 		private const string REGISTRY_KEY_NAME = "MSMP";
