@@ -190,19 +190,26 @@ namespace Bralerio.Tests
             ULIPProduct(4009);
             Database.Exec("INSERT INTO UlipCalcRule (ProdID, RuleOrde, CharID, AddServTax) VALUES (4009, 1, 'A', true), (4009, 2, 'D', false),"
                 + " (4009, 3, 'R', false), (4009, 4, 'F', false), (4009, 5, 'G', false);"
-                + "INSERT INTO FundManaChar (ProdID, FundID, CharStarDate, CharEndDate, Charges) VALUES (4009, 4090, '2000-01-01', '9999-12-31', 1.35)");
+                + "INSERT INTO FundManaChar (ProdID, FundID, CharStarDate, CharEndDate, PremFrom, Charges) VALUES (4009, 4090, '2000-01-01', '9999-12-31', NULL, 1.35),"
+                + " (4009, 4092, '2000-01-01', '9999-12-31', NULL, 0.75), (4009, 4092, '2010-01-01', '9999-12-31', 100000, 0.5)");
+            DataTable funds = new DataTable();
+            funds.Columns.Add("FundID", typeof(int));
+            funds.Columns.Add("Allocation", typeof(decimal));
+            funds.Rows.Add(4090, 60m);
+            funds.Rows.Add(4092, 40m);
 
             DataSet illustration = ULIPCalculator().GetUlipBenefitIllustration(4009, new DateTime(1990, 6, 1), "M", new DateTime(2021, 1, 5),
-                10, 5, 500000, 50000, "Y", 18, 8, null, 4090);
+                10, 5, 500000, 50000, "Y", 18, 8, funds.DefaultView, 0);
 
             DataTable months = illustration.Tables["UlipIllustration"];
             Assert.Equal(3, illustration.Tables.Count);
             Assert.Equal(120, months.Rows.Count);
             Assert.Equal(new object[] { 50000.0, 2500.0, 450.0, 100.0, 500000.0 }, new[] { months.Rows[0]["Premium"], months.Rows[0]["PremAlloDeduction"],
                 months.Rows[0]["STOnPremAllo"], months.Rows[0]["PoliAdminDeduction"], months.Rows[0]["SumAtRisk"] });
-            // 47050 after allocation and its tax, less admin 100, mortality 500000 × 1.1 ‰ / 12, 1.35% / 12 and growth at 8% a year.
+            // 47050 after allocation and its tax, less admin 100, mortality 500000 × 1.1 ‰ / 12, fund charges
+            // (60% at 1.35, 40% at 0.75: 1.11%) / 12 and growth at 8% a year.
             double fund = 47050 - 100 - Math.Round(500000 * 1.1 * .001 / 12, 6);
-            fund -= Math.Round(fund * 0.0135 / 12, 6);
+            fund -= Math.Round(fund * 0.0111 / 12, 6);
             fund += Math.Round(fund * (Math.Pow(1.08, 1 / 12.0) - 1), 6);
             Assert.Equal(Math.Round(fund, 4), Math.Round((double)months.Rows[0]["FundValue"], 4));
             Assert.Equal(0.0, months.Rows[1]["Premium"]);
