@@ -29,6 +29,14 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
         public IAddonLicenseTypeDALMI GetAddonLicenseDAL()
         {
             return new AddonLicenseTypeDALMI(dataLibrary);
+        public ICalculatorDALMI GetCommonCalculatorDAL()
+        {
+            return new CalculatorDALMI(dataLibrary);
+        }
+
+        public IULIPCalculatorDALMI GetULIPCalculatorDAL()
+        {
+            return new ULIPCalculatorDALMI(dataLibrary);
         }
     }
 }
