@@ -29,6 +29,8 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
         public IAddonLicenseTypeDALMI GetAddonLicenseDAL()
         {
             return new AddonLicenseTypeDALMI(dataLibrary);
+        }
+
         public ICalculatorDALMI GetCommonCalculatorDAL()
         {
             return new CalculatorDALMI(dataLibrary);
