@@ -184,3 +184,293 @@ CREATE TABLE AWSConf (IFAID int PRIMARY KEY, BucketName varchar(100) NOT NULL, A
     Region varchar(30));
 CREATE TABLE ImpoFilePass (IFAID int NOT NULL, FileType varchar(20) NOT NULL, FilePassword varchar(100) NOT NULL,
     PRIMARY KEY (IFAID, FileType));
+-- ===== Add-on licences =====
+-- Issued by the vendor: ScheDeta is the encrypted "schemeKey~addon" lookup value.
+CREATE TABLE AddonLice (AddoLiceID serial PRIMARY KEY, ScheType varchar(50), ScheDeta text NOT NULL, NAVUpto varchar(50));
+-- ===== MF core =====
+
+-- Funds shown in each user's NAV ticker.
+CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
+
+-- Equity ('Q') or non-equity ('N') fund types, for XIRR by fund type.
+ALTER TABLE FundType ADD COLUMN EquiType char(1);
+
+-- Absolute and annualised returns of each fund over 1W, 1M, 3M, 6M, 1Y, 3Y and 5Y, as of CurrNAVDate.
+CREATE TABLE FundRetu (FundID int PRIMARY KEY, CurrNAV numeric(18,4) NOT NULL, CurrNAVDate date NOT NULL,
+    Abs1Week numeric(12,2), Anu1Week numeric(12,2), Abs1Month numeric(12,2), Anu1Month numeric(12,2),
+    Abs3Month numeric(12,2), Anu3Month numeric(12,2), Abs6Month numeric(12,2), Anu6Month numeric(12,2),
+    Abs1Year numeric(12,2), Anu1Year numeric(12,2), Abs3Year numeric(12,2), Anu3Year numeric(12,2),
+    Abs5Year numeric(12,2), Anu5Year numeric(12,2), ModiDate timestamp NOT NULL DEFAULT now());
+-- TranTypeID codes of the rows the MF core builds: 2 SIP purchase, 6 STP transfer in, 7 STP transfer out, 8 SWP;
+-- the business logic itself treats 4 as a flow XIRR nets out (dividend reinvestment) and 5 as zero cost (bonus).
+-- EntrMode of generated rows: 2 back-dated generation, 3 SIP posting.
+-- ===== CommonLibBL part B1 =====
+
+-- Mail texts: MailCate G general, I intimation, S service request; UserID 0 holds the default texts.
+CREATE TABLE MailText (MailTextID serial PRIMARY KEY, UserID int NOT NULL DEFAULT 0, MailCate char(1) NOT NULL DEFAULT 'G',
+    MailType varchar(50) NOT NULL, Subject varchar(200), MailBody text, ModiDate timestamp NOT NULL DEFAULT now(),
+    UNIQUE (UserID, MailCate, MailType));
+-- Further mail IDs of a user, and the e-mail (QuotType E) and SMS (S) quotas of each user.
+CREATE TABLE UserMailID (UserMailID serial PRIMARY KEY, UserID int NOT NULL, EmaiID varchar(100) NOT NULL);
+CREATE TABLE MailSMSQuota (UserID int NOT NULL, QuotType char(1) NOT NULL, QuotTotal int NOT NULL DEFAULT 0,
+    QuotUsed int NOT NULL DEFAULT 0, PRIMARY KEY (UserID, QuotType));
+
+-- Advisors (IFAs) and their databases (a database is a schema; DBName empty = the default schema).
+CREATE TABLE IFADBList (IFADBID serial PRIMARY KEY, DBName varchar(63) NOT NULL UNIQUE);
+CREATE TABLE IFALogiMast (IFAID int PRIMARY KEY, IFAName varchar(100), EmaiID varchar(100) NOT NULL UNIQUE,
+    IFADBID int REFERENCES IFADBList, DBKey varchar(100));
+-- Lock states of a database: LockType e.g. WalkInCusto, ImportData.
+CREATE TABLE DBLockMode (LockType varchar(30) PRIMARY KEY, IsLocked boolean NOT NULL DEFAULT false, LockBy int,
+    LockDate timestamp);
+
+-- Investor mobile app: each group's app password and invite, and the SMS logos.
+CREATE TABLE MobiAppUser (GrouID int PRIMARY KEY, Password varchar(100), IsInvited boolean NOT NULL DEFAULT false,
+    InviDate timestamp);
+CREATE TABLE MobiSMSLogo (LogoID serial PRIMARY KEY, LogoName varchar(100), LogoPath varchar(500));
+
+-- WMPRO app usage: menu accesses, logins, chat initiations, banner clicks.
+CREATE TABLE WMPROMenuLog (MenuLogID serial PRIMARY KEY, GrouID int, MembID int, MenuID int NOT NULL,
+    MenuName varchar(100), MenuType varchar(30), AcceDate timestamp NOT NULL DEFAULT now(), DeviType varchar(30));
+CREATE TABLE WMPROLogiLog (LogiLogID serial PRIMARY KEY, GrouID int, MembID int, LogiDate timestamp NOT NULL DEFAULT now(),
+    DeviType varchar(30), AppVers varchar(20));
+CREATE TABLE WMPROChatInitLog (ChatInitID serial PRIMARY KEY, GrouID int, MembID int, InitDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE WMPROBannClickLog (ClickID serial PRIMARY KEY, BannerID int NOT NULL, GrouID int, MembID int,
+    ClickDate timestamp NOT NULL DEFAULT now());
+
+-- Documents downloaded by investors.
+CREATE TABLE Downloads (DownID serial PRIMARY KEY, DocuID int NOT NULL, GrouID int, MembID int, DocuName varchar(200),
+    DownDate timestamp NOT NULL DEFAULT now());
+
+-- Subscriptions, add-on modules (IsTrial for trials), the new-modules reminder and app renewals.
+CREATE TABLE IFASubscription (SubsID serial PRIMARY KEY, IFAID int NOT NULL, PlanName varchar(100) NOT NULL,
+    StarDate date NOT NULL, EndDate date NOT NULL, NoOfUsers int);
+CREATE TABLE AddonModule (ModuID serial PRIMARY KEY, ModuName varchar(100) NOT NULL, ModuDesc varchar(500));
+CREATE TABLE IFAAddonModule (IFAID int NOT NULL, ModuID int NOT NULL, StarDate date NOT NULL, EndDate date,
+    IsTrial boolean NOT NULL DEFAULT false, PRIMARY KEY (IFAID, ModuID));
+CREATE TABLE IFAModuRemi (IFAID int PRIMARY KEY, RemiDate date);
+CREATE TABLE FOIFAAppReneLog (ReneLogID serial PRIMARY KEY, IFAID int NOT NULL, ReneDate timestamp NOT NULL DEFAULT now(),
+    ValiTillDate date, Remarks varchar(500));
+
+-- Home-page alerts (UserID NULL = for all), version notes, their viewing and privacy-policy acceptance.
+CREATE TABLE HomePageAlert (AlertID serial PRIMARY KEY, UserID int, AlertType varchar(30), AlertText varchar(1000) NOT NULL,
+    StarDate date NOT NULL, EndDate date NOT NULL);
+CREATE TABLE VersionNote (NoteID serial PRIMARY KEY, VersNumb varchar(20) NOT NULL, ReleDate date NOT NULL, NoteText text);
+CREATE TABLE IFAVersView (IFAID int PRIMARY KEY, VersNumb varchar(20), ViewDate timestamp);
+CREATE TABLE PrivPoliAcce (UserID int PRIMARY KEY, IsAccepted boolean NOT NULL, AcceDate timestamp NOT NULL DEFAULT now());
+
+-- Transactions marked as not duplicate; frozen folios; upload file logs of SIPs and transactions.
+ALTER TABLE MFTran ADD COLUMN IsNotDupl boolean NOT NULL DEFAULT false;
+ALTER TABLE MFTran ADD COLUMN UploFileLogID varchar(50);
+ALTER TABLE SIPMast ADD COLUMN UploFileLogID varchar(50);
+ALTER TABLE FoliMast ADD COLUMN IsFrozen boolean NOT NULL DEFAULT false;
+
+-- Units the registrar reports per distributor, folio and fund (AUM reconciliation).
+CREATE TABLE AUMMisMatch (AUMMisID serial PRIMARY KEY, DistID int, FoliID int NOT NULL, FundID int NOT NULL,
+    RTAUnits numeric(18,4) NOT NULL, AsOnDate date);
+
+-- ARN corrections of a folio's transactions between two dates.
+CREATE TABLE ARNCorrection (ARNCorrID serial PRIMARY KEY, FoliID int NOT NULL, OldARN varchar(20), NewARN varchar(20) NOT NULL,
+    FromDate date, ToDate date, AppliDate timestamp);
+
+-- Health-insurance quote enquiries and their members.
+CREATE TABLE HealInsuQuote (QuotID serial PRIMARY KEY, GrouID int NOT NULL, SumInsu numeric(18,2), PoliType varchar(20),
+    QuotDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE HealInsuQuoteMemb (QuotID int NOT NULL REFERENCES HealInsuQuote ON DELETE CASCADE, MembID int NOT NULL,
+    PRIMARY KEY (QuotID, MembID));
+
+-- Model portfolios and their fund allocations.
+CREATE TABLE ModePortMast (ModelID serial PRIMARY KEY, ModelName varchar(100) NOT NULL, ModelDesc varchar(500),
+    ModiDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE ModePortDeta (ModelID int NOT NULL REFERENCES ModePortMast ON DELETE CASCADE, FundID int NOT NULL,
+    AlloPerc numeric(9,4) NOT NULL, PRIMARY KEY (ModelID, FundID));
+
+-- Recommended funds (PRISM).
+CREATE TABLE RecoFund (RecoFundID serial PRIMARY KEY, FundID int NOT NULL UNIQUE, Remarks varchar(500),
+    RecoDate date NOT NULL DEFAULT current_date);
+-- ===== MI =====
+
+-- Insurers (IsLIC marks the Life Insurance Corporation for the LIC benefit reports), product groups
+-- (ProdGrouId: the product categories, e.g. the RTD codes) and products.
+CREATE TABLE InsuMast (InsuID serial PRIMARY KEY, InsuName varchar(100) NOT NULL, InsuShorName varchar(30),
+    IsLIC boolean NOT NULL DEFAULT false);
+CREATE TABLE ProdGrou (ProdGrouId int PRIMARY KEY, ProdGrouName varchar(100) NOT NULL);
+CREATE TABLE ProdMast (ProdID serial PRIMARY KEY, InsuID int NOT NULL REFERENCES InsuMast, ProdName varchar(200) NOT NULL,
+    ProdGrouId int REFERENCES ProdGrou, IsJointLife boolean NOT NULL DEFAULT false);
+
+-- Agencies (the advisor's agency codes with each insurer).
+CREATE TABLE AgenMast (AgenID serial PRIMARY KEY, InsuID int REFERENCES InsuMast, AgenCode varchar(30) NOT NULL,
+    AgenName varchar(100) NOT NULL);
+
+-- Policies. PaymMode is one of Y H Q M S. BeneMembID is the member who receives the maturity (NULL: the
+-- policy holder). IsVMPro marks policies kept for the mutual-fund application.
+CREATE TABLE PoliMast (PoliKey serial PRIMARY KEY, InsuID int NOT NULL REFERENCES InsuMast, PoliNumb varchar(30) NOT NULL,
+    ProdID int NOT NULL REFERENCES ProdMast, MembID int NOT NULL REFERENCES MembMast, AgenID int REFERENCES AgenMast,
+    BeneMembID int REFERENCES MembMast, CommDate date NOT NULL, Term smallint NOT NULL, PremTerm smallint NOT NULL,
+    SumAssu numeric(18,2) NOT NULL DEFAULT 0, PaymMode char(1) NOT NULL DEFAULT 'Y', BasiPrem numeric(18,2) NOT NULL DEFAULT 0,
+    ExtrPrem numeric(18,2) NOT NULL DEFAULT 0, TotaRidePrem numeric(18,2) NOT NULL DEFAULT 0, AnnuPrem numeric(18,2),
+    TaxBene varchar(20), PoliStatCode varchar(10), IsVMPro boolean NOT NULL DEFAULT false,
+    UNIQUE (InsuID, PoliNumb));
+
+-- Premium deposits of policies, by due date.
+CREATE TABLE PremDepo (PremDepoID serial PRIMARY KEY, PoliKey int NOT NULL REFERENCES PoliMast, DueDate date NOT NULL,
+    DepoDate date, PremAmou numeric(18,2) NOT NULL DEFAULT 0);
+
+-- Survival benefits due on policies.
+CREATE TABLE PoliSurvBene (PoliSurvBeneID serial PRIMARY KEY, PoliKey int NOT NULL REFERENCES PoliMast, DueDate date NOT NULL,
+    Amount numeric(18,2) NOT NULL);
+
+-- Insurance (ULIP) funds, their NAVs, and the funds each user shows in the NAV ticker.
+CREATE TABLE MIFundMast (FundID serial PRIMARY KEY, InsuID int REFERENCES InsuMast, FundName varchar(200) NOT NULL);
+CREATE TABLE MIFundNAV (FundID int NOT NULL REFERENCES MIFundMast, NAVDate date NOT NULL, NAV numeric(18,4) NOT NULL,
+    ModiDate timestamp NOT NULL DEFAULT now(), PRIMARY KEY (FundID, NAVDate));
+CREATE TABLE MINAVTick (UserID int NOT NULL, FundID int NOT NULL REFERENCES MIFundMast, PRIMARY KEY (UserID, FundID));
+
+-- Unit/fund transactions of policies. TranTypeID as MIUlipTransactionTypeMI: 1 premium deposit, 2 top-up,
+-- 3 withdrawal, 4 switching (Amount negative out of a fund, positive into it), 5 adjustment.
+CREATE TABLE PoliTran (PoliTranID serial PRIMARY KEY, PoliKey int NOT NULL REFERENCES PoliMast, FundID int REFERENCES MIFundMast,
+    TranTypeID smallint NOT NULL, TranDate date NOT NULL, Amount numeric(18,2) NOT NULL, Units numeric(18,4));
+
+-- Commission rates of products (CommID unique; NULL or 0 limits mean none; PaymMode "M|Q" style, empty for all)
+-- and commission bills of agencies.
+CREATE TABLE CommRateMast (CommID serial PRIMARY KEY, ProdID int NOT NULL REFERENCES ProdMast, InsuID int NOT NULL REFERENCES InsuMast,
+    WEFDate date NOT NULL, PoliYearFrom int, PoliYearTo int, TermFrom int, TermTo int, PPTFrom int, PPTTo int,
+    SumFrom numeric(18,2), SumTo numeric(18,2), AnnuPremFrom numeric(18,2), AnnuPremTo numeric(18,2), AgeFrom int, AgeTo int,
+    PaymMode varchar(20), TopUpRate numeric(9,4), CommRate numeric(9,4) NOT NULL);
+CREATE TABLE CommBill (CommBillID serial PRIMARY KEY, BillCode varchar(30) NOT NULL, AgenID int NOT NULL REFERENCES AgenMast,
+    BillDate date, BillAmou numeric(18,2));
+
+-- Settings and flags of the insurance application, by name (BackPath, BackNoOfDays, BackMode, LastBackDate,
+-- HideSMSMenu, HidePortMenu, ShowCustLogiMenu, VmproInstalled, ClearDEForm).
+CREATE TABLE MISett (SettName varchar(30) PRIMARY KEY, SettValue varchar(500));
+
+-- The licensed company, the SMS server key and sender ID of each advisor, the flash files of each
+-- application type, report schedule configurations and import structures.
+CREATE TABLE CompMast (CompID serial PRIMARY KEY, CompName varchar(200) NOT NULL);
+CREATE TABLE SMSServ (IFAID int PRIMARY KEY, ServerKey varchar(200), SenderID varchar(30));
+CREATE TABLE FlasFile (FlasFileID serial PRIMARY KEY, MIApplTypeID int NOT NULL, FileName varchar(200));
+CREATE TABLE ScheConf (ScheConfID serial PRIMARY KEY, ScheName varchar(100) NOT NULL, IsRepoInti boolean NOT NULL DEFAULT false,
+    TempScheConf text);
+CREATE TABLE ImpoStru (StruID serial PRIMARY KEY, StruName varchar(100) NOT NULL, LastImpoDate timestamp);
+
+-- The last ID handed out by GetNewID (one row).
+CREATE TABLE MINewID (LastID int NOT NULL);
+INSERT INTO MINewID (LastID) VALUES (0);
+-- ===== CommonLibBL part A =====
+
+-- Database versions: DBVersion holds one row per upgrade applied (the newest is current);
+-- MinDBVersion holds, per application version, the lowest database version it can run on.
+CREATE TABLE DBVersion (VersID serial PRIMARY KEY, MajoVer smallint NOT NULL, MinoVer smallint NOT NULL,
+    BuilVer smallint NOT NULL, UpdaDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE MinDBVersion (ApplMajoVer smallint NOT NULL, ApplMinoVer smallint NOT NULL, ApplBuilVer smallint NOT NULL,
+    MajoVer smallint NOT NULL, MinoVer smallint NOT NULL, BuilVer smallint NOT NULL,
+    PRIMARY KEY (ApplMajoVer, ApplMinoVer, ApplBuilVer));
+-- The checksum stored for the database structure when it was last upgraded.
+CREATE TABLE CheckSumData (CheckSum varchar(64) NOT NULL);
+
+-- Scheme (licence) data: one row per licence type, ScheID = the LicenseType value. Data only.
+CREATE TABLE SchemeData (ScheID int PRIMARY KEY, ScheInfo text, OtheInfo text, LiceType smallint);
+
+-- UI theme settings (name, value) and the letterhead printed on reports.
+CREATE TABLE Theme (ThemName varchar(50) PRIMARY KEY, ThemValue varchar(200));
+CREATE TABLE LettHead (LettHeadID serial PRIMARY KEY, CompName varchar(200) NOT NULL, Addr1 varchar(200),
+    Addr2 varchar(200), City varchar(50), PinCode varchar(10), PhonNumb varchar(50), FaxNumb varchar(50),
+    EmaiID varchar(100), WebSite varchar(100), Logo bytea);
+
+-- ===== MI calculators =====
+
+-- Calculator settings of products: AgeCalcBase 'N' = age at the nearest birthday (else last birthday),
+-- CashFlowRuleID (ProdCashFlowRule), MortChargePara 'S' = mortality by the age at commencement,
+-- ModeAllo 'S' = single allocation, LookUpID (the plan-type code), UnitLink, IsTerm (1 = term plan).
+ALTER TABLE ProdMast ADD COLUMN AgeCalcBase varchar(1);
+ALTER TABLE ProdMast ADD COLUMN CashFlowRuleID int;
+ALTER TABLE ProdMast ADD COLUMN MortChargePara varchar(1);
+ALTER TABLE ProdMast ADD COLUMN ModeAllo varchar(1);
+ALTER TABLE ProdMast ADD COLUMN LookUpID int;
+ALTER TABLE ProdMast ADD COLUMN UnitLink boolean NOT NULL DEFAULT false;
+ALTER TABLE ProdMast ADD COLUMN IsTerm smallint NOT NULL DEFAULT 0;
+-- Service-tax rates (percent) from WEFDate on: of a product, of an insurer, or (both NULL) of all premiums.
+CREATE TABLE ServTaxRate (ServTaxID serial PRIMARY KEY, WEFDate date NOT NULL, ProdID int, InsuID int, TaxRate numeric(9,4) NOT NULL);
+-- Product cash-flow rules: yearly payouts of AmtExpePer percent of a base (AmtExpePerOf 0 SA, 1 premiums paid,
+-- 2 annual premium, 3 simple GA, 4 compound GA) from a year to a year (…YearOf 1-8: commencement, DOB,
+-- maturity, term -/+, PPT, PPT -/+), every Intervals years. NULL term/PPT bounds mean any.
+CREATE TABLE ProdCashFlowRule (RuleID serial PRIMARY KEY, CashFlowRuleID int NOT NULL, CashFlowType varchar(30), CashFlowDesc varchar(100),
+  TermFrom smallint, TermTo smallint, PPTFrom smallint, PPTTo smallint,
+  AmouReceFromYear smallint NOT NULL, AmouReceFromYearOf smallint NOT NULL, AmouReceUptoYear smallint NOT NULL, AmouReceUptoYearOf smallint NOT NULL,
+  Intervals smallint NOT NULL DEFAULT 1, AmtExpePerOf smallint NOT NULL, AmtExpePer real NOT NULL, IsComp boolean NOT NULL DEFAULT false);
+-- ULIP policy-admin charges. Mode R regular / S single; PaymMode holds the pay modes ("YHQM");
+-- InitCharUnit P percent, T per thousand, L slab, R amount; IncrMode C/F/P, IncrUnit P percent else amount;
+-- CharBaseOn P premium, else sum assured.
+CREATE TABLE PoliAdminChar (PoliAdminCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  Mode varchar(1) NOT NULL, PaymMode varchar(10) NOT NULL, SumFrom numeric(18,2) NOT NULL, SumTo numeric(18,2) NOT NULL,
+  PremFrom numeric(18,2) NOT NULL, PremTo numeric(18,2) NOT NULL, TermFrom smallint NOT NULL, TermTo smallint NOT NULL,
+  PPTFrom smallint NOT NULL, PPTTo smallint NOT NULL, InitCharFromMont smallint NOT NULL, InitCharToMont smallint NOT NULL,
+  InitChar numeric(18,4) NOT NULL, InitCharUnit varchar(1) NOT NULL, NotExceTo numeric(18,2), IncrMode varchar(1),
+  IncrRate numeric(9,4) NOT NULL DEFAULT 0, IncrUnit varchar(1), CharBaseOn varchar(1), AddiChar numeric(18,2), AddiCharUnit varchar(1));
+-- ULIP premium-allocation charges by policy year (PremFrom/PremTo on the annual premium); Unit P percent, R amount.
+CREATE TABLE PremAlloChar (PremAlloCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  TermFrom smallint NOT NULL, TermTo smallint NOT NULL, PPTFrom smallint NOT NULL, PPTTo smallint NOT NULL,
+  PremFrom numeric(18,2) NOT NULL, PremTo numeric(18,2) NOT NULL, PoliYearFrom smallint NOT NULL, PoliYearTo smallint NOT NULL,
+  PaymMode varchar(10) NOT NULL, Mode varchar(1) NOT NULL, AlloChar numeric(18,4) NOT NULL, Unit varchar(1) NOT NULL);
+-- ULIP mortality rates by age (yearly; Unit T per thousand, else percent). SumAtRisk is the code of the
+-- sum-at-risk formula (1, 2, 3, 5, 10, 11). NULL PaymMode or term/PPT bounds mean all.
+CREATE TABLE MortRate (MortRateID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  PaymMode varchar(10), TermFrom smallint, TermTo smallint, PPTFrom smallint, PPTTo smallint,
+  Age smallint NOT NULL, SumAtRisk smallint NOT NULL, Unit varchar(1), FemaChar numeric(18,6) NOT NULL, MaleChar numeric(18,6) NOT NULL);
+-- ULIP miscellaneous charge (annual percent of the fund).
+CREATE TABLE MescChar (MescCharID serial PRIMARY KEY, ProdID int NOT NULL, CharStarDate date NOT NULL, CharEndDate date NOT NULL,
+  Charge numeric(9,4) NOT NULL);
+-- ULIP fund-management charges (annual percent) of a product's funds; NULL PremFrom/PremTo mean any instalment premium.
+CREATE TABLE FundManaChar (FundManaCharID serial PRIMARY KEY, ProdID int NOT NULL, FundID int NOT NULL, CharStarDate date NOT NULL,
+  CharEndDate date NOT NULL, PremFrom numeric(18,2), PremTo numeric(18,2), Charges numeric(9,4) NOT NULL);
+-- ULIP calculation rules: the charges (CharID A D R F C G M) in the order applied, and whether service tax is added.
+CREATE TABLE UlipCalcRule (ProdID int NOT NULL, RuleOrde smallint NOT NULL, CharID varchar(1) NOT NULL,
+  AddServTax boolean NOT NULL DEFAULT false, PRIMARY KEY (ProdID, RuleOrde));
+-- Fund performance: a fund's return (percent) over the last PerfMonth months.
+CREATE TABLE FundPerf (FundID int NOT NULL, PerfMonth smallint NOT NULL, Perf numeric(9,4) NOT NULL, PRIMARY KEY (FundID, PerfMonth));
+-- Funds shown in each user's NAV ticker.
+CREATE TABLE NAVTickFund (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
+
+-- Entry-load slabs (AmouTo NULL = no upper limit) and exit-load periods in days (PeriTo NULL = no
+-- upper limit), each from its EffeFrom date; the default exit load of a fund.
+CREATE TABLE EntrLoad (EntrLoadID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, EffeFrom date NOT NULL,
+    AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2), LoadPerc numeric(9,4) NOT NULL);
+CREATE TABLE ExitLoad (ExitLoadID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
+    PeriFrom int NOT NULL DEFAULT 0, PeriTo int, LoadPerc numeric(9,4) NOT NULL);
+ALTER TABLE FundMast ADD COLUMN DefaExitLoad numeric(9,4);
+
+-- STT rates by tax, stamp-duty rates and minimum transaction amounts, each from its EffeFrom date.
+CREATE TABLE STTRate (TaxID int NOT NULL, EffeFrom date NOT NULL, STTRate numeric(9,4) NOT NULL, PRIMARY KEY (TaxID, EffeFrom));
+CREATE TABLE StamDutyRate (EffeFrom date PRIMARY KEY, StamDutyRate numeric(9,4) NOT NULL);
+CREATE TABLE MiniSize (FundID int NOT NULL, TranTypeID int NOT NULL, EffeFrom date NOT NULL, MiniAmou numeric(18,2) NOT NULL,
+    PRIMARY KEY (FundID, TranTypeID, EffeFrom));
+
+-- Brokerage received (BrokRate) and offered on (BrokRateOffe) by brokerage source (BrokFrom,
+-- BrokFromID), amount slab and EffeFrom date; an offer row with FoliID NULL is for every folio.
+-- Upfront and trail commission receivable from the AMC (trail periods in months).
+CREATE TABLE BrokRateMast (BrokRateID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, BrokFrom int NOT NULL,
+    BrokFromID int NOT NULL, EffeFrom date NOT NULL, AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2),
+    BrokRate numeric(9,4) NOT NULL);
+CREATE TABLE BrokOffeMast (BrokOffeID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, BrokFrom int NOT NULL,
+    BrokFromID int NOT NULL, FoliID int, EffeFrom date NOT NULL, AmouFrom numeric(18,2) NOT NULL DEFAULT 0,
+    AmouTo numeric(18,2), BrokRateOffe numeric(9,4) NOT NULL);
+CREATE TABLE UpfrReceMast (UpfrReceID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
+    AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2), UpfrRate numeric(9,4) NOT NULL);
+CREATE TABLE TrailReceMast (TrailReceID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
+    PeriFrom int NOT NULL DEFAULT 0, PeriTo int, TrailRate numeric(9,4) NOT NULL);
+
+-- Folios shared with a sale channel from EffeFrom to EffeTo (NULL = open); FundID NULL = every fund.
+CREATE TABLE FoliShar (FoliSharID serial PRIMARY KEY, FoliID int NOT NULL, FundID int, SaleChanID int NOT NULL,
+    EffeFrom date NOT NULL, EffeTo date);
+
+-- Forms (menus) locked by a machine.
+CREATE TABLE FormLock (MenuID int PRIMARY KEY, MachName varchar(100) NOT NULL, LockDate timestamp NOT NULL DEFAULT now());
+
+-- Add-on menus (AddoMenuID = the AddonLicenseType value) and the MFWE licence register (data only).
+CREATE TABLE AddoMenu (AddoMenuID smallint PRIMARY KEY, AddoMenuName varchar(100) NOT NULL);
+CREATE TABLE MFWELiceRegi (RegiID serial PRIMARY KEY, IFAID int, SeriCode varchar(50), LiceKey varchar(100),
+    NoOfUser int, RegiDate date, ExpiDate date);
+
+-- Mobile-data requests of an IFA and their processing (DateMo: when the data reached the mobile app).
+CREATE TABLE MobiRequ (RequID serial PRIMARY KEY, IFAID int NOT NULL, RequDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE MobiRequProc (RequProcID serial PRIMARY KEY, RequID int NOT NULL REFERENCES MobiRequ,
+    ProcDate timestamp NOT NULL DEFAULT now(), DateMo timestamp);

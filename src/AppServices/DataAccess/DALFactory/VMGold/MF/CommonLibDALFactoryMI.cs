@@ -16,9 +16,29 @@ namespace Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF
             dataLibrary = datalib;
         }
 
+        public ICommonLibDALMI GetCommonLibDAL()
+        {
+            return new CommonLibDALMI(dataLibrary);
+        }
+
         public ICommissionCalculatorDALMI GetCommissionCalculatorDAL()
         {
             return new CommissionCalculatorDALMI(dataLibrary);
+        }
+
+        public IAddonLicenseTypeDALMI GetAddonLicenseDAL()
+        {
+            return new AddonLicenseTypeDALMI(dataLibrary);
+        }
+
+        public ICalculatorDALMI GetCommonCalculatorDAL()
+        {
+            return new CalculatorDALMI(dataLibrary);
+        }
+
+        public IULIPCalculatorDALMI GetULIPCalculatorDAL()
+        {
+            return new ULIPCalculatorDALMI(dataLibrary);
         }
     }
 }
