@@ -78,112 +78,6 @@ CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int NOT NULL, SettValue varchar(100),
     PRIMARY KEY (UserID, ApplID, SettMastID));
 
--- ===== CommonLibBL part B2 =====
-
--- Fund and market info: fund factsheets, exchange schemes by ISIN, Sensex/Nifty closing values,
--- and each user's watch list of funds.
-CREATE TABLE FundFactSheet (FundID int PRIMARY KEY, FactSheetDate date NOT NULL, FactSheetPath varchar(300) NOT NULL);
-CREATE TABLE ExchScheMast (ExchScheID serial PRIMARY KEY, ISIN varchar(12) NOT NULL, ExchScheCode varchar(30) NOT NULL,
-    ExchScheName varchar(200) NOT NULL, FundID int);
-CREATE TABLE IndeHist (IndeName varchar(20) NOT NULL, IndeDate date NOT NULL, IndeValue numeric(18,2) NOT NULL,
-    PRIMARY KEY (IndeName, IndeDate));
-CREATE TABLE WatchList (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
-
--- Banks (issuers) of other investments.
-CREATE TABLE IssuedByMast (IssuedByID serial PRIMARY KEY, IssuedByName varchar(100) NOT NULL);
-
--- Book-profit / stop-loss: the targets set on a holding (folio and fund), and the widget row
--- worked out for it.
-CREATE TABLE BookProfStopLoss (FoliID int NOT NULL, FundID int NOT NULL, BookProfAt numeric(9,2) NOT NULL DEFAULT 0,
-    StopLossAt numeric(9,2) NOT NULL DEFAULT 0, PRIMARY KEY (FoliID, FundID));
-CREATE TABLE BookProfStopLossWidg (MembID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
-    CostAmount numeric(18,2), MarketValue numeric(18,2), BookProfitAt numeric(9,2), StopLossAt numeric(9,2),
-    AbsRet numeric(18,2), XIRR numeric(18,2), AsOnDate date, PRIMARY KEY (FoliID, FundID));
-
--- Scheduled reports of a user; LinkActive says whether the report's mailed link still works.
-CREATE TABLE ScheRepoMang (ScheRepoID serial PRIMARY KEY, UserID int NOT NULL, ReportID int NOT NULL, GrouID int,
-    Frequency char(1) NOT NULL, NextDate date, EmaiID varchar(100), LinkActive boolean NOT NULL DEFAULT true);
-
--- Report mail-back queue: RepoType C comprehensive portfolio, S systematic list, P profit and
--- loss folio list; Status P pending until the mailer sets it. Customers and mailing list of each.
-CREATE TABLE RepoMailBack (MailBackID serial PRIMARY KEY, RepoType char(1) NOT NULL, IFAID int NOT NULL,
-    IFAEmaiID varchar(100), CustEmaiID varchar(100), IsGrouWise boolean NOT NULL, ParaValue text, ParaOthers text,
-    CreaBy int, ReportID int NOT NULL, TranUpto date, ProvRedXMLForm text, IsPDF boolean NOT NULL DEFAULT true,
-    IsEmail boolean NOT NULL DEFAULT false, WhereClause text, TranTypeID int, TranCount int NOT NULL,
-    Status char(1) NOT NULL DEFAULT 'P', ReportFileName varchar(300), CreaDate timestamp NOT NULL DEFAULT now());
-CREATE TABLE RepoMailBackCust (MailBackID int NOT NULL, CustID int NOT NULL);
-CREATE TABLE RepoMailBackList (MailBackID int NOT NULL, EmaiID varchar(100) NOT NULL);
-
--- Report options of each menu, and letterheads of users (sub-brokers).
-CREATE TABLE RepoOpti (MenuID int NOT NULL, OptiName varchar(50) NOT NULL, OptiValue varchar(200),
-    PRIMARY KEY (MenuID, OptiName));
-CREATE TABLE LettHead (UserID int NOT NULL, LettHeadType varchar(20) NOT NULL, HeadText varchar(500),
-    HeadImage varchar(300), PRIMARY KEY (UserID, LettHeadType));
-
--- Onboarding: bank branches by IFSC, pincodes, eKYC login of each IFA, eKYC details saved,
--- and members registered with BSE.
-CREATE TABLE BankIFSC (IFSC varchar(11) PRIMARY KEY, BankName varchar(100) NOT NULL, BranName varchar(100),
-    MICRNumb varchar(20), City varchar(50), State varchar(50));
-CREATE TABLE PinCodeMast (PinCode int PRIMARY KEY, City varchar(50) NOT NULL, State varchar(50) NOT NULL);
-CREATE TABLE EkycLogi (IFAID int PRIMARY KEY, EkycUserName varchar(100), EkycPassword varchar(100),
-    IsRegistered boolean NOT NULL DEFAULT false);
-CREATE TABLE EkycDeta (EkycID serial PRIMARY KEY, IFAID int, MembID int, PAN varchar(10) NOT NULL,
-    EkycStatus varchar(20), EkycRefeNumb varchar(50), ModiDate timestamp NOT NULL DEFAULT now());
-CREATE TABLE MembBSERegi (MembID int PRIMARY KEY, BSEClieCode varchar(20) NOT NULL);
-
--- Risk profile of each member and financial health checks.
-CREATE TABLE RiskProf (MembID int PRIMARY KEY, RiskScore int, RiskProfName varchar(50), RiskProfDate date);
-CREATE TABLE HealChec (HealChecID serial PRIMARY KEY, MembID int NOT NULL, ChecDate date NOT NULL,
-    HealScore numeric(9,2), HealResult varchar(200));
-
--- App content: banners, posters, theme texts, launcher/logo images, WMPRO logos and domain.
-CREATE TABLE BannMast (BannerID serial PRIMARY KEY, BannerName varchar(100) NOT NULL, BannerDesc varchar(500),
-    BannerType varchar(20), MenuID int, URL varchar(300), BannerImage varchar(300), SystemBanner int NOT NULL DEFAULT 0,
-    CBy int, CDate timestamp, MBy int, MDate timestamp);
-CREATE TABLE PostMast (PosterID serial PRIMARY KEY, PosterDesc varchar(500), PosterImage varchar(300),
-    SystemPoster int NOT NULL DEFAULT 0, CBy int, CDate timestamp, MBy int, MDate timestamp);
-CREATE TABLE ThemeMast (ThemeID serial PRIMARY KEY, ThemeName varchar(50) NOT NULL, BottText varchar(500));
-CREATE TABLE LaunMast (LogoID serial PRIMARY KEY, LogoImage varchar(300), LauImage varchar(300),
-    LogoCBy int, LogoMBy int, LauCBy int, LauMBy int, ModiDate timestamp);
-CREATE TABLE WMPROLogo (LogoType varchar(20) PRIMARY KEY, LogoPath varchar(300) NOT NULL);
-CREATE TABLE WMPRODomain (DomainID serial PRIMARY KEY, DomainName varchar(100) NOT NULL, DomainURL varchar(300));
-
--- WMPRO menus and their customisation.
-CREATE TABLE WMPROMenuMast (MenuID serial PRIMARY KEY, MenuName varchar(100) NOT NULL, MenuDesc varchar(300),
-    MenuIcon varchar(300), MenuType varchar(20), MenuView int NOT NULL DEFAULT 1, MenuOrde int, CBy int, MBy int,
-    MDate timestamp);
-
--- Widgets (WidgetMaster, above) and app layouts: LayoType 1 developer, 2 subscriber.
-ALTER TABLE WidgetMaster ADD COLUMN WidgTitle varchar(100);
-ALTER TABLE WidgetMaster ADD COLUMN WidgSett text;
-ALTER TABLE WidgetMaster ADD COLUMN WidgThumb varchar(300);
-ALTER TABLE WidgetMaster ADD COLUMN CBy int;
-ALTER TABLE WidgetMaster ADD COLUMN MBy int;
-ALTER TABLE WidgetMaster ADD COLUMN MDate timestamp;
-CREATE TABLE LayoMast (LayoID serial PRIMARY KEY, LayoName varchar(100) NOT NULL, LayoType int NOT NULL DEFAULT 1,
-    IsPreset boolean NOT NULL DEFAULT false, CBy int, MBy int, MDate timestamp);
-CREATE TABLE LayoWidg (LayoID int NOT NULL, WidgID int NOT NULL, WidgOrde int NOT NULL, PRIMARY KEY (LayoID, WidgID));
-
--- Devices: investor app (GCM) IDs by group, advisor device IDs by user; WhatsApp log.
-CREATE TABLE InveDevi (GrouID int PRIMARY KEY, GCMID varchar(300) NOT NULL, ModiDate timestamp NOT NULL DEFAULT now());
-CREATE TABLE AdviDevi (UserID int PRIMARY KEY, DeviceID varchar(300) NOT NULL, ModiDate timestamp NOT NULL DEFAULT now());
-CREATE TABLE WhatsAppLog (LogID serial PRIMARY KEY, GrouID int, MobiNumb varchar(20) NOT NULL, Message text,
-    LogDate timestamp NOT NULL DEFAULT now());
-
--- Statement-of-account requests: ReqeStatus P pending, S sent, F failed.
-CREATE TABLE SOAReqe (SOAReqeID serial PRIMARY KEY, UserID int NOT NULL, MembID int, PAN varchar(10) NOT NULL,
-    EmaiID varchar(100) NOT NULL, FromDate date, ToDate date, ReqeStatus char(1) NOT NULL DEFAULT 'P',
-    ReqeDate timestamp NOT NULL DEFAULT now());
-
--- CAMS360 security questions and answers.
-CREATE TABLE WMPRO_CAMS360_SecurityAnswers (QuesID int PRIMARY KEY, Question varchar(300) NOT NULL, Answer varchar(300));
-
--- External storage and import credentials.
-ALTER TABLE UserMaster ADD COLUMN IsGDriveConfigured boolean NOT NULL DEFAULT false;
-CREATE TABLE AWSConf (IFAID int PRIMARY KEY, BucketName varchar(100) NOT NULL, AccessKey varchar(100), SecretKey varchar(200),
-    Region varchar(30));
-CREATE TABLE ImpoFilePass (IFAID int NOT NULL, FileType varchar(20) NOT NULL, FilePassword varchar(100) NOT NULL,
-    PRIMARY KEY (IFAID, FileType));
 -- ===== Add-on licences =====
 -- Issued by the vendor: ScheDeta is the encrypted "schemeKey~addon" lookup value.
 CREATE TABLE AddonLice (AddoLiceID serial PRIMARY KEY, ScheType varchar(50), ScheDeta text NOT NULL, NAVUpto varchar(50));
@@ -474,3 +368,112 @@ CREATE TABLE MFWELiceRegi (RegiID serial PRIMARY KEY, IFAID int, SeriCode varcha
 CREATE TABLE MobiRequ (RequID serial PRIMARY KEY, IFAID int NOT NULL, RequDate timestamp NOT NULL DEFAULT now());
 CREATE TABLE MobiRequProc (RequProcID serial PRIMARY KEY, RequID int NOT NULL REFERENCES MobiRequ,
     ProcDate timestamp NOT NULL DEFAULT now(), DateMo timestamp);
+
+-- ===== CommonLibBL part B2 =====
+
+-- Fund and market info: fund factsheets, exchange schemes by ISIN, Sensex/Nifty closing values,
+-- and each user's watch list of funds.
+CREATE TABLE FundFactSheet (FundID int PRIMARY KEY, FactSheetDate date NOT NULL, FactSheetPath varchar(300) NOT NULL);
+CREATE TABLE ExchScheMast (ExchScheID serial PRIMARY KEY, ISIN varchar(12) NOT NULL, ExchScheCode varchar(30) NOT NULL,
+    ExchScheName varchar(200) NOT NULL, FundID int);
+CREATE TABLE IndeHist (IndeName varchar(20) NOT NULL, IndeDate date NOT NULL, IndeValue numeric(18,2) NOT NULL,
+    PRIMARY KEY (IndeName, IndeDate));
+CREATE TABLE WatchList (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
+
+-- Banks (issuers) of other investments.
+CREATE TABLE IssuedByMast (IssuedByID serial PRIMARY KEY, IssuedByName varchar(100) NOT NULL);
+
+-- Book-profit / stop-loss: the targets set on a holding (folio and fund), and the widget row
+-- worked out for it.
+CREATE TABLE BookProfStopLoss (FoliID int NOT NULL, FundID int NOT NULL, BookProfAt numeric(9,2) NOT NULL DEFAULT 0,
+    StopLossAt numeric(9,2) NOT NULL DEFAULT 0, PRIMARY KEY (FoliID, FundID));
+CREATE TABLE BookProfStopLossWidg (MembID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
+    CostAmount numeric(18,2), MarketValue numeric(18,2), BookProfitAt numeric(9,2), StopLossAt numeric(9,2),
+    AbsRet numeric(18,2), XIRR numeric(18,2), AsOnDate date, PRIMARY KEY (FoliID, FundID));
+
+-- Scheduled reports of a user; LinkActive says whether the report's mailed link still works.
+CREATE TABLE ScheRepoMang (ScheRepoID serial PRIMARY KEY, UserID int NOT NULL, ReportID int NOT NULL, GrouID int,
+    Frequency char(1) NOT NULL, NextDate date, EmaiID varchar(100), LinkActive boolean NOT NULL DEFAULT true);
+
+-- Report mail-back queue: RepoType C comprehensive portfolio, S systematic list, P profit and
+-- loss folio list; Status P pending until the mailer sets it. Customers and mailing list of each.
+CREATE TABLE RepoMailBack (MailBackID serial PRIMARY KEY, RepoType char(1) NOT NULL, IFAID int NOT NULL,
+    IFAEmaiID varchar(100), CustEmaiID varchar(100), IsGrouWise boolean NOT NULL, ParaValue text, ParaOthers text,
+    CreaBy int, ReportID int NOT NULL, TranUpto date, ProvRedXMLForm text, IsPDF boolean NOT NULL DEFAULT true,
+    IsEmail boolean NOT NULL DEFAULT false, WhereClause text, TranTypeID int, TranCount int NOT NULL,
+    Status char(1) NOT NULL DEFAULT 'P', ReportFileName varchar(300), CreaDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE RepoMailBackCust (MailBackID int NOT NULL, CustID int NOT NULL);
+CREATE TABLE RepoMailBackList (MailBackID int NOT NULL, EmaiID varchar(100) NOT NULL);
+
+-- Report options of each menu, and sub-brokers' letterheads of each type, laid out as the
+-- company's LettHead (above).
+CREATE TABLE RepoOpti (MenuID int NOT NULL, OptiName varchar(50) NOT NULL, OptiValue varchar(200),
+    PRIMARY KEY (MenuID, OptiName));
+CREATE TABLE SubBrokLettHead (UserID int NOT NULL, LettHeadType varchar(20) NOT NULL, CompName varchar(200) NOT NULL,
+    Addr1 varchar(200), Addr2 varchar(200), City varchar(50), PinCode varchar(10), PhonNumb varchar(50), FaxNumb varchar(50),
+    EmaiID varchar(100), WebSite varchar(100), Logo bytea, PRIMARY KEY (UserID, LettHeadType));
+
+-- Onboarding: bank branches by IFSC, pincodes, eKYC login of each IFA, eKYC details saved,
+-- and members registered with BSE.
+CREATE TABLE BankIFSC (IFSC varchar(11) PRIMARY KEY, BankName varchar(100) NOT NULL, BranName varchar(100),
+    MICRNumb varchar(20), City varchar(50), State varchar(50));
+CREATE TABLE PinCodeMast (PinCode int PRIMARY KEY, City varchar(50) NOT NULL, State varchar(50) NOT NULL);
+CREATE TABLE EkycLogi (IFAID int PRIMARY KEY, EkycUserName varchar(100), EkycPassword varchar(100),
+    IsRegistered boolean NOT NULL DEFAULT false);
+CREATE TABLE EkycDeta (EkycID serial PRIMARY KEY, IFAID int, MembID int, PAN varchar(10) NOT NULL,
+    EkycStatus varchar(20), EkycRefeNumb varchar(50), ModiDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE MembBSERegi (MembID int PRIMARY KEY, BSEClieCode varchar(20) NOT NULL);
+
+-- Risk profile of each member and financial health checks.
+CREATE TABLE RiskProf (MembID int PRIMARY KEY, RiskScore int, RiskProfName varchar(50), RiskProfDate date);
+CREATE TABLE HealChec (HealChecID serial PRIMARY KEY, MembID int NOT NULL, ChecDate date NOT NULL,
+    HealScore numeric(9,2), HealResult varchar(200));
+
+-- App content: banners, posters, theme texts, launcher/logo images, WMPRO logos and domain.
+CREATE TABLE BannMast (BannerID serial PRIMARY KEY, BannerName varchar(100) NOT NULL, BannerDesc varchar(500),
+    BannerType varchar(20), MenuID int, URL varchar(300), BannerImage varchar(300), SystemBanner int NOT NULL DEFAULT 0,
+    CBy int, CDate timestamp, MBy int, MDate timestamp);
+CREATE TABLE PostMast (PosterID serial PRIMARY KEY, PosterDesc varchar(500), PosterImage varchar(300),
+    SystemPoster int NOT NULL DEFAULT 0, CBy int, CDate timestamp, MBy int, MDate timestamp);
+CREATE TABLE ThemeMast (ThemeID serial PRIMARY KEY, ThemeName varchar(50) NOT NULL, BottText varchar(500));
+CREATE TABLE LaunMast (LogoID serial PRIMARY KEY, LogoImage varchar(300), LauImage varchar(300),
+    LogoCBy int, LogoMBy int, LauCBy int, LauMBy int, ModiDate timestamp);
+CREATE TABLE WMPROLogo (LogoType varchar(20) PRIMARY KEY, LogoPath varchar(300) NOT NULL);
+CREATE TABLE WMPRODomain (DomainID serial PRIMARY KEY, DomainName varchar(100) NOT NULL, DomainURL varchar(300));
+
+-- WMPRO menus and their customisation.
+CREATE TABLE WMPROMenuMast (MenuID serial PRIMARY KEY, MenuName varchar(100) NOT NULL, MenuDesc varchar(300),
+    MenuIcon varchar(300), MenuType varchar(20), MenuView int NOT NULL DEFAULT 1, MenuOrde int, CBy int, MBy int,
+    MDate timestamp);
+
+-- Widgets (WidgetMaster, above) and app layouts: LayoType 1 developer, 2 subscriber.
+ALTER TABLE WidgetMaster ADD COLUMN WidgTitle varchar(100);
+ALTER TABLE WidgetMaster ADD COLUMN WidgSett text;
+ALTER TABLE WidgetMaster ADD COLUMN WidgThumb varchar(300);
+ALTER TABLE WidgetMaster ADD COLUMN CBy int;
+ALTER TABLE WidgetMaster ADD COLUMN MBy int;
+ALTER TABLE WidgetMaster ADD COLUMN MDate timestamp;
+CREATE TABLE LayoMast (LayoID serial PRIMARY KEY, LayoName varchar(100) NOT NULL, LayoType int NOT NULL DEFAULT 1,
+    IsPreset boolean NOT NULL DEFAULT false, CBy int, MBy int, MDate timestamp);
+CREATE TABLE LayoWidg (LayoID int NOT NULL, WidgID int NOT NULL, WidgOrde int NOT NULL, PRIMARY KEY (LayoID, WidgID));
+
+-- Devices: investor app (GCM) IDs by group, advisor device IDs by user; WhatsApp log.
+CREATE TABLE InveDevi (GrouID int PRIMARY KEY, GCMID varchar(300) NOT NULL, ModiDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE AdviDevi (UserID int PRIMARY KEY, DeviceID varchar(300) NOT NULL, ModiDate timestamp NOT NULL DEFAULT now());
+CREATE TABLE WhatsAppLog (LogID serial PRIMARY KEY, GrouID int, MobiNumb varchar(20) NOT NULL, Message text,
+    LogDate timestamp NOT NULL DEFAULT now());
+
+-- Statement-of-account requests: ReqeStatus P pending, S sent, F failed.
+CREATE TABLE SOAReqe (SOAReqeID serial PRIMARY KEY, UserID int NOT NULL, MembID int, PAN varchar(10) NOT NULL,
+    EmaiID varchar(100) NOT NULL, FromDate date, ToDate date, ReqeStatus char(1) NOT NULL DEFAULT 'P',
+    ReqeDate timestamp NOT NULL DEFAULT now());
+
+-- CAMS360 security questions and answers.
+CREATE TABLE WMPRO_CAMS360_SecurityAnswers (QuesID int PRIMARY KEY, Question varchar(300) NOT NULL, Answer varchar(300));
+
+-- External storage and import credentials.
+ALTER TABLE UserMaster ADD COLUMN IsGDriveConfigured boolean NOT NULL DEFAULT false;
+CREATE TABLE AWSConf (IFAID int PRIMARY KEY, BucketName varchar(100) NOT NULL, AccessKey varchar(100), SecretKey varchar(200),
+    Region varchar(30));
+CREATE TABLE ImpoFilePass (IFAID int NOT NULL, FileType varchar(20) NOT NULL, FilePassword varchar(100) NOT NULL,
+    PRIMARY KEY (IFAID, FileType));

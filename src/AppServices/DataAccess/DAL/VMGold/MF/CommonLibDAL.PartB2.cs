@@ -638,7 +638,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         }
 
         /// <summary>
-        /// The user's letterhead of that type: UserID, LettHeadType, HeadText, HeadImage.
+        /// The sub-broker's letterhead of that type, laid out as GetLetterHead's: UserID, LettHeadType,
+        /// CompName, Addr1, Addr2, City, PinCode, PhonNumb, FaxNumb, EmaiID, WebSite, Logo.
         /// </summary>
         public DataTable GetLetterHead_Subbroker(int UserID, string Type)
         {
@@ -648,7 +649,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 dbParameters.Add(new DBParameter("UserID", UserID));
                 dbParameters.Add(new DBParameter("LettHeadType", Type));
                 return dataLibrary.FillDataTable(
-                    "SELECT UserID, LettHeadType, HeadText, HeadImage FROM LettHead WHERE UserID = @UserID AND LettHeadType = @LettHeadType", dbParameters);
+                    "SELECT UserID, LettHeadType, CompName, Addr1, Addr2, City, PinCode, PhonNumb, FaxNumb, EmaiID, WebSite, Logo"
+                    + " FROM SubBrokLettHead WHERE UserID = @UserID AND LettHeadType = @LettHeadType", dbParameters);
             }
             catch
             {

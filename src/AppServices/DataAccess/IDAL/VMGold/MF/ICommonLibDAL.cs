@@ -126,6 +126,9 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         bool UpdateGoogleDriveConfigured(bool isGDriveConfigured, int UserID);
         DataSet GetAWSData(DBParameters dbparameter);
         DataTable GetImportFilePassword(int IFAID);
+
+        #endregion
+
         #region MF core
 
         DataTable GetNAVTicker(object userID);
