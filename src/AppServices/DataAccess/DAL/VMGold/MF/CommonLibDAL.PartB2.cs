@@ -520,6 +520,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     }
                 }
                 dbParameters.Add(new DBParameter("TranTypeID", tranTypeID));
+                // The caller's text ends its own line, so a trailing comment in it ends there too.
                 return Convert.ToInt32(dataLibrary.ExecuteScalar(
                     "SELECT COUNT(*) FROM (SELECT x.* FROM (SELECT t.*, f.MembID, m.GrouID FROM MFTran t JOIN FoliMast f ON f.FoliID = t.FoliID"
                     + " JOIN MembMast m ON m.MembID = f.MembID) x" + callerWhere + "\n) y"
