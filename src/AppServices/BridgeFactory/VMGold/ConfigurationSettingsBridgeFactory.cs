@@ -36,4 +36,3 @@ namespace Bralerio.AppServices.BridgeFactory.VMGold
 
 // Namespaces the business logic imports; the bridge factories live in the parent namespaces.
 namespace Bralerio.AppServices.BridgeFactory.VMGold.ConfigurationSettings { }
-namespace Bralerio.AppServices.BridgeFactory.VMGold.MF { }

@@ -16,4 +16,3 @@ namespace Bralerio.AppServices.IBridge.VMGold
 
 // Namespaces the business logic imports; the bridge types live in the parent namespaces.
 namespace Bralerio.AppServices.IBridge.VMGold.ConfigurationSettings { }
-namespace Bralerio.AppServices.IBridge.VMGold.MF { }

@@ -28,3 +28,6 @@ namespace Bralerio.AppServices.BridgeFactory.VMGold.MF
         }
     }
 }
+
+// Namespace CommonLibBL.cs imports without using a type from it.
+namespace Bralerio.AppServices.BridgeFactory.VMGold.MF.Common { }

@@ -10,7 +10,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
     using Bralerio.Shared.VMGold;
     using Bralerio.AppServices.DataAccess.IDAL.VMGold.MF;
     using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF;
-    using Bralerio.AppServices.Exception;
     using Bralerio.AppServices.IBridge.VMGold.MF.LookUp;
     using Bralerio.AppServices.IBridge.VMGold.MF.Common;
     using Bralerio.AppServices.BridgeFactory.VMGold.MF.Common;

@@ -10,3 +10,6 @@ namespace Bralerio.AppServices.IBridge.VMGold.MF
         DataTable GetProductCategory(int productId);
     }
 }
+
+// Namespace CommonLibBL.cs imports without using a type from it.
+namespace Bralerio.AppServices.IBridge.VMGold.MF.Common { }

@@ -12,3 +12,6 @@ namespace Bralerio.AppServices.IBridge.VMGold.MF
         DataTable LookUpData(MILookUpType lookUpType, DBParameters parameters);
     }
 }
+
+// Namespace CommonLibBL.cs imports without using a type from it.
+namespace Bralerio.AppServices.IBridge.VMGold.MF.LookUp { }
