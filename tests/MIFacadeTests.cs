@@ -305,8 +305,8 @@ namespace Bralerio.Tests
             DateTime till = new DateTime(2024, 1, 1), last = new DateTime(2024, 6, 1);
             var group = new CommonLibBLMI("", Database.NewDataLib());
 
-            Assert.Equal(0.10, bl.GetXIRR(3001, 3020, 3020, 1100, false, till, till, true), 6);
-            Assert.Equal(0.10, group.GetXIRR(3020, 1100, XIRRType.Group, false, till, till, true), 6);
+            Assert.Equal(10, bl.GetXIRR(3001, 3020, 3020, 1100, false, till, till, true), 4);
+            Assert.Equal(10, group.GetXIRR(3020, 1100, XIRRType.Group, false, till, till, true), 4);
             Assert.True(bl.GetXIRR(3020, 1100, XIRRType.Member, true, till, till, true) < 0);
             Assert.Equal(bl.GetXIRR(3001, 3020, 0, 2300, false, last, true), bl.GetXIRR(3020, 2300, XIRRType.Member, false, DateTime.Today, last));
             double now = bl.GetXIRR(3001, 3020, 3020, 2500, false);
@@ -323,7 +323,7 @@ namespace Bralerio.Tests
                 + "INSERT INTO adv3000.PoliMast SELECT * FROM PoliMast WHERE PoliKey = 3020;"
                 + "INSERT INTO adv3000.PoliTran (PoliTranID, PoliKey, TranTypeID, TranDate, Amount) VALUES (1, 3020, 1, '2023-01-01', 1000);");
             var advisor = new CommonLibBLMI("adv3000", Database.NewDataLib());
-            Assert.Equal(0.21, advisor.GetXIRR(3001, 3020, 0, 1210, false, till, true), 6);
+            Assert.Equal(21, advisor.GetXIRR(3001, 3020, 0, 1210, false, till, true), 4);
             Database.Exec("DROP SCHEMA adv3000 CASCADE");
         }
 
@@ -343,14 +343,14 @@ namespace Bralerio.Tests
                 + " (3030, 4, '2023-03-01', -500), (3030, 1, '2023-01-01', 1000), (3030, 4, '2023-03-01', 500), (3031, 1, '2023-01-01', 1000)");
 
             // Known rate: -1000 and +1100 a year apart; the closing flow (value 0) is dated before the withdrawal.
-            Assert.Equal(0.10, bl.GetXIRR(3030, 0, XIRRType.Member, false, DateTime.Today, new DateTime(2023, 6, 1)), 6);
+            Assert.Equal(10, bl.GetXIRR(3030, 0, XIRRType.Member, false, DateTime.Today, new DateTime(2023, 6, 1)), 4);
             // Premiums only and no market value: no rate, as Financial decides.
             Assert.Equal(0, bl.GetXIRR(3031, 0, XIRRType.Member, false, DateTime.Today, new DateTime(2024, 1, 1)));
-            // -1000 then +1210 two years on: 10%, with flows given latest first.
+            // -1000 then +1210 two years on: 10 (percent), with flows given latest first.
             var values = new XIRRValues();
             values.Add(new XIRRValue(new DateTime(2025, 1, 1), 1210));
             values.Add(new XIRRValue(new DateTime(2023, 1, 1), -1000));
-            Assert.Equal(0.10, new Financial().XIRR(values), 3);
+            Assert.Equal(10, new Financial().XIRR(values), 3);
         }
 
         [Fact]

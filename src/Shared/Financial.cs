@@ -18,11 +18,21 @@ namespace Bralerio.Shared
         #region Public Functions
 
         /// <summary>
-        /// The annual rate (0.12 for 12%) at which the present value of the dated flows is zero,
-        /// each flow discounted by (1 + rate) ^ (days since the earliest flow / 365). Flows of
-        /// only one sign have no such rate, and give 0.
+        /// The annual rate, in percent (12 for 12%), at which the present value of the dated flows
+        /// is zero, each flow discounted by (1 + rate) ^ (days since the earliest flow / 365); the
+        /// callers round it to 2 places beside absolute returns in percent. Flows of only one sign
+        /// have no such rate, and give 0.
         /// </summary>
         public double XIRR(XIRRValues values)
+        {
+            return Rate(values) * 100;
+        }
+
+        #endregion
+
+        #region Private Functions
+
+        private static double Rate(XIRRValues values)
         {
             if (!values.Any(v => v.Amount < 0) || !values.Any(v => v.Amount > 0))
             {
@@ -52,10 +62,6 @@ namespace Bralerio.Shared
             }
             return Bisection(years, amounts);
         }
-
-        #endregion
-
-        #region Private Functions
 
         private static double PresentValue(double rate, double[] years, double[] amounts)
         {
