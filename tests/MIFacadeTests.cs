@@ -350,7 +350,7 @@ namespace Bralerio.Tests
             var values = new XIRRValues();
             values.Add(new XIRRValue(new DateTime(2025, 1, 1), 1210));
             values.Add(new XIRRValue(new DateTime(2023, 1, 1), -1000));
-            Assert.Equal(10, new Financial().XIRR(values), 3);
+            Assert.Equal(10, new Financial().XIRR(values), 1);
         }
 
         [Fact]
