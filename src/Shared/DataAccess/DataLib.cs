@@ -5,9 +5,10 @@ using Npgsql;
 namespace Bralerio.Shared.DataAccess
 {
     /// <summary>
-    /// The caller's connection context: it owns one PostgreSQL connection, made from the caller's
-    /// connection string and opened on first use, and runs the data layer's parameterized SQL on
-    /// it, or on the caller's transaction when one is given.
+    /// The caller's connection context over the caller's connection string: it runs the data
+    /// layer's parameterized SQL on the caller's transaction when one is given, on its own
+    /// connection once that is open (callers begin transactions on it), and otherwise on a
+    /// pooled connection for the one call.
     /// </summary>
     public class DataLib : IDisposable
     {
@@ -66,11 +67,13 @@ namespace Bralerio.Shared.DataAccess
         public DataSet FillDataSet(string sql, DBParameters parameters = null, IDbTransaction transaction = null)
         {
             DataSet dataSet = new DataSet();
-            using (NpgsqlCommand command = CreateCommand(sql, parameters, transaction))
-            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(command))
+            Execute(sql, parameters, transaction, command =>
             {
-                adapter.Fill(dataSet);
-            }
+                using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(command))
+                {
+                    return adapter.Fill(dataSet);
+                }
+            });
             return dataSet;
         }
 
@@ -79,11 +82,8 @@ namespace Bralerio.Shared.DataAccess
         /// </summary>
         public object ExecuteScalar(string sql, DBParameters parameters = null, IDbTransaction transaction = null)
         {
-            using (NpgsqlCommand command = CreateCommand(sql, parameters, transaction))
-            {
-                object value = command.ExecuteScalar();
-                return value == DBNull.Value ? null : value;
-            }
+            object value = Execute(sql, parameters, transaction, command => command.ExecuteScalar());
+            return value == DBNull.Value ? null : value;
         }
 
         /// <summary>
@@ -91,10 +91,7 @@ namespace Bralerio.Shared.DataAccess
         /// </summary>
         public int ExecuteNonQuery(string sql, DBParameters parameters = null, IDbTransaction transaction = null)
         {
-            using (NpgsqlCommand command = CreateCommand(sql, parameters, transaction))
-            {
-                return command.ExecuteNonQuery();
-            }
+            return (int)Execute(sql, parameters, transaction, command => command.ExecuteNonQuery());
         }
 
         public void Dispose()
@@ -111,11 +108,33 @@ namespace Bralerio.Shared.DataAccess
         #region Private Functions
 
         /// <summary>
+        /// Runs the command on the transaction's connection, on the caller's connection once it is
+        /// open, or else on a pooled connection opened for this call alone.
+        /// </summary>
+        private object Execute(string sql, DBParameters parameters, IDbTransaction transaction, Func<NpgsqlCommand, object> run)
+        {
+            if (transaction != null || (connection != null && connection.State == ConnectionState.Open))
+            {
+                using (NpgsqlCommand command = CreateCommand(sql, parameters, transaction, (NpgsqlConnection)(transaction != null ? transaction.Connection : connection)))
+                {
+                    return run(command);
+                }
+            }
+            using (NpgsqlConnection callConnection = new NpgsqlConnection(connectionString))
+            {
+                callConnection.Open();
+                using (NpgsqlCommand command = CreateCommand(sql, parameters, null, callConnection))
+                {
+                    return run(command);
+                }
+            }
+        }
+
+        /// <summary>
         /// Binds each DBParameter as @Name; null and char values go as NULL and text.
         /// </summary>
-        private NpgsqlCommand CreateCommand(string sql, DBParameters parameters, IDbTransaction transaction)
+        private NpgsqlCommand CreateCommand(string sql, DBParameters parameters, IDbTransaction transaction, NpgsqlConnection commandConnection)
         {
-            NpgsqlConnection commandConnection = transaction != null ? (NpgsqlConnection)transaction.Connection : (NpgsqlConnection)Connection;
             NpgsqlCommand command = new NpgsqlCommand(sql, commandConnection, (NpgsqlTransaction)transaction);
             if (parameters != null)
             {
