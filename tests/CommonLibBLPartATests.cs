@@ -3,6 +3,7 @@ using System.Data;
 using System.Reflection;
 using Bralerio.AppServices.BusinessLogic.VMGold.MF;
 using Bralerio.Shared;
+using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.VMGold;
 using Bralerio.Shared.VMGold.MF;
 using Microsoft.Win32;
@@ -14,15 +15,25 @@ namespace Bralerio.Tests
     /// CommonLibBL part A (look-ups, checks, metadata, licence data) on PostgreSQL. IDs 6000-6999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLPartATests
+    public class CommonLibBLPartATests : IDisposable
     {
+        /// <summary>
+        /// The test's data library, closed after the test so its connection goes back to the pool.
+        /// </summary>
+        private readonly DataLib dataLib = Database.NewDataLib();
+
+        public void Dispose()
+        {
+            dataLib.Dispose();
+        }
+
         private static readonly DateTime Jan2 = new DateTime(2026, 1, 2), Mar1 = new DateTime(2026, 3, 1);
 
         /// <summary>
         /// AMC 6000 with funds 6000 (Alpha) and 6001 (Beta), NAVs of both in January 2026; group 6000 with
         /// members 6000 and 6001; folios 6000-6005 of member 6000, folio 6006 of member 6001.
         /// </summary>
-        private static CommonLibBL Seed()
+        private CommonLibBL Seed()
         {
             Database.Exec("INSERT INTO AMCMast (AMCID, AMCName) VALUES (6000, 'Rao AMC') ON CONFLICT DO NOTHING;"
                 + "INSERT INTO FundMast (FundID, AMCID, FundFullName, DefaExitLoad) VALUES (6000, 6000, 'Alpha 6000', 1), (6001, 6000, 'Beta 6000', NULL) ON CONFLICT DO NOTHING;"
@@ -31,7 +42,7 @@ namespace Bralerio.Tests
                 + "INSERT INTO MembMast (MembID, GrouID, MembName) VALUES (6000, 6000, 'Asha Rao'), (6001, 6000, 'Ravi Rao') ON CONFLICT DO NOTHING;"
                 + "INSERT INTO FoliMast (FoliID, AMCID, MembID, FoliNumb) SELECT k, 6000, CASE WHEN k = 6006 THEN 6001 ELSE 6000 END, 'F' || k"
                 + " FROM generate_series(6000, 6006) k ON CONFLICT DO NOTHING;");
-            return new CommonLibBL(Database.NewDataLib());
+            return new CommonLibBL(dataLib);
         }
 
         /// <summary>
@@ -312,12 +323,12 @@ namespace Bralerio.Tests
             CommonLibBL bl = Seed();
             Database.Exec("INSERT INTO AddoMenu (AddoMenuID, AddoMenuName) VALUES (6000 % 256, 'Insurance 6000'), (6001 % 256, 'Portfolio 6001') ON CONFLICT DO NOTHING");
             var addon = (AddonLicenseType)(6000 % 256);
-            var addonMI = new AddonLicenseTypeBLMI(Database.NewDataLib());
+            var addonMI = new AddonLicenseTypeBLMI(dataLib);
 
             Assert.Contains("112", bl.GetAddonMenu().Split('~'));
             Assert.Contains("113", bl.GetAddonMenu(false).Split('~'));
             Assert.DoesNotContain("112", bl.GetAddonMenu(true).Split('~'));
-            Assert.False(new AddonLicenseTypeBL(Database.NewDataLib()).IsAddonLicenseValid(addon));
+            Assert.False(new AddonLicenseTypeBL(dataLib).IsAddonLicenseValid(addon));
             Assert.Null(addonMI.GetAddonLicenseInfo(addon));
             Assert.True(addonMI.SaveAddonLicenseInfo("T6000", "stored-6000", "2026-03-31"));
             Assert.Equal("2026-03-31", Database.Exec("SELECT NAVUpto FROM AddonLice WHERE ScheDeta = 'stored-6000' AND ScheType = 'T6000'"));
