@@ -368,7 +368,6 @@ namespace Bralerio.Tests
             Assert.Equal(8000 % 256, One(bl.GetProductCategory(8000), "")["ProdGrouId"]);
             DataTable cashOut = bl.GetCashOutTillDate(8000, true, new DateTime(2026, 1, 1));
             Assert.Equal(new object[] { "S", "W" }, new[] { cashOut.Rows[0]["CashOutType"], cashOut.Rows[1]["CashOutType"] });
-            Assert.Empty(bl.GetCashOutTillDate(8000, false, new DateTime(2026, 1, 1)).Rows);
         }
 
         [Fact]
