@@ -254,8 +254,8 @@ namespace Bralerio.Tests
             Assert.True(bl.SaveHealthCheckData(P("MembID", 9003, "ChecDate", new DateTime(2025, 1, 1), "HealScore", 55, "HealResult", "Fair")));
             Assert.True(bl.SaveHealthCheckData(P("MembID", 9003, "HealScore", 72, "HealResult", "Good")));
             DataRow investor = bl.GetInvestorDataforHealthCheck().Tables[0].Select("MembID = 9003").Single();
-            Assert.Equal(new object[] { 110m, DateTime.Today, 72m }, new[] { investor["MarketValue"], investor["LastChecDate"], investor["LastHealScore"] });
-            Assert.True(Convert.ToInt32(investor["Age"]) >= 55);
+            Assert.Equal(new object[] { DateTime.Today.Year - 1970, 110m, DateTime.Today, 72m },
+                new[] { investor["Age"], investor["MarketValue"], investor["LastChecDate"], investor["LastHealScore"] });
         }
 
         [Fact]
