@@ -327,6 +327,21 @@ namespace Bralerio.Tests
         }
 
         [Fact]
+        public void DailySTPGetsARowForEachDayItsDateWasMovedBy()
+        {
+            CommonLibBL bl = Seed();
+            // Monday 10 Apr 2017 is a holiday of the target fund 7002: its transfer moves to 11 Apr beside that day's own.
+            Database.Exec("INSERT INTO STPMast (STPID, AMCID, FoliID, FundIDFrom, FundIDTo, Frequency, StarDate, EndDate, ExitLoad, WithAmou, WithUnit, WithBasi) VALUES"
+                + " (7004, 7000, 7007, 7001, 7002, 'D', '2017-04-06', '2017-04-11', 0, 100, 0, 1) ON CONFLICT DO NOTHING;");
+            DataTable plans = dataLib.FillDataTable("SELECT * FROM STPMast WHERE STPID = 7004");
+
+            DataSet stp = bl.GetSTPTranscations(MFDEMasters.STP, plans, D(2017, 1, 1), D(2017, 12, 31), new ProgressTask(), false);
+
+            Assert.Equal("04-06,04-07,04-11,04-11", Column(stp.Tables[1], "TranDate"));
+            Assert.Equal("04-06,04-07,04-11,04-11", Column(stp.Tables[0], "TranDate"));
+        }
+
+        [Fact]
         public void AverageCostTakesBonusUnitsAtZeroCost()
         {
             CommonLibBL bl = Seed();

@@ -810,6 +810,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                                 this.SetAdditionalColumnsOutWard(this.outwardTransactionRow, drPlanMaster, this.nextSTPDateForDaily, fromNAV);
                                             }
 
+                                            // Each skipped day gets a row of its own.
+                                            this.outwardTransactionRow = objCommonLibDAL.CreateOutwardTransactionRow(outwardTransactionData, dbParametersCreate, recoveryLoad, fromNAV, true, sTPDate, fifoData);
+                                            this.outwardTransactionRow["PropDate"] = this.proposedDate;
                                             noOfTransfers++;
                                             outwardTranCount = noOfTransfers;
                                             k++;
@@ -836,6 +839,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                                 inwardTransactionData.AcceptChanges();
                                             }
 
+                                            inwardTransactionRow = objCommonLibDAL.CreateInwardTransactionRow(this.inwardTransactionData, dbParametersCreate, toNAV, sTPDate, true, false);
+                                            inwardTransactionRow["PropDate"] = this.proposedDate;
                                             j++;
                                         }
                                     }
