@@ -5,8 +5,8 @@
 CREATE TABLE Holiday (HoliID serial PRIMARY KEY, HoliDate date NOT NULL, FundID int);
 
 -- Users, dashboard widgets and widget templates.
-CREATE TABLE UserMaster (UserID serial PRIMARY KEY, UserName varchar(100) NOT NULL);
-CREATE TABLE WidgetMaster (WidgID serial PRIMARY KEY, WidgName varchar(100) NOT NULL);
+CREATE TABLE UserMaster (UserID serial PRIMARY KEY, UserName varchar(100) NOT NULL, IsGDriveConfigured boolean NOT NULL DEFAULT false);
+CREATE TABLE WidgetMaster (WidgID serial PRIMARY KEY, WidgName varchar(100) NOT NULL, WidgTitle varchar(100), WidgSett text, WidgThumb varchar(300), CBy int, MBy int, MDate timestamp);
 CREATE TABLE WidgTempMast (TempID serial PRIMARY KEY, TempName varchar(100) NOT NULL);
 CREATE TABLE WidgTempMapp (TempID int NOT NULL, WidgID int NOT NULL, WidgOrde int NOT NULL, UserID int NOT NULL);
 
@@ -28,15 +28,16 @@ CREATE TABLE MembMast (MembID serial PRIMARY KEY, GrouID int REFERENCES GrouMast
 -- AMCs, fund categories (FundCateID 2 = liquid), fund types, fund classes and funds.
 CREATE TABLE AMCMast (AMCID serial PRIMARY KEY, AMCName varchar(100) NOT NULL, AMCShorName varchar(30));
 CREATE TABLE FundCate (FundCateID int PRIMARY KEY, FundCateName varchar(50) NOT NULL);
-CREATE TABLE FundType (FundTypeID int PRIMARY KEY, FundTypeName varchar(50) NOT NULL);
+-- EquiType: equity ('Q') or non-equity ('N'), for XIRR by fund type.
+CREATE TABLE FundType (FundTypeID int PRIMARY KEY, FundTypeName varchar(50) NOT NULL, EquiType char(1));
 CREATE TABLE FundClas (FundClasID int PRIMARY KEY, FundClasName varchar(50) NOT NULL);
 CREATE TABLE FundMast (FundID serial PRIMARY KEY, AMCID int NOT NULL REFERENCES AMCMast, FundFullName varchar(200) NOT NULL,
-    FundShorName varchar(60), FundCateID int, FundTypeID int, FundClasID int);
+    FundShorName varchar(60), FundCateID int, FundTypeID int, FundClasID int, DefaExitLoad numeric(9,4));
 
 -- Distributors and folios.
 CREATE TABLE DistMast (DistID serial PRIMARY KEY, DistName varchar(100) NOT NULL, ARN varchar(20));
 CREATE TABLE FoliMast (FoliID serial PRIMARY KEY, AMCID int NOT NULL REFERENCES AMCMast, MembID int NOT NULL REFERENCES MembMast,
-    FoliNumb varchar(30) NOT NULL);
+    FoliNumb varchar(30) NOT NULL, IsFrozen boolean NOT NULL DEFAULT false);
 
 -- NAV history.
 CREATE TABLE NAVHist (FundID int NOT NULL, NAVDate date NOT NULL, NAV numeric(18,4) NOT NULL, PRIMARY KEY (FundID, NAVDate));
@@ -54,7 +55,7 @@ CREATE TABLE MFTran (TranID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
     DistID int, ARN varchar(20), SaleChanID int, BranID int, BrokFrom int, BrokFromID int,
     BrokRate numeric(9,4), BrokRateOffe numeric(9,4), BrokBillAmou numeric(18,2), SweeFundID int,
     SIPID int, STPID int, SWPID int, TranSharFoliID int, RegiTranNumb varchar(30), ModiBy int,
-    ModiDate timestamp NOT NULL DEFAULT now());
+    ModiDate timestamp NOT NULL DEFAULT now(), IsNotDupl boolean NOT NULL DEFAULT false, UploFileLogID varchar(50));
 
 -- SIP, STP and SWP plans. Frequency is one of D W F M Q H Y S.
 CREATE TABLE SIPMast (SIPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
@@ -62,7 +63,7 @@ CREATE TABLE SIPMast (SIPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
     BankName varchar(100), BankBran varchar(100), BankAccoNumb varchar(30), MICRNumb varchar(20),
     BrokFrom int, BrokFromID int, SaleChanID int, BranID int, DistID int, ModiBy int, DiviOpti varchar(10),
     DiviRemiBy varchar(10), SweeFundID int, BrokRateOffe numeric(9,4), CalcOn varchar(10),
-    StarDate date NOT NULL, EndDate date, CeasDate date, SIPDay int, SIPDay2 int, SIPDay3 int, SIPDay4 int, SIPDay5 int);
+    StarDate date NOT NULL, EndDate date, CeasDate date, SIPDay int, SIPDay2 int, SIPDay3 int, SIPDay4 int, SIPDay5 int, UploFileLogID varchar(50));
 CREATE TABLE STPMast (STPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundIDFrom int NOT NULL,
     FundIDTo int NOT NULL, TranType int, Frequency char(1) NOT NULL, StarDate date NOT NULL, EndDate date,
     ExitLoad numeric(9,4), EntrLoad numeric(9,4), WithAmou numeric(18,2), WithUnit numeric(18,4),
@@ -81,13 +82,10 @@ CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int 
 -- ===== Add-on licences =====
 -- Issued by the vendor: ScheDeta is the encrypted "schemeKey~addon" lookup value.
 CREATE TABLE AddonLice (AddoLiceID serial PRIMARY KEY, ScheType varchar(50), ScheDeta text NOT NULL, NAVUpto varchar(50));
--- ===== MF core =====
+-- ===== MF core: ticker, fund returns =====
 
 -- Funds shown in each user's NAV ticker.
 CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
-
--- Equity ('Q') or non-equity ('N') fund types, for XIRR by fund type.
-ALTER TABLE FundType ADD COLUMN EquiType char(1);
 
 -- Absolute and annualised returns of each fund over 1W, 1M, 3M, 6M, 1Y, 3Y and 5Y, as of CurrNAVDate.
 CREATE TABLE FundRetu (FundID int PRIMARY KEY, CurrNAV numeric(18,4) NOT NULL, CurrNAVDate date NOT NULL,
@@ -152,12 +150,6 @@ CREATE TABLE VersionNote (NoteID serial PRIMARY KEY, VersNumb varchar(20) NOT NU
 CREATE TABLE IFAVersView (IFAID int PRIMARY KEY, VersNumb varchar(20), ViewDate timestamp);
 CREATE TABLE PrivPoliAcce (UserID int PRIMARY KEY, IsAccepted boolean NOT NULL, AcceDate timestamp NOT NULL DEFAULT now());
 
--- Transactions marked as not duplicate; frozen folios; upload file logs of SIPs and transactions.
-ALTER TABLE MFTran ADD COLUMN IsNotDupl boolean NOT NULL DEFAULT false;
-ALTER TABLE MFTran ADD COLUMN UploFileLogID varchar(50);
-ALTER TABLE SIPMast ADD COLUMN UploFileLogID varchar(50);
-ALTER TABLE FoliMast ADD COLUMN IsFrozen boolean NOT NULL DEFAULT false;
-
 -- Units the registrar reports per distributor, folio and fund (AUM reconciliation).
 CREATE TABLE AUMMisMatch (AUMMisID serial PRIMARY KEY, DistID int, FoliID int NOT NULL, FundID int NOT NULL,
     RTAUnits numeric(18,4) NOT NULL, AsOnDate date);
@@ -188,8 +180,11 @@ CREATE TABLE RecoFund (RecoFundID serial PRIMARY KEY, FundID int NOT NULL UNIQUE
 CREATE TABLE InsuMast (InsuID serial PRIMARY KEY, InsuName varchar(100) NOT NULL, InsuShorName varchar(30),
     IsLIC boolean NOT NULL DEFAULT false);
 CREATE TABLE ProdGrou (ProdGrouId int PRIMARY KEY, ProdGrouName varchar(100) NOT NULL);
+-- Calculator settings of products: AgeCalcBase 'N' = age at the nearest birthday (else last birthday),
+-- CashFlowRuleID (ProdCashFlowRule), MortChargePara 'S' = mortality by the age at commencement,
+-- ModeAllo 'S' = single allocation, LookUpID (the plan-type code), UnitLink, IsTerm (1 = term plan).
 CREATE TABLE ProdMast (ProdID serial PRIMARY KEY, InsuID int NOT NULL REFERENCES InsuMast, ProdName varchar(200) NOT NULL,
-    ProdGrouId int REFERENCES ProdGrou, IsJointLife boolean NOT NULL DEFAULT false);
+    ProdGrouId int REFERENCES ProdGrou, IsJointLife boolean NOT NULL DEFAULT false, AgeCalcBase varchar(1), CashFlowRuleID int, MortChargePara varchar(1), ModeAllo varchar(1), LookUpID int, UnitLink boolean NOT NULL DEFAULT false, IsTerm smallint NOT NULL DEFAULT 0);
 
 -- Agencies (the advisor's agency codes with each insurer).
 CREATE TABLE AgenMast (AgenID serial PRIMARY KEY, InsuID int REFERENCES InsuMast, AgenCode varchar(30) NOT NULL,
@@ -272,16 +267,6 @@ CREATE TABLE LettHead (LettHeadID serial PRIMARY KEY, CompName varchar(200) NOT 
 
 -- ===== MI calculators =====
 
--- Calculator settings of products: AgeCalcBase 'N' = age at the nearest birthday (else last birthday),
--- CashFlowRuleID (ProdCashFlowRule), MortChargePara 'S' = mortality by the age at commencement,
--- ModeAllo 'S' = single allocation, LookUpID (the plan-type code), UnitLink, IsTerm (1 = term plan).
-ALTER TABLE ProdMast ADD COLUMN AgeCalcBase varchar(1);
-ALTER TABLE ProdMast ADD COLUMN CashFlowRuleID int;
-ALTER TABLE ProdMast ADD COLUMN MortChargePara varchar(1);
-ALTER TABLE ProdMast ADD COLUMN ModeAllo varchar(1);
-ALTER TABLE ProdMast ADD COLUMN LookUpID int;
-ALTER TABLE ProdMast ADD COLUMN UnitLink boolean NOT NULL DEFAULT false;
-ALTER TABLE ProdMast ADD COLUMN IsTerm smallint NOT NULL DEFAULT 0;
 -- Service-tax rates (percent) from WEFDate on: of a product, of an insurer, or (both NULL) of all premiums.
 CREATE TABLE ServTaxRate (ServTaxID serial PRIMARY KEY, WEFDate date NOT NULL, ProdID int, InsuID int, TaxRate numeric(9,4) NOT NULL);
 -- Product cash-flow rules: yearly payouts of AmtExpePer percent of a base (AmtExpePerOf 0 SA, 1 premiums paid,
@@ -330,7 +315,6 @@ CREATE TABLE EntrLoad (EntrLoadID serial PRIMARY KEY, FundID int NOT NULL, TranT
     AmouFrom numeric(18,2) NOT NULL DEFAULT 0, AmouTo numeric(18,2), LoadPerc numeric(9,4) NOT NULL);
 CREATE TABLE ExitLoad (ExitLoadID serial PRIMARY KEY, FundID int NOT NULL, EffeFrom date NOT NULL,
     PeriFrom int NOT NULL DEFAULT 0, PeriTo int, LoadPerc numeric(9,4) NOT NULL);
-ALTER TABLE FundMast ADD COLUMN DefaExitLoad numeric(9,4);
 
 -- STT rates by tax, stamp-duty rates and minimum transaction amounts, each from its EffeFrom date.
 CREATE TABLE STTRate (TaxID int NOT NULL, EffeFrom date NOT NULL, STTRate numeric(9,4) NOT NULL, PRIMARY KEY (TaxID, EffeFrom));
@@ -447,12 +431,6 @@ CREATE TABLE WMPROMenuMast (MenuID serial PRIMARY KEY, MenuName varchar(100) NOT
     MDate timestamp);
 
 -- Widgets (WidgetMaster, above) and app layouts: LayoType 1 developer, 2 subscriber.
-ALTER TABLE WidgetMaster ADD COLUMN WidgTitle varchar(100);
-ALTER TABLE WidgetMaster ADD COLUMN WidgSett text;
-ALTER TABLE WidgetMaster ADD COLUMN WidgThumb varchar(300);
-ALTER TABLE WidgetMaster ADD COLUMN CBy int;
-ALTER TABLE WidgetMaster ADD COLUMN MBy int;
-ALTER TABLE WidgetMaster ADD COLUMN MDate timestamp;
 CREATE TABLE LayoMast (LayoID serial PRIMARY KEY, LayoName varchar(100) NOT NULL, LayoType int NOT NULL DEFAULT 1,
     IsPreset boolean NOT NULL DEFAULT false, CBy int, MBy int, MDate timestamp);
 CREATE TABLE LayoWidg (LayoID int NOT NULL, WidgID int NOT NULL, WidgOrde int NOT NULL, PRIMARY KEY (LayoID, WidgID));
@@ -472,7 +450,6 @@ CREATE TABLE SOAReqe (SOAReqeID serial PRIMARY KEY, UserID int NOT NULL, MembID 
 CREATE TABLE WMPRO_CAMS360_SecurityAnswers (QuesID int PRIMARY KEY, Question varchar(300) NOT NULL, Answer varchar(300));
 
 -- External storage and import credentials.
-ALTER TABLE UserMaster ADD COLUMN IsGDriveConfigured boolean NOT NULL DEFAULT false;
 CREATE TABLE AWSConf (IFAID int PRIMARY KEY, BucketName varchar(100) NOT NULL, AccessKey varchar(100), SecretKey varchar(200),
     Region varchar(30));
 CREATE TABLE ImpoFilePass (IFAID int NOT NULL, FileType varchar(20) NOT NULL, FilePassword varchar(100) NOT NULL,
