@@ -703,9 +703,12 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #region MF core: Private helpers
 
+        /// <summary>
+        /// The value of the caller's parameter of that name, or DBNull when it is not given.
+        /// </summary>
         private static object ParamValue(DBParameters dbParameters, string name)
         {
-            DBParameter parameter = dbParameters.Item(name);
+            DBParameter parameter = dbParameters == null ? null : dbParameters.Item(name);
             return (parameter == null || parameter.Value == null) ? DBNull.Value : parameter.Value;
         }
 

@@ -145,15 +145,15 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             string column = null;
             try
             {
-                switch (B1ParaValue(param, "SystType").ToString().Trim().ToUpperInvariant())
+                switch (ParamValue(param, "SystType").ToString().Trim().ToUpperInvariant())
                 {
                     case "SIP": column = "SIPID"; break;
                     case "STP": column = "STPID"; break;
                     case "SWP": column = "SWPID"; break;
                     default: return false;
                 }
-                dbParameters.Add(new DBParameter("TranID", B1ParaValue(param, "TranID")));
-                dbParameters.Add(new DBParameter("SystID", B1ParaValue(param, "SystID")));
+                dbParameters.Add(new DBParameter("TranID", ParamValue(param, "TranID")));
+                dbParameters.Add(new DBParameter("SystID", ParamValue(param, "SystID")));
                 return dataLibrary.ExecuteNonQuery("UPDATE MFTran SET " + column + " = @SystID::int, ModiDate = now() WHERE TranID = @TranID::int", dbParameters) > 0;
             }
             catch

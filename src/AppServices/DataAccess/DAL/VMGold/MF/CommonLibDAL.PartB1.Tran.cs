@@ -24,7 +24,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("GrouID", B1ParaValue(param, "GrouID")));
+                dbParameters.Add(new DBParameter("GrouID", ParamValue(param, "GrouID")));
                 return dataLibrary.FillDataSet("SELECT GrouID, GrouName FROM GrouMast WHERE COALESCE(@GrouID::int, 0) IN (0, GrouID) ORDER BY GrouName; "
                     + "SELECT MembID, MembName, GrouID FROM MembMast WHERE COALESCE(@GrouID::int, 0) IN (0, GrouID) ORDER BY MembName; "
                     + "SELECT AMCID, AMCName FROM AMCMast ORDER BY AMCName; "
@@ -84,7 +84,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 {
                     values.Add(new KeyValuePair<string, object>(parameter.Name, parameter.Value));
                 }
-                return B1UpdateTran(B1ParaValue(param, "TranID"), values, null) > 0;
+                return B1UpdateTran(ParamValue(param, "TranID"), values, null) > 0;
             }
             catch
             {
@@ -236,7 +236,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("ARNCorrID", B1ParaValue(dbparam, "ARNCorrID")));
+                dbParameters.Add(new DBParameter("ARNCorrID", ParamValue(dbparam, "ARNCorrID")));
                 return dataLibrary.FillDataSet("SELECT a.ARNCorrID, a.FoliID, f.FoliNumb, c.AMCName, a.OldARN, a.NewARN, a.FromDate, a.ToDate, a.AppliDate "
                     + "FROM ARNCorrection a JOIN FoliMast f ON f.FoliID = a.FoliID JOIN AMCMast c ON c.AMCID = f.AMCID "
                     + "WHERE COALESCE(@ARNCorrID::int, 0) IN (0, a.ARNCorrID) ORDER BY a.ARNCorrID", dbParameters);
@@ -262,9 +262,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 foreach (string name in new string[] { "ARNCorrID", "FoliID", "OldARN", "NewARN", "FromDate", "ToDate" })
                 {
-                    dbParameters.Add(new DBParameter(name, B1ParaValue(dbparam, name)));
+                    dbParameters.Add(new DBParameter(name, ParamValue(dbparam, name)));
                 }
-                if (B1ObjectID(B1ParaValue(dbparam, "ARNCorrID")) == 0)
+                if (B1ObjectID(ParamValue(dbparam, "ARNCorrID")) == 0)
                 {
                     return dataLibrary.ExecuteNonQuery("INSERT INTO ARNCorrection (FoliID, OldARN, NewARN, FromDate, ToDate) VALUES "
                         + "(@FoliID::int, @OldARN::varchar, @NewARN::varchar, @FromDate::date, @ToDate::date)", dbParameters) > 0;
@@ -290,7 +290,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("ARNCorrID", B1ParaValue(dbparam, "ARNCorrID")));
+                dbParameters.Add(new DBParameter("ARNCorrID", ParamValue(dbparam, "ARNCorrID")));
                 return dataLibrary.ExecuteNonQuery("DELETE FROM ARNCorrection WHERE ARNCorrID = @ARNCorrID::int", dbParameters) > 0;
             }
             catch
@@ -320,7 +320,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("ARNCorrID", B1ParaValue(dbparam, "ARNCorrID")));
+                dbParameters.Add(new DBParameter("ARNCorrID", ParamValue(dbparam, "ARNCorrID")));
                 return dataLibrary.FillDataSet("SELECT t.TranID, t.TranDate, t.FundID, m.FundFullName, t.TranTypeID, t.Amount, t.Units, t.ARN, a.NewARN "
                     + B1ARNCorrTran.Replace("FROM MFTran t", "FROM MFTran t JOIN FundMast m ON m.FundID = t.FundID") + " ORDER BY t.TranDate, t.TranID", dbParameters);
             }
@@ -345,7 +345,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             IDbTransaction trans = null;
             try
             {
-                dbParameters.Add(new DBParameter("ARNCorrID", B1ParaValue(dbparam, "ARNCorrID")));
+                dbParameters.Add(new DBParameter("ARNCorrID", ParamValue(dbparam, "ARNCorrID")));
                 trans = dataLibrary.Connection.BeginTransaction();
                 dataLibrary.ExecuteNonQuery("UPDATE MFTran SET ARN = x.NewARN, DistID = COALESCE((SELECT min(d.DistID) FROM DistMast d "
                     + "WHERE d.ARN = x.NewARN), MFTran.DistID), ModiDate = now() FROM (SELECT t.TranID, a.NewARN " + B1ARNCorrTran + ") x "

@@ -449,7 +449,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("IFAID", B1ParaValue(param, "IFAID")));
+                dbParameters.Add(new DBParameter("IFAID", ParamValue(param, "IFAID")));
                 return dataLibrary.FillDataSet("SELECT m.ModuID, m.ModuName, m.ModuDesc, a.StarDate, a.EndDate, COALESCE(a.IsTrial, false) AS IsTrial, "
                     + "(a.ModuID IS NOT NULL) AS IsTaken FROM AddonModule m LEFT JOIN IFAAddonModule a ON a.ModuID = m.ModuID "
                     + "AND a.IFAID = @IFAID::int ORDER BY m.ModuID; SELECT RemiDate FROM IFAModuRemi WHERE IFAID = @IFAID::int", dbParameters);
@@ -504,8 +504,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("IFAID", B1ParaValue(param, "IFAID")));
-                dbParameters.Add(new DBParameter("RemiDate", B1ParaValue(param, "RemiDate")));
+                dbParameters.Add(new DBParameter("IFAID", ParamValue(param, "IFAID")));
+                dbParameters.Add(new DBParameter("RemiDate", ParamValue(param, "RemiDate")));
                 return dataLibrary.ExecuteNonQuery("INSERT INTO IFAModuRemi (IFAID, RemiDate) VALUES (@IFAID::int, @RemiDate::date) "
                     + "ON CONFLICT (IFAID) DO UPDATE SET RemiDate = EXCLUDED.RemiDate", dbParameters) > 0;
             }
@@ -529,7 +529,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 foreach (string name in new string[] { "IFAID", "ReneDate", "ValiTillDate", "Remarks" })
                 {
-                    dbParameters.Add(new DBParameter(name, B1ParaValue(parameters, name)));
+                    dbParameters.Add(new DBParameter(name, ParamValue(parameters, name)));
                 }
                 dataLibrary.ExecuteNonQuery("INSERT INTO FOIFAAppReneLog (IFAID, ReneDate, ValiTillDate, Remarks) VALUES "
                     + "(@IFAID::int, COALESCE(@ReneDate::timestamp, now()), @ValiTillDate::date, @Remarks::varchar)", dbParameters);
@@ -574,7 +574,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("UserID", B1ParaValue(param, "UserID")));
+                dbParameters.Add(new DBParameter("UserID", ParamValue(param, "UserID")));
                 return dataLibrary.FillDataSet("SELECT AlertID, AlertType, AlertText, StarDate, EndDate FROM HomePageAlert "
                     + "WHERE (UserID IS NULL OR UserID = @UserID::int) AND current_date BETWEEN StarDate AND EndDate ORDER BY StarDate DESC, AlertID", dbParameters);
             }
@@ -598,8 +598,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("IFAID", B1ParaValue(parameters, "IFAID")));
-                dbParameters.Add(new DBParameter("VersNumb", B1ParaValue(parameters, "VersNumb")));
+                dbParameters.Add(new DBParameter("IFAID", ParamValue(parameters, "IFAID")));
+                dbParameters.Add(new DBParameter("VersNumb", ParamValue(parameters, "VersNumb")));
                 return dataLibrary.FillDataTable("SELECT n.NoteID, n.VersNumb, n.ReleDate, n.NoteText, EXISTS (SELECT 1 FROM IFAVersView v "
                     + "WHERE v.IFAID = @IFAID::int AND v.VersNumb = n.VersNumb) AS IsViewed FROM VersionNote n "
                     + "WHERE n.VersNumb = COALESCE(@VersNumb::varchar, (SELECT VersNumb FROM VersionNote ORDER BY ReleDate DESC, NoteID DESC LIMIT 1)) "
@@ -665,8 +665,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                object isAccepted = B1ParaValue(param, "IsAccepted");
-                dbParameters.Add(new DBParameter("UserID", B1ParaValue(param, "UserID")));
+                object isAccepted = ParamValue(param, "IsAccepted");
+                dbParameters.Add(new DBParameter("UserID", ParamValue(param, "UserID")));
                 dbParameters.Add(new DBParameter("IsAccepted", isAccepted == DBNull.Value ? true : Convert.ToBoolean(isAccepted)));
                 return dataLibrary.ExecuteNonQuery("INSERT INTO PrivPoliAcce (UserID, IsAccepted, AcceDate) VALUES (@UserID::int, @IsAccepted, now()) "
                     + "ON CONFLICT (UserID) DO UPDATE SET IsAccepted = EXCLUDED.IsAccepted, AcceDate = EXCLUDED.AcceDate", dbParameters) > 0;

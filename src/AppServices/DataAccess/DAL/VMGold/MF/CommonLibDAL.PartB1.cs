@@ -14,15 +14,6 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         #region Part B1 Helpers
 
         /// <summary>
-        /// The value of the caller's parameter of that name, or DBNull when it is not given.
-        /// </summary>
-        private static object B1ParaValue(DBParameters parameters, string name)
-        {
-            DBParameter parameter = parameters == null ? null : parameters.Item(name);
-            return parameter == null || parameter.Value == null ? DBNull.Value : parameter.Value;
-        }
-
-        /// <summary>
         /// The row's value of that column, or DBNull when the table has no such column.
         /// </summary>
         private static object B1RowValue(DataRow row, string column)
@@ -101,8 +92,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("UserID", B1ParaValue(parameters, "UserID")));
-                dbParameters.Add(new DBParameter("MailType", B1ParaValue(parameters, "MailType")));
+                dbParameters.Add(new DBParameter("UserID", ParamValue(parameters, "UserID")));
+                dbParameters.Add(new DBParameter("MailType", ParamValue(parameters, "MailType")));
                 dbParameters.Add(new DBParameter("MailCate", mailCate));
                 return dataLibrary.FillDataSet("SELECT DISTINCT ON (MailType) MailType, Subject, MailBody, UserID FROM MailText "
                     + "WHERE MailCate = @MailCate AND UserID IN (0, COALESCE(@UserID::int, 0)) "
@@ -137,9 +128,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 foreach (string name in new string[] { "UserID", "MailType", "Subject", "MailBody" })
                 {
-                    dbParameters.Add(new DBParameter(name, B1ParaValue(parameters, name)));
+                    dbParameters.Add(new DBParameter(name, ParamValue(parameters, name)));
                 }
-                object mailCate = B1ParaValue(parameters, "MailCate");
+                object mailCate = ParamValue(parameters, "MailCate");
                 dbParameters.Add(new DBParameter("MailCate", mailCate == DBNull.Value ? "G" : mailCate.ToString()));
                 dataLibrary.ExecuteNonQuery("INSERT INTO MailText (UserID, MailCate, MailType, Subject, MailBody) "
                     + "VALUES (COALESCE(@UserID::int, 0), @MailCate, @MailType, @Subject, @MailBody) "
@@ -370,7 +361,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("LockType", B1ParaValue(parameters, "LockType")));
+                dbParameters.Add(new DBParameter("LockType", ParamValue(parameters, "LockType")));
                 return Convert.ToInt32(dataLibrary.ExecuteScalar("SELECT count(*) FROM DBLockMode WHERE IsLocked "
                     + "AND (@LockType::varchar IS NULL OR LockType = @LockType::varchar)", dbParameters)) > 0;
             }

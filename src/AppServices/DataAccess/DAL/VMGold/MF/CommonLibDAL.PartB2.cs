@@ -697,8 +697,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         private static object CallerValue(DBParameters parameters, string name)
         {
-            DBParameter parameter = parameters == null ? null : parameters.Item(name);
-            return parameter == null || parameter.Value == DBNull.Value ? null : parameter.Value;
+            object value = ParamValue(parameters, name);
+            return value == DBNull.Value ? null : value;
         }
 
         #endregion
