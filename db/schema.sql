@@ -255,6 +255,11 @@ CREATE TABLE MinDBVersion (ApplMajoVer smallint NOT NULL, ApplMinoVer smallint N
     PRIMARY KEY (ApplMajoVer, ApplMinoVer, ApplBuilVer));
 -- The checksum stored for the database structure when it was last upgraded.
 CREATE TABLE CheckSumData (CheckSum varchar(64) NOT NULL);
+-- The checksum of the structure as it is now: the MD5 of every table, column and data type of the
+-- current schema, in order (GetCurrentCheckSum; stored at the end of this file).
+CREATE FUNCTION CurrentCheckSum() RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT md5(string_agg(table_name || '.' || column_name || ':' || data_type, ',' ORDER BY table_name, ordinal_position))
+    FROM information_schema.columns WHERE table_schema = current_schema() $$;
 
 -- Scheme (licence) data: one row per licence type, ScheID = the LicenseType value. Data only.
 CREATE TABLE SchemeData (ScheID int PRIMARY KEY, ScheInfo text, OtheInfo text, LiceType smallint);
@@ -454,3 +459,6 @@ CREATE TABLE AWSConf (IFAID int PRIMARY KEY, BucketName varchar(100) NOT NULL, A
     Region varchar(30));
 CREATE TABLE ImpoFilePass (IFAID int NOT NULL, FileType varchar(20) NOT NULL, FilePassword varchar(100) NOT NULL,
     PRIMARY KEY (IFAID, FileType));
+
+-- The checksum of the structure just made, as a fresh install's.
+INSERT INTO CheckSumData (CheckSum) SELECT CurrentCheckSum();

@@ -214,10 +214,13 @@ namespace Bralerio.Tests
             Assert.Equal("6.0.1", current["MajoVer"] + "." + current["MinoVer"] + "." + current["BuilVer"]);
             Assert.Equal((short)9, bl.GetMinDBVersion(60, 0, 5).Rows[0]["MinoVer"]);
             Assert.Equal((short)60, bl.GetMinDBVersion(60, 2, 0).Rows[0]["MajoVer"]);
+            // A fresh schema stores the checksum of its own structure; a changed structure no longer matches it.
             string checkSum = bl.GetCurrentCheckSum();
             Assert.Equal(32, checkSum.Length);
-            Database.Exec("DELETE FROM CheckSumData; INSERT INTO CheckSumData (CheckSum) VALUES ('" + checkSum + "')");
             Assert.Equal(checkSum, bl.GetCheckSumData());
+            Database.Exec("ALTER TABLE DBVersion ADD COLUMN Altered int");
+            Assert.NotEqual(bl.GetCheckSumData(), bl.GetCurrentCheckSum());
+            Database.Exec("ALTER TABLE DBVersion DROP COLUMN Altered");
             Assert.NotEqual("", bl.GetServerHostName().Rows[0]["HostName"]);
         }
 

@@ -132,16 +132,25 @@ namespace Bralerio.Tests
             Assert.False(bl.IsLockedDWTDataUpdateMode(P("LockType", "B1Import")));
             try
             {
-                Assert.True(bl.CreateNewDatabase("", "b1_ifa8000"));
-                Assert.False(bl.CreateNewDatabase("", "b1_ifa8000"));
+                Assert.True(bl.CreateNewDatabase("", "B1_Ifa8000"));
+                Assert.False(bl.CreateNewDatabase("", "B1_Ifa8000"));
                 Assert.Equal(Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'public'"),
-                    Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'b1_ifa8000'"));
-                Assert.Equal(1, Database.Exec("INSERT INTO b1_ifa8000.MobiSMSLogo (LogoName) VALUES ('x') RETURNING LogoID"));
-                Assert.Equal(0L, Database.Exec("SELECT count(*) FROM b1_ifa8000.GrouMast"));
+                    Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'B1_Ifa8000'"));
+                Assert.Equal(1, Database.Exec("INSERT INTO \"B1_Ifa8000\".MobiSMSLogo (LogoName) VALUES ('x') RETURNING LogoID"));
+                Assert.Equal(0L, Database.Exec("SELECT count(*) FROM \"B1_Ifa8000\".GrouMast"));
+                // The XIRR jobs and the last NAV date read the advisor's own tables.
+                Database.Exec("SET search_path = \"B1_Ifa8000\"; INSERT INTO MembMast (MembID, MembName) VALUES (8001, 'Asha');"
+                    + "INSERT INTO FundMast (FundID, AMCID, FundFullName) VALUES (8000, 8000, 'Kappa');"
+                    + "INSERT INTO FoliMast (FoliID, AMCID, MembID, FoliNumb) VALUES (8000, 8000, 8001, 'F');"
+                    + "INSERT INTO NAVHist VALUES (8000, '2023-01-01', 10), (8000, '2024-01-01', 12);"
+                    + "INSERT INTO MFTran (AMCID, FoliID, FundID, TranTypeID, IsInward, TranDate, Units, Amount) VALUES (8000, 8000, 8000, 1, 1, '2023-01-01', 100, 1000)");
+                CommonLibBL advisor = new CommonLibBL("B1_Ifa8000", dataLib);
+                Assert.Equal(new DateTime(2024, 1, 1), advisor.GetLastNAVDate());
+                Assert.Equal(20, advisor.GetXIRR(true, 8000, 8000, 8000, 1200), 2);
             }
             finally
             {
-                Database.Exec("DROP SCHEMA IF EXISTS b1_ifa8000 CASCADE");
+                Database.Exec("DROP SCHEMA IF EXISTS \"B1_Ifa8000\" CASCADE");
             }
         }
 

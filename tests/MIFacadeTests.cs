@@ -316,15 +316,15 @@ namespace Bralerio.Tests
             double tillNow = bl.GetXIRR(3001, 3020, 3020, 1500, false, till);
             Assert.Equal(tillNow, bl.GetXIRR(3020, 1500, XIRRType.Group, false, till, true));
 
-            // An advisor's database is a schema holding the same tables.
-            Database.Exec("DROP SCHEMA IF EXISTS adv3000 CASCADE; CREATE SCHEMA adv3000;"
-                + "CREATE TABLE adv3000.PoliMast (LIKE PoliMast INCLUDING DEFAULTS); CREATE TABLE adv3000.PoliTran (LIKE PoliTran INCLUDING DEFAULTS);"
-                + "CREATE TABLE adv3000.MembMast (LIKE MembMast INCLUDING DEFAULTS);"
-                + "INSERT INTO adv3000.PoliMast SELECT * FROM PoliMast WHERE PoliKey = 3020;"
-                + "INSERT INTO adv3000.PoliTran (PoliTranID, PoliKey, TranTypeID, TranDate, Amount) VALUES (1, 3020, 1, '2023-01-01', 1000);");
-            var advisor = new CommonLibBLMI("adv3000", Database.NewDataLib());
+            // An advisor's database is a schema holding the same tables; its name keeps its case.
+            Database.Exec("DROP SCHEMA IF EXISTS \"Adv3000\" CASCADE; CREATE SCHEMA \"Adv3000\";"
+                + "CREATE TABLE \"Adv3000\".PoliMast (LIKE PoliMast INCLUDING DEFAULTS); CREATE TABLE \"Adv3000\".PoliTran (LIKE PoliTran INCLUDING DEFAULTS);"
+                + "CREATE TABLE \"Adv3000\".MembMast (LIKE MembMast INCLUDING DEFAULTS);"
+                + "INSERT INTO \"Adv3000\".PoliMast SELECT * FROM PoliMast WHERE PoliKey = 3020;"
+                + "INSERT INTO \"Adv3000\".PoliTran (PoliTranID, PoliKey, TranTypeID, TranDate, Amount) VALUES (1, 3020, 1, '2023-01-01', 1000);");
+            var advisor = new CommonLibBLMI("Adv3000", Database.NewDataLib());
             Assert.Equal(21, advisor.GetXIRR(3001, 3020, 0, 1210, false, till, true), 4);
-            Database.Exec("DROP SCHEMA adv3000 CASCADE");
+            Database.Exec("DROP SCHEMA \"Adv3000\" CASCADE");
         }
 
         #endregion

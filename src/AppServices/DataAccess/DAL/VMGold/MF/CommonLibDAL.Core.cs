@@ -74,7 +74,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         private string AppTable(string tableName)
         {
-            return appDBName == "" ? tableName : appDBName + "." + tableName;
+            return appDBName == "" ? tableName : "\"" + appDBName + "\"." + tableName;
         }
 
         #endregion

@@ -59,16 +59,13 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// The checksum of the database structure as it is now: the MD5 of every table, column
-        /// and data type of the current schema, in order.
+        /// and data type of the current schema, in order (the schema's CurrentCheckSum()).
         /// </summary>
         public string GetCurrentCheckSum()
         {
             try
             {
-                return Convert.ToString(dataLibrary.ExecuteScalar(
-                    "SELECT md5(string_agg(table_name || '.' || column_name || ':' || data_type, ',' " +
-                    "ORDER BY table_name, ordinal_position)) FROM information_schema.columns " +
-                    "WHERE table_schema = current_schema()"));
+                return Convert.ToString(dataLibrary.ExecuteScalar("SELECT CurrentCheckSum()"));
             }
             catch
             {

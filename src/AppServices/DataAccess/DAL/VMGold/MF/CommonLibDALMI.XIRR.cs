@@ -116,7 +116,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         private string Table(string tableName)
         {
-            return appDBName == "" ? tableName : appDBName + "." + tableName;
+            return appDBName == "" ? tableName : "\"" + appDBName + "\"." + tableName;
         }
 
         #endregion
