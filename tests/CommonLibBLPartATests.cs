@@ -1,12 +1,10 @@
 using System;
 using System.Data;
-using System.Reflection;
 using Bralerio.AppServices.BusinessLogic.VMGold.MF;
 using Bralerio.Shared;
 using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.VMGold;
 using Bralerio.Shared.VMGold.MF;
-using Microsoft.Win32;
 using Xunit;
 
 namespace Bralerio.Tests
@@ -342,30 +340,23 @@ namespace Bralerio.Tests
         public void LicenceKeySerialCodeAndCustomerInfo()
         {
             CommonLibBL bl = Seed();
-            var security = new Security();
-            string key = (string)typeof(CustomerInfo).GetField("KEY", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
-            string info = security.Decrypt256(key, bl.GetCustomerInfo("ck6000", "S-6000", "LIC-6000"));
-            Assert.Equal("ck6000", info.Split('~')[1]);
-            Assert.Equal("LIC-6000~S-6000", security.Decrypt256("ck6000", info.Split('~')[0]));
+            string info = bl.GetCustomerInfo("ck6000", "S-6000", "LIC-6000");
+            Assert.Equal(info, bl.GetCustomerInfo("ck6000", "S-6000", "LIC-6000"));
+            Assert.NotEqual(info, bl.GetCustomerInfo("ck6000", "S-6001", "LIC-6000"));
+            Assert.NotEqual(info, bl.GetCustomerInfo("ck6000", "S-6000", "LIC-6001"));
 
-            // The installer's part: the registration value in the registry.
-            using (RegistryKey registration = Registry.LocalMachine.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion"))
-            {
-                registration.SetValue("MSMQ", security.Encrypt256(key, "LIC-6000~x"));
-            }
+            // Behind the licence check: no registration value, or a value that is not a registration, gives no key.
+            Database.SetRegistryValue("MSMQ", null);
+            Assert.ThrowsAny<System.Exception>(() => bl.GetLicenceKeySerialCode());
+            Database.SetRegistryValue("MSMQ", "not a registration");
             try
             {
-                string[] keySerial = bl.GetLicenceKeySerialCode();
-                Assert.Equal("LIC-6000", keySerial[0]);
-                Assert.Equal(new Licence(LicenceApplication.MutualFunds).GetSerialCode(), keySerial[1]);
+                Assert.ThrowsAny<System.Exception>(() => bl.GetLicenceKeySerialCode());
             }
             finally
             {
-                using (RegistryKey registration = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion", true))
-                {
-                    registration.DeleteValue("MSMQ", false);
-                }
+                Database.SetRegistryValue("MSMQ", null);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Bralerio.Shared.DataAccess;
+using Microsoft.Win32;
 using Npgsql;
 using Xunit;
 
@@ -37,6 +38,25 @@ namespace Bralerio.Tests
                 using (var command = new NpgsqlCommand(sql, connection))
                 {
                     return command.ExecuteScalar();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets a value of the registry key the licence code reads (HKLM\Software\Microsoft\Windows\CurrentVersion);
+        /// null removes it.
+        /// </summary>
+        public static void SetRegistryValue(string name, string value)
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion"))
+            {
+                if (value == null)
+                {
+                    key.DeleteValue(name, false);
+                }
+                else
+                {
+                    key.SetValue(name, value);
                 }
             }
         }

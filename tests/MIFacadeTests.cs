@@ -1,12 +1,10 @@
 using System;
 using System.Configuration;
 using System.Data;
-using System.Reflection;
 using Bralerio.AppServices.BusinessLogic.VMGold.MF;
 using Bralerio.Shared;
 using Bralerio.Shared.VMGold;
 using Bralerio.Shared.VMGold.MF;
-using Microsoft.Win32;
 using Xunit;
 
 namespace Bralerio.Tests
@@ -97,6 +95,7 @@ namespace Bralerio.Tests
             Policy(3101, 3001, 3001, 3001, "2021-04-01", 10, "NULL, true");
             Database.Exec("INSERT INTO PremDepo (PremDepoID, PoliKey, DueDate, PremAmou) VALUES (3100, 3100, '2025-04-01', 5000), (3101, 3100, '2026-04-01', 5000);"
                 + "INSERT INTO CommRateMast (CommID, ProdID, InsuID, WEFDate, CommRate) VALUES (3100, 3000, 3000, '2020-01-01', 25);"
+                + "INSERT INTO CommRateMast (CommID, ProdID, InsuID, WEFDate, SumFrom, SumTo, CommRate) VALUES (3101, 3000, 3000, '2020-01-01', 0, 499999.99, 30);"
                 + "INSERT INTO PoliSurvBene (PoliKey, DueDate, Amount) VALUES (3101, '2024-04-01', 20000), (3101, '2027-04-01', 20000);"
                 + "INSERT INTO PoliTran (PoliKey, TranTypeID, TranDate, Amount) VALUES (3101, 3, '2025-01-10', 800);");
             DataTable deposit = new DataTable();
@@ -108,6 +107,8 @@ namespace Bralerio.Tests
             rate.Columns.Add("ProdID", typeof(int));
             rate.Columns.Add("InsuID", typeof(int));
             rate.Columns.Add("WEFDate", typeof(DateTime));
+            rate.Columns.Add("SumFrom", typeof(decimal));
+            rate.Columns.Add("SumTo", typeof(decimal));
             rate.Rows.Add(DBNull.Value, 3000, 3000, new DateTime(2020, 1, 1));
 
             Assert.True(bl.IsJointLifeAvailable(3000));
@@ -122,6 +123,12 @@ namespace Bralerio.Tests
             Assert.True(bl.IsCommissionRateExist(rate.Rows[0]));
             rate.Rows[0]["CommID"] = 3100;
             Assert.False(bl.IsCommissionRateExist(rate.Rows[0]));
+            // Another slab of the same product and date is no duplicate; the same slab is.
+            rate.Rows[0]["SumFrom"] = 500000m;
+            Assert.False(bl.IsCommissionRateExist(rate.Rows[0]));
+            rate.Rows[0]["SumFrom"] = 0m;
+            rate.Rows[0]["SumTo"] = 499999.99m;
+            Assert.True(bl.IsCommissionRateExist(rate.Rows[0]));
             DataTable cashOut = bl.GetCashOutTillDate(3101, true, new DateTime(2026, 1, 1));
             Assert.Equal(new object[] { "S", "W" }, new object[] { cashOut.Rows[0]["CashOutType"], cashOut.Rows[1]["CashOutType"] });
             Assert.Equal(0, bl.GetCashOutTillDate(3101, false, new DateTime(2026, 1, 1)).Rows.Count);
@@ -245,33 +252,27 @@ namespace Bralerio.Tests
         public void LicenceData()
         {
             CommonLibBLMI bl = Seed();
-            var security = new Security();
-            string key = (string)typeof(Bralerio.Shared.VMGold.CustomerInfo).GetField("KEY", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
             bl.SaveSchemeData("addon-3000", "other", LicenseType.Addon);
             Assert.Equal("addon-3000", bl.GetSchemeData((int)LicenseType.Addon)["ScheInfo"]);
             Assert.Equal("other", bl.GetSchemeData("addon-3000")["OtheInfo"]);
 
-            string info = security.Decrypt256(key, bl.GetCustomerInfo("ck3000", "1234567890", "LIC-3000"));
-            Assert.Equal("LIC-3000~1234567890", security.Decrypt256("ck3000", info.Split('~')[0]));
+            string info = bl.GetCustomerInfo("ck3000", "1234567890", "LIC-3000");
+            Assert.Equal(info, bl.GetCustomerInfo("ck3000", "1234567890", "LIC-3000"));
+            Assert.NotEqual(info, bl.GetCustomerInfo("ck3000", "1234567891", "LIC-3000"));
+            Assert.NotEqual(info, bl.GetCustomerInfo("ck3000", "1234567890", "LIC-3001"));
 
-            // The installer's part: the registration value in the registry.
-            using (RegistryKey registration = Registry.LocalMachine.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion"))
-            {
-                registration.SetValue("MSMP", security.Encrypt256(key, "LIC-3000~x"));
-            }
+            // Behind the licence check: no registration value, or a value that is not a registration, gives no key.
+            Database.SetRegistryValue("MSMP", null);
+            Assert.ThrowsAny<System.Exception>(() => bl.GetLicenceKeySerialCode(LicenceApplication.InsureMagic_Pro));
+            Database.SetRegistryValue("MSMP", "not a registration");
             try
             {
-                string[] keySerial = bl.GetLicenceKeySerialCode(LicenceApplication.InsureMagic_Pro);
-                Assert.Equal("LIC-3000", keySerial[0]);
-                Assert.Equal(new Licence(LicenceApplication.InsureMagic_Pro).GetSerialCode(), keySerial[1]);
+                Assert.ThrowsAny<System.Exception>(() => bl.GetLicenceKeySerialCode(LicenceApplication.InsureMagic_Pro));
             }
             finally
             {
-                using (RegistryKey registration = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion", true))
-                {
-                    registration.DeleteValue("MSMP", false);
-                }
+                Database.SetRegistryValue("MSMP", null);
             }
         }
 

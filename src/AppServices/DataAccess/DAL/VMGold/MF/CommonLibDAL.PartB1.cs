@@ -16,7 +16,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// <summary>
         /// The row's value of that column, or DBNull when the table has no such column.
         /// </summary>
-        private static object B1RowValue(DataRow row, string column)
+        internal static object B1RowValue(DataRow row, string column)
         {
             return row.Table.Columns.Contains(column) && row[column] != null ? row[column] : DBNull.Value;
         }

@@ -141,23 +141,38 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// Whether another commission rate exists for the row's product and insurer from the same
-        /// date. Reads ProdID, InsuID, WEFDate and, when the row has it, CommID (the row's own rate,
-        /// left out).
+        /// date with the same slab. Reads ProdID, InsuID, WEFDate, the slab columns (PoliYearFrom/To,
+        /// TermFrom/To, PPTFrom/To, SumFrom/To, AnnuPremFrom/To, AgeFrom/To, PaymMode; a column the
+        /// row lacks is NULL, and NULL matches NULL) and, when the row has it, CommID (the row's own
+        /// rate, left out).
         /// </summary>
         public bool IsCommissionRateExist(DataRow masterRow)
         {
+            DBParameters dbParameters = null;
+            string slab = "";
             try
             {
+                dbParameters = Parameters(new DBParameter("ProdID", Convert.ToInt32(masterRow["ProdID"])),
+                    new DBParameter("InsuID", Convert.ToInt32(masterRow["InsuID"])),
+                    new DBParameter("WEFDate", Convert.ToDateTime(masterRow["WEFDate"]).Date),
+                    new DBParameter("CommID", OwnID(masterRow, "CommID")));
+                foreach (string column in new[] { "PoliYearFrom", "PoliYearTo", "TermFrom", "TermTo", "PPTFrom", "PPTTo", "SumFrom", "SumTo",
+                    "AnnuPremFrom", "AnnuPremTo", "AgeFrom", "AgeTo", "PaymMode" })
+                {
+                    slab += " AND " + column + " IS NOT DISTINCT FROM @" + column;
+                    dbParameters.Add(new DBParameter(column, CommonLibDAL.B1RowValue(masterRow, column)));
+                }
                 return Convert.ToBoolean(dataLibrary.ExecuteScalar(
-                    "SELECT EXISTS (SELECT 1 FROM CommRateMast WHERE ProdID = @ProdID AND InsuID = @InsuID AND WEFDate = @WEFDate AND CommID <> @CommID)",
-                    Parameters(new DBParameter("ProdID", Convert.ToInt32(masterRow["ProdID"])),
-                        new DBParameter("InsuID", Convert.ToInt32(masterRow["InsuID"])),
-                        new DBParameter("WEFDate", Convert.ToDateTime(masterRow["WEFDate"]).Date),
-                        new DBParameter("CommID", OwnID(masterRow, "CommID")))));
+                    "SELECT EXISTS (SELECT 1 FROM CommRateMast WHERE ProdID = @ProdID AND InsuID = @InsuID AND WEFDate = @WEFDate AND CommID <> @CommID" + slab + ")",
+                    dbParameters));
             }
             catch
             {
                 throw;
+            }
+            finally
+            {
+                dbParameters = null;
             }
         }
 
