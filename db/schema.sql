@@ -43,10 +43,9 @@ CREATE TABLE FoliMast (FoliID serial PRIMARY KEY, AMCID int NOT NULL REFERENCES 
 CREATE TABLE NAVHist (FundID int NOT NULL, NAVDate date NOT NULL, NAV numeric(18,4) NOT NULL, PRIMARY KEY (FundID, NAVDate));
 
 -- Transactions: IsInward 1 for purchases (inward lots), 0 for redemptions (outward).
--- AdjUnits are the units of an inward lot already matched against redemptions.
 CREATE TABLE MFTran (TranID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
     TranTypeID int NOT NULL, IsInward smallint NOT NULL, TranDate date NOT NULL,
-    Units numeric(18,4) NOT NULL DEFAULT 0, AdjUnits numeric(18,4) NOT NULL DEFAULT 0, TranAdjUnits numeric(18,4),
+    Units numeric(18,4) NOT NULL DEFAULT 0, TranAdjUnits numeric(18,4),
     Amount numeric(18,2) NOT NULL DEFAULT 0, NAV numeric(18,4), NettNAV numeric(18,4),
     TranLoadPerc numeric(9,4), TranLoadAmou numeric(18,2), STT numeric(18,2), PaymMode varchar(10), EntrMode varchar(10),
     LockInUnit varchar(10), LockInPeri int, WithAvaiDate date, Remarks varchar(500), DiviOpti varchar(10),

@@ -348,10 +348,26 @@ namespace Bralerio.Tests
             Assert.Equal(180m, bl.GetBalanceUnitsBeforeDividend(8001, 8013, 8000, new DateTime(2024, 3, 1)));
             Assert.Equal("10.0000", bl.GetCWPNAV(8000, new DateTime(2024, 1, 20), 9.5));
             Assert.Equal("9.5000", bl.GetCWPNAV(8000, new DateTime(2023, 12, 31), 9.5));
-            Assert.Equal(2000 / 180.0, bl.GetAverageCost(8013, 8000, new DateTime(2024, 3, 31)), 6);
+            Assert.Equal(1700 / 150.0, bl.GetAverageCost(8013, 8000, new DateTime(2024, 3, 31)), 6);
             DataRow pair = One(bl.PairingSwtOutSwtIn(8001, folios, new DateTime(2024, 12, 31), false, false, 0, 0, false, 0).Tables[0], "");
             Assert.Equal(new object[] { 8133, 8134, "Kappa Liquid Fund" }, new[] { pair["SwtOutTranID"], pair["SwtInTranID"], pair["SwtInFundName"] });
             Assert.Empty(bl.PairingSwtOutSwtIn(8001, folios, new DateTime(2024, 12, 31), false, false, 0, 1, false, 8000, "1/1/2024").Tables[0].Rows);
+        }
+
+        [Fact]
+        public void SwitchInBalanceIsWhatFIFOLeaves()
+        {
+            // Fund 8001 gets 1.1 units switched in on 15/03 and 20 on 25/03; the 1.1 units redeemed on 28/03 take the first lot.
+            CommonLibBL bl = Seed();
+            Trans(8017, new object[] { 8170, 8000, 1, 1, "2024-01-10", 100, 5000 }, new object[] { 8171, 8000, 2, 0, "2024-03-05", 30, 1500 },
+                new object[] { 8172, 8000, 4, 0, "2024-03-15", 20, 1000 }, new object[] { 8173, 8001, 4, 1, "2024-03-15", 1.1, 1000 },
+                new object[] { 8174, 8001, 2, 0, "2024-03-28", 1.1, 1000 }, new object[] { 8175, 8000, 4, 0, "2024-03-25", 10, 500 },
+                new object[] { 8176, 8001, 4, 1, "2024-03-25", 20, 500 });
+            DataTable folios = Table("FoliID", new object[] { 8017 });
+
+            Assert.Equal(0m, One(bl.PairingSwtOutSwtIn(8001, folios, new DateTime(2024, 3, 31), false, false, 0, 0, false, 0).Tables[0], "SwtInTranID = 8173")["BalanceUnits"]);
+            DataRow pair = One(bl.PairingSwtOutSwtIn(8001, folios, new DateTime(2024, 3, 31), true, false, 0, 0, false, 0).Tables[0], "");
+            Assert.Equal(new object[] { 8176, 20m }, new[] { pair["SwtInTranID"], pair["BalanceUnits"] });
         }
 
         [Fact]
@@ -417,6 +433,20 @@ namespace Bralerio.Tests
             Assert.Equal(8162, One(bl.GetSIPTransactions(new DateTime(2024, 2, 5), 8016).Tables[0], "")["TranID"]);
             bl.DeleteSIPTransactions(new DateTime(2024, 2, 5), 8016);
             Assert.Equal("8160:8016,8161:8016,8163:0", Database.Exec(sipOf));
+        }
+
+        [Fact]
+        public void SIPMappedDataTakesOnlyTheSIPAmountWithinItsDates()
+        {
+            CommonLibBL bl = Seed();
+            Trans(8018, new object[] { 8180, 8000, 2, 1, "2024-02-10", 200, 2000 }, new object[] { 8181, 8000, 1, 1, "2024-02-20", 700, 7000 },
+                new object[] { 8182, 8000, 2, 1, "2024-04-10", 200, 2000 });
+            Database.Exec("INSERT INTO SIPMast (SIPID, AMCID, FoliID, FundID, Frequency, Amount, StarDate, EndDate) VALUES (8018, 8000, 8018, 8000, 'M', 2000, '2024-01-10', '2024-03-10')");
+
+            IDbTransaction trans = dataLib.Connection.BeginTransaction();
+            bl.UpdateSIPMappedData(trans, 8018, 8018, 8000, null, null);
+            trans.Commit();
+            Assert.Equal("8180:8018,8181:0,8182:0", Database.Exec("SELECT string_agg(TranID || ':' || COALESCE(SIPID, 0), ',' ORDER BY TranID) FROM MFTran WHERE FoliID = 8018"));
         }
 
         [Fact]

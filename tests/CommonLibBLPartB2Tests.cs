@@ -130,6 +130,22 @@ namespace Bralerio.Tests
         }
 
         [Fact]
+        public void BookProfitWidgetDropsTheRowOfAHoldingSoldOut()
+        {
+            Seed();
+            const string tran = "INSERT INTO MFTran (AMCID, FoliID, FundID, TranTypeID, IsInward, TranDate, Units, Amount) VALUES ";
+            Database.Exec("INSERT INTO FoliMast (FoliID, AMCID, MembID, FoliNumb) VALUES (9006, 9000, 9001, 'F9006');"
+                + tran + "(9000, 9006, 9000, 1, 1, '2025-02-28', 50, 500); INSERT INTO BookProfStopLoss VALUES (9006, 9000, 20, 5)");
+            const string sql = "SELECT count(*) FROM BookProfStopLossWidg WHERE FoliID = 9006";
+
+            new CommonLibBL(Database.NewDataLib()).GetDataForBookProfitStopLossWidget(9000, 1);
+            Assert.Equal(1L, Database.Exec(sql));
+            Database.Exec(tran + "(9000, 9006, 9000, 2, 0, '2025-03-03', 50, 520)");
+            new CommonLibBL(Database.NewDataLib()).GetDataForBookProfitStopLossWidget(9000, 1);
+            Assert.Equal(0L, Database.Exec(sql));
+        }
+
+        [Fact]
         public void ScheduledReportIsSavedReadAndItsLinkChecked()
         {
             CommonLibBL bl = Seed();
@@ -144,6 +160,20 @@ namespace Bralerio.Tests
             Assert.True(bl.CheckScheduledLinkStatus(P("ScheRepoID", id)));
             Database.Exec("UPDATE ScheRepoMang SET LinkActive = false WHERE ScheRepoID = " + id);
             Assert.False(bl.CheckScheduledLinkStatus(P("ScheRepoID", id)));
+        }
+
+        [Fact]
+        public void ScheduledReportLinkIsSavedAndAnUnknownReportIsNotUpdated()
+        {
+            CommonLibBL bl = Seed();
+            int id = bl.SaveScheduleReportMangData(P("UserID", 9040, "ReportID", 9022, "Frequency", "M", "LinkActive", false));
+
+            Assert.False(bl.CheckScheduledLinkStatus(P("ScheRepoID", id)));
+            Assert.Equal(id, bl.SaveScheduleReportMangData(P("ScheRepoID", id, "UserID", 9040, "ReportID", 9022, "Frequency", "Q")));
+            Assert.False(bl.CheckScheduledLinkStatus(P("ScheRepoID", id)));
+            bl.SaveScheduleReportMangData(P("ScheRepoID", id, "UserID", 9040, "ReportID", 9022, "Frequency", "Q", "LinkActive", true));
+            Assert.True(bl.CheckScheduledLinkStatus(P("ScheRepoID", id)));
+            Assert.Equal(0, bl.SaveScheduleReportMangData(P("ScheRepoID", id + 1000, "UserID", 9040, "ReportID", 9022, "Frequency", "Q")));
         }
 
         [Fact]

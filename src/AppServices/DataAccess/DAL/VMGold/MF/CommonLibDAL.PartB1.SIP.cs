@@ -285,9 +285,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// On the caller's transaction: maps the folio's unmapped inward transactions of the fund
-        /// from the SIP's start date on (only those of the upload tranUploadFileLogID when one is
-        /// given) to the SIP, and stamps the SIP with its upload sipMasterUploadFileLogID when one
-        /// is given. Does not commit.
+        /// of the SIP's amount, dated from its start to its cease (else end) date (only those of the
+        /// upload tranUploadFileLogID when one is given) to the SIP, and stamps the SIP with its
+        /// upload sipMasterUploadFileLogID when one is given. Does not commit.
         /// </summary>
         public void UpdateSIPMappedData(System.Data.IDbTransaction trans, int sipID, int foliID, int fundID, string sipMasterUploadFileLogID, string tranUploadFileLogID)
         {
@@ -301,6 +301,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 dbParameters.Add(new DBParameter("TranUploID", string.IsNullOrEmpty(tranUploadFileLogID) ? null : tranUploadFileLogID));
                 dataLibrary.ExecuteNonQuery("UPDATE MFTran t SET SIPID = s.SIPID, ModiDate = now() FROM SIPMast s WHERE s.SIPID = @SIPID "
                     + "AND t.FoliID = @FoliID AND t.FundID = @FundID AND t.SIPID IS NULL AND t.IsInward = 1 AND t.TranDate >= s.StarDate "
+                    + "AND t.Amount = s.Amount AND t.TranDate <= COALESCE(s.CeasDate, s.EndDate, 'infinity'::date) "
                     + "AND (@TranUploID::varchar IS NULL OR t.UploFileLogID = @TranUploID::varchar); "
                     + "UPDATE SIPMast SET UploFileLogID = COALESCE(@SIPUploID::varchar, UploFileLogID) WHERE SIPID = @SIPID", dbParameters, trans);
             }

@@ -454,8 +454,19 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         }
 
         /// <summary>
-        /// Average cost of a unit of a folio's fund up to a date: the amount of the inward
-        /// transactions over their units; 0 when there are none.
+        /// The inward lots up to @UptoDate, each with BalanceUnits, the units FIFO leaves it: the
+        /// redemptions of its folio and fund up to that date matched against their lots by
+        /// TranDate, TranTypeID, TranID, as CalculateFIFO does.
+        /// </summary>
+        private const string B1LotBalance = "(SELECT l.*, GREATEST(0, LEAST(l.Units, sum(l.Units) OVER (PARTITION BY l.FoliID, l.FundID "
+            + "ORDER BY l.TranDate, l.TranTypeID, l.TranID) - COALESCE((SELECT sum(r.Units) FROM MFTran r WHERE r.FoliID = l.FoliID "
+            + "AND r.FundID = l.FundID AND r.IsInward = 0 AND r.TranDate <= @UptoDate), 0))) AS BalanceUnits "
+            + "FROM MFTran l WHERE l.IsInward = 1 AND l.TranDate <= @UptoDate)";
+
+        /// <summary>
+        /// Average cost of a unit of a folio's fund up to a date, over the units FIFO leaves, as
+        /// GetAVGCost: whole lots at their amount, a part lot at its NAV, bonus units (TranTypeID
+        /// 5) at no cost; 0 when none are left.
         /// </summary>
         public double GetAverageCost(int folioID, int fundID, DateTime transactionsUpTo)
         {
@@ -464,9 +475,10 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 dbParameters.Add(new DBParameter("FoliID", folioID));
                 dbParameters.Add(new DBParameter("FundID", fundID));
-                dbParameters.Add(new DBParameter("TranDate", transactionsUpTo.Date));
-                object avgCost = dataLibrary.ExecuteScalar("SELECT sum(Amount) / NULLIF(sum(Units), 0) FROM MFTran WHERE FoliID = @FoliID "
-                    + "AND FundID = @FundID AND IsInward = 1 AND TranDate <= @TranDate", dbParameters);
+                dbParameters.Add(new DBParameter("UptoDate", transactionsUpTo.Date));
+                object avgCost = dataLibrary.ExecuteScalar("SELECT sum(CASE WHEN TranTypeID = 5 THEN 0 WHEN BalanceUnits = Units THEN Amount "
+                    + "ELSE BalanceUnits * COALESCE(NAV, CASE WHEN Units <> 0 THEN round(Amount / Units, 4) END, 0) END) / NULLIF(sum(BalanceUnits), 0) "
+                    + "FROM " + B1LotBalance + " l WHERE FoliID = @FoliID AND FundID = @FundID", dbParameters);
                 return avgCost == null ? 0 : Convert.ToDouble(avgCost);
             }
             catch
@@ -486,7 +498,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// such switch-in. dtFolio (column FoliID) limits
         /// the switch-out folios when it has rows. FlagCategoryType 1 keeps switch-ins into funds
         /// of fundCateID, 2 leaves them out, others keep all. IsNotRedeemed without
-        /// IncludeRedeemedUnits keeps switch-ins with units left. Tables[0] SwtOutTranID,
+        /// IncludeRedeemedUnits keeps switch-ins with units left (BalanceUnits, the units FIFO leaves
+        /// the switch-in up to Date, see B1LotBalance). Tables[0] SwtOutTranID,
         /// SwtOutFoliID, SwtOutFundID, SwtOutFundName, SwtInTranID, SwtInFoliID, SwtInFundID,
         /// SwtInFundName, TranDate, SwtOutAmount, SwtOutUnits, SwtInAmount, SwtInUnits,
         /// BalanceUnits, MembID.
@@ -517,9 +530,9 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 return dataLibrary.FillDataSet("SELECT o.TranID AS SwtOutTranID, o.FoliID AS SwtOutFoliID, o.FundID AS SwtOutFundID, "
                     + "fo.FundFullName AS SwtOutFundName, i.TranID AS SwtInTranID, i.FoliID AS SwtInFoliID, i.FundID AS SwtInFundID, "
                     + "fi.FundFullName AS SwtInFundName, o.TranDate, o.Amount AS SwtOutAmount, o.Units AS SwtOutUnits, "
-                    + "i.Amount AS SwtInAmount, i.Units AS SwtInUnits, i.Units - i.AdjUnits AS BalanceUnits, mo.MembID "
+                    + "i.Amount AS SwtInAmount, i.Units AS SwtInUnits, i.BalanceUnits, mo.MembID "
                     + "FROM MFTran o JOIN FoliMast mo ON mo.FoliID = o.FoliID JOIN MembMast mb ON mb.MembID = mo.MembID "
-                    + "JOIN MFTran i ON i.TranTypeID = 4 AND i.IsInward = 1 AND i.AMCID = o.AMCID AND i.TranDate = o.TranDate AND i.TranID <> o.TranID "
+                    + "JOIN " + B1LotBalance + " i ON i.TranTypeID = 4 AND i.IsInward = 1 AND i.AMCID = o.AMCID AND i.TranDate = o.TranDate AND i.TranID <> o.TranID "
                     + "JOIN FoliMast mi ON mi.FoliID = i.FoliID AND mi.MembID = mo.MembID "
                     + "JOIN FundMast fo ON fo.FundID = o.FundID JOIN FundMast fi ON fi.FundID = i.FundID "
                     + "WHERE o.TranTypeID = 4 AND o.IsInward = 0 AND o.TranDate <= @UptoDate "
@@ -527,7 +540,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     + "AND (CASE WHEN @IsGroupWise THEN mb.GrouID = @GrouID ELSE mo.MembID = @MembID END) "
                     + "AND (cardinality(@Folios::int[]) = 0 OR o.FoliID = ANY (@Folios::int[])) "
                     + "AND (@FlagCateType NOT IN (1, 2) OR (@FlagCateType = 1) = (fi.FundCateID IS NOT DISTINCT FROM @FundCateID)) "
-                    + "AND (NOT @OnlyUnredeemed OR i.Units - i.AdjUnits > 0) ORDER BY o.TranDate, o.TranID, i.TranID", dbParameters);
+                    + "AND (NOT @OnlyUnredeemed OR i.BalanceUnits > 0) ORDER BY o.TranDate, o.TranID, i.TranID", dbParameters);
             }
             catch
             {

@@ -175,14 +175,15 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// units left: MembID, AMCID, FoliID, FundID, Units, AmountInvested (purchases), AmountRealized
         /// (redemptions), Dividend (outward rows moving no units, i.e. payouts), MarketValue (units at
         /// the latest NAV), NAVDate, AvgCost (purchase amount per purchased unit), BookProfAt, StopLossAt.
-        /// Holdings without a NAV are left out.
+        /// Holdings without a NAV are left out. The stored widget rows (BookProfStopLossWidg) of holdings
+        /// not returned are removed.
         /// </summary>
         public DataSet GetDataForBookProfitStopLossWidget()
         {
             try
             {
                 return dataLibrary.FillDataSet(
-                    "SELECT f.MembID, h.AMCID, h.FoliID, h.FundID, h.Units, h.AmountInvested, h.AmountRealized, h.Dividend,"
+                    "WITH w AS (SELECT f.MembID, h.AMCID, h.FoliID, h.FundID, h.Units, h.AmountInvested, h.AmountRealized, h.Dividend,"
                     + " ROUND(h.Units * n.NAV, 2) AS MarketValue, n.NAVDate,"
                     + " CASE WHEN h.UnitsIn = 0 THEN 0 ELSE ROUND(h.AmountInvested / h.UnitsIn, 4) END AS AvgCost, b.BookProfAt, b.StopLossAt"
                     + " FROM (SELECT t.AMCID, t.FoliID, t.FundID,"
@@ -196,7 +197,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     + " JOIN BookProfStopLoss b ON b.FoliID = h.FoliID AND b.FundID = h.FundID"
                     + " JOIN FoliMast f ON f.FoliID = h.FoliID"
                     + " JOIN LATERAL (SELECT v.NAV, v.NAVDate FROM NAVHist v WHERE v.FundID = h.FundID ORDER BY v.NAVDate DESC LIMIT 1) n ON true"
-                    + " WHERE h.Units > 0 ORDER BY f.MembID, h.FoliID, h.FundID");
+                    + " WHERE h.Units > 0), d AS (DELETE FROM BookProfStopLossWidg b WHERE (b.FoliID, b.FundID) NOT IN (SELECT FoliID, FundID FROM w))"
+                    + " SELECT * FROM w ORDER BY MembID, FoliID, FundID");
             }
             catch
             {
@@ -240,8 +242,10 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         #region Scheduled Reports
 
         /// <summary>
-        /// Adds (ScheRepoID 0 or none) or updates a scheduled report and returns its ScheRepoID.
-        /// Reads from param: ScheRepoID, UserID, ReportID, GrouID, Frequency, NextDate, EmaiID.
+        /// Adds (ScheRepoID 0 or none) or updates a scheduled report and returns its ScheRepoID (0 when
+        /// there is no report of that ScheRepoID to update). Reads from param: ScheRepoID, UserID,
+        /// ReportID, GrouID, Frequency, NextDate, EmaiID, LinkActive (none = keep the stored value,
+        /// true for a new report).
         /// </summary>
         public int SaveScheduleReportMangData(DBParameters param)
         {
@@ -250,20 +254,19 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 int scheRepoID = Convert.ToInt32(CallerValue(param, "ScheRepoID") ?? 0);
                 dbParameters.Add(new DBParameter("ScheRepoID", scheRepoID));
-                foreach (string name in new string[] { "UserID", "ReportID", "GrouID", "Frequency", "NextDate", "EmaiID" })
+                foreach (string name in new string[] { "UserID", "ReportID", "GrouID", "Frequency", "NextDate", "EmaiID", "LinkActive" })
                 {
                     dbParameters.Add(new DBParameter(name, CallerValue(param, name)));
                 }
                 if (scheRepoID == 0)
                 {
                     return Convert.ToInt32(dataLibrary.ExecuteScalar(
-                        "INSERT INTO ScheRepoMang (UserID, ReportID, GrouID, Frequency, NextDate, EmaiID)"
-                        + " VALUES (@UserID, @ReportID, @GrouID, @Frequency, @NextDate, @EmaiID) RETURNING ScheRepoID", dbParameters));
+                        "INSERT INTO ScheRepoMang (UserID, ReportID, GrouID, Frequency, NextDate, EmaiID, LinkActive)"
+                        + " VALUES (@UserID, @ReportID, @GrouID, @Frequency, @NextDate, @EmaiID, COALESCE(@LinkActive::boolean, true)) RETURNING ScheRepoID", dbParameters));
                 }
-                dataLibrary.ExecuteNonQuery(
+                return dataLibrary.ExecuteNonQuery(
                     "UPDATE ScheRepoMang SET UserID = @UserID, ReportID = @ReportID, GrouID = @GrouID, Frequency = @Frequency,"
-                    + " NextDate = @NextDate, EmaiID = @EmaiID WHERE ScheRepoID = @ScheRepoID", dbParameters);
-                return scheRepoID;
+                    + " NextDate = @NextDate, EmaiID = @EmaiID, LinkActive = COALESCE(@LinkActive::boolean, LinkActive) WHERE ScheRepoID = @ScheRepoID", dbParameters) > 0 ? scheRepoID : 0;
             }
             catch
             {
