@@ -339,6 +339,9 @@ namespace Bralerio.Tests
 
             Assert.Equal("04-06,04-07,04-11,04-11", Column(stp.Tables[1], "TranDate"));
             Assert.Equal("04-06,04-07,04-11,04-11", Column(stp.Tables[0], "TranDate"));
+            // Each day has one row proposed for it: the second row of 11 Apr is that day's own.
+            Assert.Equal("04-06,04-07,04-10,04-11", Column(stp.Tables[1], "PropDate"));
+            Assert.Equal("04-06,04-07,04-10,04-11", Column(stp.Tables[0], "PropDate"));
         }
 
         [Fact]

@@ -812,7 +812,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                                             // Each skipped day gets a row of its own.
                                             this.outwardTransactionRow = objCommonLibDAL.CreateOutwardTransactionRow(outwardTransactionData, dbParametersCreate, recoveryLoad, fromNAV, true, sTPDate, fifoData);
-                                            this.outwardTransactionRow["PropDate"] = this.proposedDate;
+                                            this.outwardTransactionRow["PropDate"] = this.proposedDate.AddDays(k);
                                             noOfTransfers++;
                                             outwardTranCount = noOfTransfers;
                                             k++;
@@ -840,7 +840,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                             }
 
                                             inwardTransactionRow = objCommonLibDAL.CreateInwardTransactionRow(this.inwardTransactionData, dbParametersCreate, toNAV, sTPDate, true, false);
-                                            inwardTransactionRow["PropDate"] = this.proposedDate;
+                                            inwardTransactionRow["PropDate"] = this.proposedDate.AddDays(j);
                                             j++;
                                         }
                                     }
