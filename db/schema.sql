@@ -48,9 +48,9 @@ CREATE TABLE MFTran (TranID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
     TranTypeID int NOT NULL, IsInward smallint NOT NULL, TranDate date NOT NULL,
     Units numeric(18,4) NOT NULL DEFAULT 0, AdjUnits numeric(18,4) NOT NULL DEFAULT 0, TranAdjUnits numeric(18,4),
     Amount numeric(18,2) NOT NULL DEFAULT 0, NAV numeric(18,4), NettNAV numeric(18,4),
-    TranLoadPerc numeric(9,4), TranLoadAmou numeric(18,2), STT numeric(18,2), PaymMode varchar(10), EntrMode varchar(10),
-    LockInUnit varchar(10), LockInPeri int, WithAvaiDate date, Remarks varchar(500), DiviOpti varchar(10),
-    ApplNumb varchar(30), DiviRemiBy varchar(10), PaymBankName varchar(100), PaymBankBran varchar(100),
+    TranLoadPerc numeric(9,4), TranLoadAmou numeric(18,2), STT numeric(18,2), PaymMode int, EntrMode smallint,
+    LockInUnit varchar(10), LockInPeri int, WithAvaiDate date, Remarks varchar(500), DiviOpti int,
+    ApplNumb varchar(30), DiviRemiBy int, PaymBankName varchar(100), PaymBankBran varchar(100),
     MICRNumb varchar(20), PaymBankAccoNumb varchar(30), CheqNumb varchar(20), CheqDate date,
     DistID int, ARN varchar(20), SaleChanID int, BranID int, BrokFrom int, BrokFromID int,
     BrokRate numeric(9,4), BrokRateOffe numeric(9,4), BrokBillAmou numeric(18,2), SweeFundID int,
@@ -59,18 +59,18 @@ CREATE TABLE MFTran (TranID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int N
 
 -- SIP, STP and SWP plans. Frequency is one of D W F M Q H Y S.
 CREATE TABLE SIPMast (SIPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
-    Frequency char(1) NOT NULL, Amount numeric(18,2) NOT NULL, EntrLoad numeric(9,4), PaymMode varchar(10),
+    Frequency char(1) NOT NULL, Amount numeric(18,2) NOT NULL, EntrLoad numeric(9,4), PaymMode int,
     BankName varchar(100), BankBran varchar(100), BankAccoNumb varchar(30), MICRNumb varchar(20),
-    BrokFrom int, BrokFromID int, SaleChanID int, BranID int, DistID int, ModiBy int, DiviOpti varchar(10),
-    DiviRemiBy varchar(10), SweeFundID int, BrokRateOffe numeric(9,4), CalcOn varchar(10),
+    BrokFrom int, BrokFromID int, SaleChanID int, BranID int, DistID int, ModiBy int, DiviOpti int,
+    DiviRemiBy int, SweeFundID int, BrokRateOffe numeric(9,4), CalcOn smallint,
     StarDate date NOT NULL, EndDate date, CeasDate date, SIPDay int, SIPDay2 int, SIPDay3 int, SIPDay4 int, SIPDay5 int, UploFileLogID varchar(50));
 CREATE TABLE STPMast (STPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundIDFrom int NOT NULL,
     FundIDTo int NOT NULL, TranType int, Frequency char(1) NOT NULL, StarDate date NOT NULL, EndDate date,
     ExitLoad numeric(9,4), EntrLoad numeric(9,4), WithAmou numeric(18,2), WithUnit numeric(18,4),
     WithBasi smallint NOT NULL DEFAULT 1, NoOfTran int, IsAutoCrea boolean NOT NULL DEFAULT true,
     BrokFrom int, BrokFromID int, SaleChanID int, BranID int, NextSTPDate date, DistID int, ModiBy int,
-    DiviOpti varchar(10), DiviRemiBy varchar(10), SweeFundID int, BrokRate numeric(9,4), BrokRateOffe numeric(9,4),
-    CalcOn varchar(10), CeasDate date);
+    DiviOpti int, DiviRemiBy int, SweeFundID int, BrokRate numeric(9,4), BrokRateOffe numeric(9,4),
+    CalcOn smallint, CeasDate date);
 CREATE TABLE SWPMast (SWPID serial PRIMARY KEY, AMCID int NOT NULL, FoliID int NOT NULL, FundID int NOT NULL,
     Frequency char(1) NOT NULL, StarDate date NOT NULL, EndDate date, WithAmou numeric(18,2), WithUnit numeric(18,4),
     WithBasi smallint NOT NULL DEFAULT 1, CeasDate date);

@@ -179,9 +179,9 @@ namespace Bralerio.Tests
             CommonLibBL bl = Seed();
             Database.Exec("INSERT INTO FoliMast (FoliID, AMCID, MembID, FoliNumb) VALUES (6090, 6000, 6000, 'TMP00006090');"
                 + "INSERT INTO FoliShar (FoliID, FundID, SaleChanID, EffeFrom, EffeTo) VALUES (6002, NULL, 31, '2026-01-01', '2026-06-30'), (6002, 6001, 32, '2026-01-01', NULL);");
-            Tran(6020, 6002, 6000, 1, "2026-03-01", 1000, 100, ", DiviOpti", ", 'R'");
-            Tran(6021, 6003, 6000, 1, "2026-03-01", 1000, 100, ", TranSharFoliID, RegiTranNumb, DiviOpti", ", 6002, 'R-6000', 'P'");
-            Tran(6022, 6003, 6000, 1, "2026-01-10", 500, 50, ", DiviOpti", ", 'R'");
+            Tran(6020, 6002, 6000, 1, "2026-03-01", 1000, 100, ", DiviOpti", ", 2");
+            Tran(6021, 6003, 6000, 1, "2026-03-01", 1000, 100, ", TranSharFoliID, RegiTranNumb, DiviOpti", ", 6002, 'R-6000', 1");
+            Tran(6022, 6003, 6000, 1, "2026-01-10", 500, 50, ", DiviOpti", ", 2");
             int saleChanID, shareFoliID;
 
             string folio = bl.GetAutoFolioNumber();
@@ -199,7 +199,7 @@ namespace Bralerio.Tests
             Assert.False(bl.IsFolioShareTransactionExist(6002, 6000, Mar1, 1000, 100, 1, "R-9", out shareFoliID));
             Assert.Equal(0, shareFoliID);
             DataTable dividend = bl.GetDividendTypeCount(6000, 6000, Mar1);
-            Assert.Equal(new object[] { "P", 1L, "R", 2L }, new[] { dividend.Rows[0][0], dividend.Rows[0][1], dividend.Rows[1][0], dividend.Rows[1][1] });
+            Assert.Equal(new object[] { 1, 1L, 2, 2L }, new[] { dividend.Rows[0][0], dividend.Rows[0][1], dividend.Rows[1][0], dividend.Rows[1][1] });
             Assert.Single(bl.GetDividendTypeCount(6000, 6000, new DateTime(2026, 1, 31)).Rows);
         }
 

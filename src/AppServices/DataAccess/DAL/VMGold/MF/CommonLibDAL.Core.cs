@@ -270,7 +270,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     "SELECT 0 AS TranID, l.AMCID, @TranTypeID AS TranTypeID, l.DueDate AS TranDate, round(l.InstAmou / l.DueNettNAV, 4) AS Units, " +
                     "0::numeric AS AdjUnits, NULL::numeric AS TranAdjUnits, l.DistID, d.DistName, d.ARN, l.SaleChanID, l.BranID, " +
                     "l.BrokFrom, l.BrokFromID, l.FoliID, l.FundID, l.InstAmou AS Amount, l.DueNAV AS NAV, l.DueNettNAV AS NettNAV, " +
-                    "l.EntrLoad AS TranLoadPerc, NULL::numeric AS TranLoadAmou, NULL::numeric AS STT, l.PaymMode, NULL::varchar AS EntrMode, " +
+                    "l.EntrLoad AS TranLoadPerc, NULL::numeric AS TranLoadAmou, NULL::numeric AS STT, l.PaymMode, NULL::smallint AS EntrMode, " +
                     "NULL::varchar AS LockInUnit, NULL::int AS LockInPeri, NULL::date AS WithAvaiDate, NULL::varchar AS Remarks, l.DiviOpti, " +
                     "NULL::varchar AS ApplNumb, l.DiviRemiBy, l.BankName AS PaymBankName, l.BankBran AS PaymBankBran, l.MICRNumb, " +
                     "l.BankAccoNumb AS PaymBankAccoNumb, NULL::varchar AS CheqNumb, NULL::date AS CheqDate, NULL::numeric AS BrokRate, " +
