@@ -294,6 +294,21 @@ namespace Bralerio.Tests
         }
 
         [Fact]
+        public void FIFOPutsAnUnpostedSIPInstalmentOnItsSIPDay()
+        {
+            CommonLibBL bl = Seed();
+            // From 10 Jul on the 14th, posted 14 Jul and 14 Aug; 14 Sep is a holiday of fund 7003.
+            Database.Exec("INSERT INTO SIPMast (SIPID, AMCID, FoliID, FundID, Frequency, Amount, EntrLoad, StarDate, EndDate, SIPDay) VALUES"
+                + " (7003, 7000, 7005, 7003, 'M', 1000, 0, '2017-07-10', '2017-12-14', 14) ON CONFLICT DO NOTHING;"
+                + "INSERT INTO MFTran (TranID, AMCID, FoliID, FundID, TranTypeID, IsInward, TranDate, Units, Amount, SIPID) VALUES"
+                + " (7030, 7000, 7005, 7003, 2, 1, '2017-07-14', 100, 1000, 7003), (7031, 7000, 7005, 7003, 2, 1, '2017-08-14', 100, 1000, 7003) ON CONFLICT DO NOTHING;"
+                + "INSERT INTO Holiday (HoliID, HoliDate, FundID) VALUES (7003, '2017-09-14', 7003) ON CONFLICT DO NOTHING;");
+
+            Assert.Equal("07-14,08-14", Column(bl.CalculateFIFO(7005, 7003, D(2017, 9, 12), 0, 2), "TranDate"));
+            Assert.Equal("07-14,08-14,09-15", Column(bl.CalculateFIFO(7005, 7003, D(2017, 9, 20), 0, 2), "TranDate"));
+        }
+
+        [Fact]
         public void SIPDatesPastHolidaysAndMonthEnds()
         {
             CommonLibBL bl = Seed();

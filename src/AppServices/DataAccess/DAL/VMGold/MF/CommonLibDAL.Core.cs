@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Bralerio.AppServices.DataAccess.IDAL.VMGold.MF;
 using Bralerio.Shared;
@@ -238,30 +240,43 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         /// <summary>
         /// The instalments of the folio and fund's SIP plans due up to tranDate (within the plan's
-        /// end and cease dates) that have no posted transaction in their period, as inward lots
-        /// with the columns of GetInwardOutwardData's Tables[0]: TranID 0, TranTypeID 2, units at
-        /// the NAV of the due date after the entry load. amount is the instalment amount when
-        /// above 0, else the plan's Amount. Instalments with no NAV yet are left out.
+        /// end and cease dates) that have no posted transaction from their due date to the next,
+        /// as inward lots with the columns of GetInwardOutwardData's Tables[0]: TranID 0,
+        /// TranTypeID 2, units at the NAV of the due date after the entry load. Due dates are the
+        /// plan's (SIPDueDates) moved past the fund's holidays. amount is the instalment amount
+        /// when above 0, else the plan's Amount. Instalments with no NAV yet are left out.
         /// </summary>
         public DataTable GetSIPRecordDatedTransaction(int foliId, int fundId, DateTime tranDate, decimal amount)
         {
             DBParameters dbParameters = new DBParameters();
+            DataTable holiday = null;
+            List<int> sipIDs = new List<int>();
+            List<DateTime> dueDates = new List<DateTime>();
             try
             {
                 dbParameters.Add(new DBParameter("FoliID", foliId));
                 dbParameters.Add(new DBParameter("FundID", fundId));
                 dbParameters.Add(new DBParameter("TranDate", tranDate.Date));
+                holiday = GetHoliday();
+                foreach (DataRow plan in dataLibrary.FillDataTable("SELECT SIPID, Frequency, StarDate, SIPDay, SIPDay2, SIPDay3, SIPDay4, SIPDay5 " +
+                    "FROM SIPMast WHERE FoliID = @FoliID AND FundID = @FundID AND StarDate <= @TranDate", dbParameters).Rows)
+                {
+                    foreach (DateTime dueDate in SIPDueDates(plan, tranDate.Date))
+                    {
+                        sipIDs.Add(Convert.ToInt32(plan["SIPID"]));
+                        dueDates.Add(CheckDate(dueDate, fundId, holiday));
+                    }
+                }
                 dbParameters.Add(new DBParameter("Amount", amount));
                 dbParameters.Add(new DBParameter("TranTypeID", TRANTYPE_SIP));
+                dbParameters.Add(new DBParameter("SIPID", sipIDs.ToArray()));
+                dbParameters.Add(new DBParameter("DueDate", dueDates.ToArray()));
                 return dataLibrary.FillDataTable(
                     "WITH plan AS (SELECT s.*, CASE WHEN @Amount > 0 THEN @Amount ELSE s.Amount END AS InstAmou, " +
-                    "  CASE s.Frequency WHEN 'D' THEN interval '1 day' WHEN 'W' THEN interval '7 days' WHEN 'F' THEN interval '14 days' " +
-                    "  WHEN 'Q' THEN interval '3 months' WHEN 'H' THEN interval '6 months' WHEN 'Y' THEN interval '1 year' " +
-                    "  ELSE interval '1 month' END AS Step, " +
                     "  LEAST(@TranDate::date, COALESCE(s.EndDate, @TranDate::date), COALESCE(s.CeasDate, @TranDate::date)) AS UptoDate " +
                     "  FROM SIPMast s WHERE s.FoliID = @FoliID AND s.FundID = @FundID AND s.StarDate <= @TranDate), " +
-                    "due AS (SELECT p.*, (p.StarDate + k * p.Step)::date AS DueDate, (p.StarDate + (k + 1) * p.Step)::date AS NextDate " +
-                    "  FROM plan p CROSS JOIN LATERAL generate_series(0, p.UptoDate - p.StarDate) k), " +
+                    "due AS (SELECT p.*, g.DueDate, lead(g.DueDate) OVER (PARTITION BY p.SIPID ORDER BY g.DueDate) AS NextDate " +
+                    "  FROM plan p JOIN unnest(@SIPID::int[], @DueDate::date[]) g(DueSIPID, DueDate) ON g.DueSIPID = p.SIPID), " +
                     "lot AS (SELECT g.*, n.NAV AS DueNAV, round(n.NAV * (1 + COALESCE(g.EntrLoad, 0) / 100), 4) AS DueNettNAV " +
                     "  FROM due g JOIN LATERAL (SELECT h.NAV FROM NAVHist h WHERE h.FundID = g.FundID AND h.NAVDate <= g.DueDate " +
                     "  ORDER BY h.NAVDate DESC LIMIT 1) n ON n.NAV > 0 " +
@@ -284,7 +299,46 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             finally
             {
                 dbParameters = null;
+                holiday = null;
             }
+        }
+
+        /// <summary>
+        /// The SIP plan's due dates before any holiday move, as GetSIPTranscations steps them, up to
+        /// the first after uptoDate: D, W and F every 1, 7 and 14 days from StarDate; the others
+        /// every 1 (M, S), 3 (Q), 6 (H) or 12 (Y) months on SIPDay (SIPDay to SIPDay5 for S; the
+        /// start's day when none), capped at the month's end. A SIP day other than the start's
+        /// day is first due in the month one period after StarDate's (S: StarDate's own), or a
+        /// period later when the shifted start's day is past it, as GetSIPStartDate puts it.
+        /// </summary>
+        private static List<DateTime> SIPDueDates(DataRow plan, DateTime uptoDate)
+        {
+            List<DateTime> dueDates = new List<DateTime>();
+            DateTime starDate = Convert.ToDateTime(plan["StarDate"]).Date, first = starDate, period;
+            string frequency = Convert.ToString(plan["Frequency"]);
+            int stepDays = frequency == "D" ? 1 : frequency == "W" ? 7 : frequency == "F" ? 14 : 0;
+            int stepMonths = frequency == "Q" ? 3 : frequency == "H" ? 6 : frequency == "Y" ? 12 : 1;
+            int[] days = new string[] { "SIPDay", "SIPDay2", "SIPDay3", "SIPDay4", "SIPDay5" }.Take(frequency == "S" ? 5 : 1)
+                .Select(column => Convert.ToInt32(DBLibrary.IsNull(plan[column], typeof(int))))
+                .Where(day => day > 0).DefaultIfEmpty(starDate.Day).ToArray();
+            if (stepDays == 0 && days[0] != starDate.Day)
+            {
+                first = starDate.AddMonths(frequency == "S" ? 0 : stepMonths);
+                first = first.Day > days[0] ? first.AddMonths(stepMonths) : first;
+                first = new DateTime(first.Year, first.Month, Math.Min(days[0], DateTime.DaysInMonth(first.Year, first.Month)));
+            }
+            for (int k = 0; dueDates.Count == 0 || dueDates[dueDates.Count - 1] <= uptoDate; k++)
+            {
+                if (stepDays > 0)
+                {
+                    dueDates.Add(starDate.AddDays(k * stepDays));
+                    continue;
+                }
+                period = new DateTime(first.Year, first.Month, 1).AddMonths(k * stepMonths);
+                dueDates.AddRange(days.Select(day => new DateTime(period.Year, period.Month, Math.Min(day, DateTime.DaysInMonth(period.Year, period.Month))))
+                    .Where(dueDate => dueDate >= first));
+            }
+            return dueDates;
         }
 
         /// <summary>
