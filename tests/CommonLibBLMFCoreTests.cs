@@ -78,12 +78,12 @@ namespace Bralerio.Tests
         /// <summary>
         /// SIP plans as the SIP posting screen lists them, with the names it shows.
         /// </summary>
-        private DataTable SIPPlans(int sipID)
+        private DataTable SIPPlans(params int[] sipIDs)
         {
             return dataLib.FillDataTable("SELECT s.*, g.GrouCode, m.ShorName, a.AMCShorName, a.AMCName, f.FundShorName, f.FundFullName, o.FoliNumb,"
                 + " 'SIP ' || s.SIPID AS \"SIP Master\", d.ARN FROM SIPMast s JOIN FoliMast o ON o.FoliID = s.FoliID JOIN MembMast m ON m.MembID = o.MembID"
                 + " JOIN GrouMast g ON g.GrouID = m.GrouID JOIN AMCMast a ON a.AMCID = s.AMCID JOIN FundMast f ON f.FundID = s.FundID"
-                + " LEFT JOIN DistMast d ON d.DistID = s.DistID WHERE s.SIPID = " + sipID);
+                + " LEFT JOIN DistMast d ON d.DistID = s.DistID WHERE s.SIPID IN (" + string.Join(",", sipIDs) + ") ORDER BY s.SIPID");
         }
 
         #region Jobs
@@ -323,6 +323,30 @@ namespace Bralerio.Tests
             DataTable sip = bl.GetSIPTranscations(MFDEMasters.SIP, SIPPlans(7002), D(2017, 1, 1), D(2017, 6, 30), new ProgressTask());
             Assert.Equal("01-31,03-01,03-31,05-02,05-31", Column(sip, "TranDate"));
             Assert.Equal(",,,05-01,", Column(sip, "PropDate"));
+            // A weekly plan keeps its weekday past 30-day months; 'T' steps a month, as GetSIPStartDate takes it.
+            Database.Exec("INSERT INTO SIPMast (SIPID, AMCID, FoliID, FundID, Frequency, Amount, EntrLoad, StarDate, EndDate, SIPDay) VALUES"
+                + " (7010, 7000, 7006, 7001, 'W', 1000, 0, '2017-03-31', '2017-04-30', 31), (7011, 7000, 7006, 7001, 'T', 1000, 0, '2017-01-10', '2017-03-31', 10) ON CONFLICT DO NOTHING;");
+            sip = bl.GetSIPTranscations(MFDEMasters.SIP, SIPPlans(7010, 7011), D(2017, 1, 1), D(2017, 6, 30), new ProgressTask());
+            Assert.Equal("03-31,04-07,04-14,04-21,04-28,01-10,02-10,03-10", Column(sip, "TranDate"));
+        }
+
+        [Fact]
+        public void SpecificDaySIPsGoThroughEachMonthsDaysPlanByPlan()
+        {
+            CommonLibBL bl = Seed();
+            // Days 5 and 20 to 10 Mar; days 7 and 30 (30 Feb falls on 1 Mar); five days in March. 5 Feb, 5 Mar and 2 Apr are Sundays.
+            Database.Exec("INSERT INTO SIPMast (SIPID, AMCID, FoliID, FundID, Frequency, Amount, EntrLoad, StarDate, EndDate, SIPDay, SIPDay2, SIPDay3, SIPDay4, SIPDay5) VALUES"
+                + " (7020, 7000, 7006, 7001, 'S', 1000, 0, '2017-01-05', '2017-03-10', 5, 20, NULL, NULL, NULL), (7021, 7000, 7006, 7001, 'S', 1000, 0, '2017-01-07', '2017-04-20', 7, 30, NULL, NULL, NULL),"
+                + " (7022, 7000, 7006, 7001, 'S', 1000, 0, '2017-03-02', '2017-04-05', 2, 9, 16, 23, 27) ON CONFLICT DO NOTHING;"
+                + "INSERT INTO SIPMast (SIPID, AMCID, FoliID, FundID, Frequency, Amount, EntrLoad, StarDate, EndDate, SIPDay) VALUES"
+                + " (7023, 7000, 7006, 7003, 'M', 1000, 0, '2016-12-12', '2017-12-12', 12), (7024, 7000, 7006, 7001, 'M', 1000, 0, '2016-12-15', '2017-12-15', 15) ON CONFLICT DO NOTHING;");
+
+            // From 10 Jan: each plan goes on from the day it reached on 10 Jan, not from the plan before it.
+            DataTable sip = bl.GetSIPTranscations(MFDEMasters.SIP, SIPPlans(7020, 7021, 7022), D(2017, 1, 10), D(2017, 4, 30), new ProgressTask());
+            Assert.Equal("01-20,02-06,02-20,03-06,01-30,02-07,03-01,03-07,03-30,04-07,03-02,03-09,03-16,03-23,03-27,04-03", Column(sip, "TranDate"));
+            // Fund 7001 has no price before 2 Jan 2017: its row does not take fund 7003's.
+            sip = bl.GetSIPTranscations(MFDEMasters.SIP, SIPPlans(7023, 7024), D(2016, 12, 1), D(2016, 12, 31), new ProgressTask());
+            Assert.Equal("9,0", Column(sip, "NAV"));
         }
 
         [Fact]
@@ -347,16 +371,17 @@ namespace Bralerio.Tests
             CommonLibBL bl = Seed();
             // Monday 10 Apr 2017 is a holiday of the target fund 7002: its transfer moves to 11 Apr beside that day's own.
             Database.Exec("INSERT INTO STPMast (STPID, AMCID, FoliID, FundIDFrom, FundIDTo, Frequency, StarDate, EndDate, ExitLoad, WithAmou, WithUnit, WithBasi) VALUES"
-                + " (7004, 7000, 7007, 7001, 7002, 'D', '2017-04-06', '2017-04-11', 0, 100, 0, 1) ON CONFLICT DO NOTHING;");
-            DataTable plans = dataLib.FillDataTable("SELECT * FROM STPMast WHERE STPID = 7004");
+                + " (7004, 7000, 7007, 7001, 7002, 'D', '2017-04-06', '2017-04-11', 0, 100, 0, 1), (7005, 7000, 7007, 7001, 7002, 'M', '2017-05-10', '2017-05-10', 0, 100, 0, 1) ON CONFLICT DO NOTHING;");
+            DataTable plans = dataLib.FillDataTable("SELECT * FROM STPMast WHERE STPID IN (7004, 7005) ORDER BY STPID");
 
             DataSet stp = bl.GetSTPTranscations(MFDEMasters.STP, plans, D(2017, 1, 1), D(2017, 12, 31), new ProgressTask(), false);
 
-            Assert.Equal("04-06,04-07,04-11,04-11", Column(stp.Tables[1], "TranDate"));
-            Assert.Equal("04-06,04-07,04-11,04-11", Column(stp.Tables[0], "TranDate"));
+            // The monthly plan after it has one row a date.
+            Assert.Equal("04-06,04-07,04-11,04-11,05-10", Column(stp.Tables[1], "TranDate"));
+            Assert.Equal("04-06,04-07,04-11,04-11,05-10", Column(stp.Tables[0], "TranDate"));
             // Each day has one row proposed for it: the second row of 11 Apr is that day's own.
-            Assert.Equal("04-06,04-07,04-10,04-11", Column(stp.Tables[1], "PropDate"));
-            Assert.Equal("04-06,04-07,04-10,04-11", Column(stp.Tables[0], "PropDate"));
+            Assert.Equal("04-06,04-07,04-10,04-11,05-10", Column(stp.Tables[1], "PropDate"));
+            Assert.Equal("04-06,04-07,04-10,04-11,05-10", Column(stp.Tables[0], "PropDate"));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.IO;
 using Bralerio.AppServices.BusinessLogic.VMGold.MF;
+using Bralerio.Shared;
 using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF;
 using Xunit;
 
@@ -32,6 +34,22 @@ namespace Bralerio.Tests
             Assert.Equal(0, widgetBL.GetWidgetTemplateID(71));
             widgetBL.DeleteTemplate(tempID);
             Assert.Empty(widgetBL.GetAllTemplate().Select("TempID = " + tempID));
+        }
+
+        [Fact]
+        public void EncryptedAndDecryptedFilesReplaceLongerOnes()
+        {
+            var security = new Security();
+            string plain = Path.GetTempFileName(), encrypted = Path.GetTempFileName(), restored = Path.GetTempFileName();
+            File.WriteAllText(plain, new string('x', 100));
+            security.EncryptFile256("Asha", plain, encrypted);
+            security.DecryptFile256("Asha", encrypted, restored);
+            File.WriteAllText(plain, "short");
+
+            security.EncryptFile256("Asha", plain, encrypted);
+            security.DecryptFile256("Asha", encrypted, restored);
+
+            Assert.Equal("short", File.ReadAllText(restored));
         }
 
         [Fact]

@@ -158,6 +158,8 @@ namespace Bralerio.Tests
             Assert.Equal(8, schedule.Rows.Count);
             Assert.Equal(new DateTime(2020, 4, 30), schedule.Rows[1]["DueDate"]);
             Assert.Equal(new DateTime(2021, 10, 31), schedule.Rows[7]["DueDate"]);
+            // A mode with no period between instalments gives one row, as a single premium does.
+            Assert.Equal(1, Calculator().GeneratePolicyPremiumSchedule(Policy(4007, new DateTime(2020, 1, 31), 10, 2, "q", 100000, 1000)).Rows.Count);
             Assert.Equal(1150.0, schedule.Rows[0]["Commissionable Premium"]);
             Assert.Equal(1035.0, schedule.Rows[0]["Installment Premium"]);
             Assert.Equal(4600.0, schedule.Rows[0]["Annual Premium"]);
@@ -182,6 +184,16 @@ namespace Bralerio.Tests
             Assert.Equal(new object[] { 2500.0, 2500.0, 1000.0 }, new[] { allocation.Rows[0]["Deduction"], allocation.Rows[1]["Deduction"], allocation.Rows[2]["Deduction"] });
             Assert.Equal(new object[] { (short)30, (short)31, (short)32 }, new[] { mortality.Rows[0]["Age"], mortality.Rows[1]["Age"], mortality.Rows[2]["Age"] });
             Assert.Equal(1.1, (double)mortality.Rows[1]["Charge"], 6);
+            // No rate for age 19 in the first year: the second year still reads age 20.
+            mortality = ulip.GetMortalityCharges(4008, commDate, "M", new DateTime(2001, 6, 1), "Y", 500000, 3, 3);
+            Assert.Equal(new object[] { (short)2, (short)20, (short)3 }, new[] { mortality.Rows[0]["PoliYear"], mortality.Rows[0]["Age"], mortality.Rows[1]["PoliYear"] });
+            // A flat 100 rising by 10 each 1 Jan.
+            Product(4031, 70);
+            Database.Exec("INSERT INTO PoliAdminChar (ProdID, CharStarDate, CharEndDate, Mode, PaymMode, SumFrom, SumTo, PremFrom, PremTo, TermFrom, TermTo,"
+                + " PPTFrom, PPTTo, InitCharFromMont, InitCharToMont, InitChar, InitCharUnit, IncrMode, IncrRate, IncrUnit) VALUES"
+                + " (4031, '2000-01-01', '9999-12-31', 'R', 'YHQM', 0, 99999999, 0, 99999999, 1, 30, 1, 30, 0, 0, 100, 'R', 'C', 10, 'R')");
+            admin = ulip.GetPolicyAdminCharges(4031, commDate, 3, 3, "", "Y", 50000, 500000);
+            Assert.Equal(new object[] { 100.0, 110.0, 120.0 }, new[] { admin.Rows[0]["Deduction"], admin.Rows[12]["Deduction"], admin.Rows[24]["Deduction"] });
         }
 
         [Fact]

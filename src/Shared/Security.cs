@@ -459,7 +459,7 @@ namespace Bralerio.Shared
             {
                 //Open files for reading and writing
                 fileReadStream = this.OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
-                fileWriteStream = this.OpenFile(fileNameOutput, FileMode.OpenOrCreate, FileAccess.Write);
+                fileWriteStream = this.OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
 
                 //Encrypt the file stream
                 encryptStream = this.EncryptStream256(strKey, fileReadStream);
@@ -504,7 +504,7 @@ namespace Bralerio.Shared
             {
                 //Open files for reading and writing
                 fileReadStream = this.OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
-                fileWriteStream = this.OpenFile(fileNameOutput, FileMode.OpenOrCreate, FileAccess.Write);
+                fileWriteStream = this.OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
 
                 //Decrypt the file stream
                 decryptStream = this.DecryptStream256(strKey, fileReadStream);

@@ -989,9 +989,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                     dtPremiumSchedule.Rows.Add(drPremSchedule);
 
-                    if (drPolicy["PaymMode"].ToString() == "S")
+                    if (GetModeDiviFact(drPolicy["PaymMode"].ToString()) == 0)
                     {
-                        // A single premium produces exactly one row.
+                        // A single premium, or a mode with no period between instalments,
+                        // produces exactly one row.
                         dueDate = premEndDate;
                     }
                     else

@@ -79,10 +79,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 }
                                 else
                                 {
-                                    // This subtraction is not rounded here, unlike the other
-                                    // overload. Double residues such as 1e-12 can keep the loop
-                                    // running onto a later lot.
-                                    redeemableUnits -= eachTrxBalanceUnits;
+                                    // Rounded to 4 places, as in the other overload, so that no
+                                    // double residue runs on onto a later lot.
+                                    redeemableUnits = Math.Round(redeemableUnits - eachTrxBalanceUnits, 4);
                                     reedeemUnits = eachTrxBalanceUnits;
                                 }
                                 eachTrxRow["AdjUnits"] = Convert.ToDouble(eachTrxRow["AdjUnits"]) + reedeemUnits;

@@ -35,7 +35,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <summary>
         /// Steps one period forward from nextSIPDate with no day-of-month correction, so AddMonths
         /// clamps the day: 31 Jan plus 'M' gives 28 or 29 Feb, and later steps stay on that shorter
-        /// day. Unknown frequency codes leave the date unchanged before any holiday check.
+        /// day. 'T' steps a month, as in GetSIPStartDate. Unknown frequency codes leave the date
+        /// unchanged before any holiday check.
         /// </summary>
         internal DateTime GetSIPNextDate(int fundID, DateTime nextSIPDate, char frequency,
             bool isConsiderSaturdaySundayHoliday, bool isConsiderHoliday)
@@ -47,6 +48,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 switch (frequency)
                 {
+                    case 'T':
                     case 'M': nextSIPDate = nextSIPDate.AddMonths(1); break;
                     case 'Q': nextSIPDate = nextSIPDate.AddMonths(3); break;
                     case 'H': nextSIPDate = nextSIPDate.AddMonths(6); break;
@@ -184,6 +186,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
             try
             {
+                // Day-based frequencies keep no fixed day of the month.
+                if (frequency == 'D' || frequency == 'F' || frequency == 'W')
+                    sipDay = 0;
+
                 // Undoes an earlier roll into the 1st of the next month, as in
                 // GetSIPNextDateForSingle.
                 if (sipDay > 28)
@@ -194,6 +200,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 switch (frequency)
                 {
+                    case 'T':
                     case 'M': nextSIPDate = nextSIPDate.AddMonths(1); break;
                     case 'Q': nextSIPDate = nextSIPDate.AddMonths(3); break;
                     case 'H': nextSIPDate = nextSIPDate.AddMonths(6); break;

@@ -281,8 +281,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         noOfPeriods = ((inflowDate.Year - CommDate.Year) + 1);
                         Factor = Math.Pow((1 + ((AmtExpePer * 0.01))), noOfPeriods);
                         // Future value of an annual annuity minus the premiums paid, over year
-                        // span + 1 periods. A 0% rate divides by zero and yields NaN.
-                        InflowAmou = (Amou * (Factor - 1) / ((AmtExpePer * 0.01)) - (Amou * (noOfPeriods)));
+                        // span + 1 periods. A 0% rate adds nothing.
+                        if (AmtExpePer != 0)
+                            InflowAmou = (Amou * (Factor - 1) / ((AmtExpePer * 0.01)) - (Amou * (noOfPeriods)));
                     }
                     break;
             }

@@ -58,7 +58,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         bool isDuplicateSTPOut = false;
         /// <summary>
         /// The price for the current due date. It is also passed to GetNAV as the fallback for the
-        /// next lookup, so it carries from one date to the next.
+        /// next lookup, so it carries from one date to the next of the same plan.
         /// </summary>
         decimal nav = 0;
         int outwardTranCount = 0;
@@ -209,13 +209,17 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 nextExecutionDateData = new NextExecutionDateData(this.dataLibrary);
 
                 totalRows = planMasterData.Rows.Count;
-                // These three are declared outside the plan loop, so their values carry from one
-                // plan row to the next.
+                // These three are declared outside the plan loop: the catch-up cycle starts again
+                // for each plan row, and generation takes its place from it.
                 int monthSwitch = 0;
                 bool monthNextFlag = false;
                 int noOfDays2 = 0;
                 foreach (DataRow drPlanMaster in planMasterData.Rows)
                 {
+                    // A plan starts its own day cycle, with no price to fall back on.
+                    monthSwitch = 0;
+                    monthNextFlag = false;
+                    this.nav = 0;
                     sipID = Convert.ToInt32(drPlanMaster["SIPID"]);
                     fundID = Convert.ToInt32(drPlanMaster["FundID"]);
                     frequency = Convert.ToChar(drPlanMaster["Frequency"]);
@@ -277,10 +281,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     while (shortestDate < fromDate)
                     {
                         // A finished day cycle asked for the next month. The month is added here,
-                        // before the next lookup.
+                        // before the next lookup, unless the last day rolled into that month's 1st.
                         if (monthNextFlag)
                         {
-                            shortestDate = shortestDate.AddMonths(1);
+                            if (nextExecutionDateData.GetSIPNextDate(fundID, shortestDate, frequency, false, false, sipDay) <= shortestDate)
+                                shortestDate = shortestDate.AddMonths(1);
                             monthNextFlag = false;
                         }
 
@@ -381,6 +386,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                     if (success)
                     {
+                        // The day cycle goes on from the day the catch-up reached; 5 stands for a
+                        // cycle that ended on its fifth day.
+                        noOfDays2 = monthNextFlag ? 5 : monthSwitch;
                         while (nextSIPDate <= sipDateEnd)
                         {
                             // numberOfDays counts the days from this due date to the plan end,
@@ -500,9 +508,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 {
                                     if (frequency == FREQUENCYTYPE_SPECIFICDAY)
                                     {
-                                        // This mirrors the catch-up cycle above. It uses its own
-                                        // counter and adds the month directly to the date instead
-                                        // of through a flag.
+                                        // This mirrors the catch-up cycle above with its own
+                                        // counter. A finished cycle goes on below, at the first SIP
+                                        // day after this date.
                                         switch (noOfDays2)
                                         {
                                             case 0:
@@ -519,7 +527,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                                 else
                                                 {
                                                     noOfDays2 = 0;
-                                                    nextSIPDate = nextSIPDate.AddMonths(1);
                                                 }
                                                 break;
 
@@ -532,7 +539,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                                 else
                                                 {
                                                     noOfDays2 = 0;
-                                                    nextSIPDate = nextSIPDate.AddMonths(1);
                                                 }
                                                 break;
 
@@ -545,7 +551,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                                 else
                                                 {
                                                     noOfDays2 = 0;
-                                                    nextSIPDate = nextSIPDate.AddMonths(1);
                                                 }
                                                 break;
 
@@ -553,17 +558,28 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                                 if (sipDay5 != 0)
                                                 {
                                                     nextSIPDate = nextExecutionDateData.GetSIPNextDate(fundID, shortestDate, frequency, false, false, sipDay5);
-                                                    noOfDays2 = 0;
-                                                    nextSIPDate = nextSIPDate.AddMonths(1);
+                                                    noOfDays2++;
                                                 }
                                                 else
                                                 {
                                                     noOfDays2 = 0;
-                                                    nextSIPDate = nextSIPDate.AddMonths(1);
                                                 }
+                                                break;
+
+                                            case 5:
+                                                noOfDays2 = 0;
                                                 break;
                                         }
 
+                                        // A day rolled into the 1st of the next month is followed
+                                        // by that month's first SIP day.
+                                        if (noOfDays2 == 0)
+                                        {
+                                            noOfDays2 = 1;
+                                            nextSIPDate = nextExecutionDateData.GetSIPNextDate(fundID, shortestDate, frequency, false, false, sipDay);
+                                            if (nextSIPDate <= shortestDate)
+                                                nextSIPDate = nextExecutionDateData.GetSIPNextDate(fundID, shortestDate.AddMonths(1), frequency, false, false, sipDay);
+                                        }
                                     }
                                     else
                                     {
@@ -906,7 +922,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             }
 
                             // The per-date counters and duplicate flags are reset so that the next
-                            // due date starts from zero.
+                            // due date, of this plan or the next, starts from zero and one row.
+                            numberOfRows = 1;
                             outTranCount = 0;
                             outwardTranCount = 0;
                             availableUnits = 0;
@@ -1255,7 +1272,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <para>Function name : AddFrequencyMonths</para>
         /// </summary>		
         /// <param name="planStartDate">Start date of the plan</param>
-        /// <param name="frequency">Frequency of the transaction i.e 'M', 'Q', 'H', 'Y' or 'S'</param>
+        /// <param name="frequency">Frequency of the transaction i.e 'M', 'T', 'Q', 'H', 'Y' or 'S'</param>
         /// <returns>Start date moved by one frequency period</returns>
         private DateTime AddFrequencyMonths(DateTime planStartDate, char frequency)
         {
@@ -1264,6 +1281,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 switch (frequency)
                 {
+                    case 'T':
                     case 'M':
                         shortDate = planStartDate.AddMonths(1);
                         break;

@@ -180,10 +180,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                         chargeValue = Convert.ToSingle(selectedrows[i]["InitChar"].ToString());
                                         if (incrMode == "C")
                                         {
-                                            // The year comes from the old start date plus
-                                            // policyYear, not plus one. The next point can
-                                            // therefore land more than a year ahead after the
-                                            // first year.
+                                            // In the first month policyYear is 1, so the next
+                                            // point is 1 Jan of the following year.
                                             calcStartDate = Convert.ToDateTime("01/Jan/" + calcStartDate.AddYears(policyYear).Year.ToString());
                                         }
                                         else if (incrMode == "F")
@@ -199,11 +197,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                     {
                                         if (incrMode == "C")
                                         {
-                                            calcStartDate = Convert.ToDateTime("01/Jan/" + calcStartDate.AddYears(policyYear).Year.ToString());
+                                            calcStartDate = Convert.ToDateTime("01/Jan/" + calcStartDate.AddYears(1).Year.ToString());
                                         }
                                         else if (incrMode == "F")
                                         {
-                                            calcStartDate = Convert.ToDateTime("01/Apr/" + calcStartDate.AddYears(policyYear).Year.ToString());
+                                            calcStartDate = Convert.ToDateTime("01/Apr/" + calcStartDate.AddYears(1).Year.ToString());
                                         }
                                         else if (incrMode == "P")
                                         {
@@ -451,9 +449,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                     }
                                     else
                                     {
-                                        // Other escalation modes move the start point by
-                                        // policyYear years, not by one. This differs from
-                                        // GetPolicyAdminCharges.
+                                        // Other escalation modes move the start point by a
+                                        // year, as policyYear is 1 in the first month.
                                         calcStartDate = calcStartDate.AddYears(policyYear);
                                     }
                                 }
@@ -461,15 +458,15 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 {
                                     if (incrMode == "C")
                                     {
-                                        calcStartDate = Convert.ToDateTime("01/Jan/" + calcStartDate.AddYears(policyYear).Year.ToString());
+                                        calcStartDate = Convert.ToDateTime("01/Jan/" + calcStartDate.AddYears(1).Year.ToString());
                                     }
                                     else if (incrMode == "F")
                                     {
-                                        calcStartDate = Convert.ToDateTime("01/Apr/" + calcStartDate.AddYears(policyYear).Year.ToString());
+                                        calcStartDate = Convert.ToDateTime("01/Apr/" + calcStartDate.AddYears(1).Year.ToString());
                                     }
                                     else
                                     {
-                                        calcStartDate = calcStartDate.AddYears(policyYear);
+                                        calcStartDate = calcStartDate.AddYears(1);
                                     }
                                     if (incrUnit == "P")
                                     {
@@ -795,10 +792,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             row["Charge"] = selectedRow[0]["MaleChar"];
                         }
                         dtProRatedcharges.Rows.Add(row);
-                        // The anniversary date advances only when a rate row matched. After a
-                        // miss, later years reuse the same date and age.
-                        specifiedDate = specifiedDate.AddYears(1);
                     }
+                    // The anniversary date advances every year, whether a rate row matched or not.
+                    specifiedDate = specifiedDate.AddYears(1);
 
 
                 }
