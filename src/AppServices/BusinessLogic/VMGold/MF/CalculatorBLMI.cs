@@ -101,7 +101,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.FUPDateAdvance()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.FUPDateAdvance()" + sysex.Message, sysex);
             }
         }
 
@@ -136,7 +136,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.FUPDateDeduct()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.FUPDateDeduct()" + sysex.Message, sysex);
             }
         }
 
@@ -160,7 +160,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.FUPDateAdvance()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.FUPDateAdvance()" + sysex.Message, sysex);
             }
         }
 
@@ -197,7 +197,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetLastPremPayDate()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetLastPremPayDate()" + sysex.Message, sysex);
             }
 
             return lastPremPayDate;
@@ -221,7 +221,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetMaturityDate()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetMaturityDate()" + sysex.Message, sysex);
             }
         }
 
@@ -246,7 +246,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetAge()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetAge()" + sysex.Message, sysex);
             }
         }
 
@@ -288,7 +288,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetAge()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetAge()" + sysex.Message, sysex);
             }
             return monthString;
         }
@@ -310,7 +310,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.MediatorBridge.VMGold.MI.CalculatorBridge.GetProductCashFlowRuleID()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.MediatorBridge.VMGold.MI.CalculatorBridge.GetProductCashFlowRuleID()" + sysex.Message, sysex);
             }
         }
 
@@ -340,7 +340,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetPolicyCashFlow()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetPolicyCashFlow()" + sysex.Message, sysex);
             }
             return dt;
         }
@@ -375,7 +375,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetPolicyCashFlow()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetPolicyCashFlow()" + sysex.Message, sysex);
             }
             return CommissionRate;
         }
@@ -605,7 +605,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetCommission()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetCommission()" + sysex.Message, sysex);
             }
             return CommissionRate;
         }
@@ -629,7 +629,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.CalcServiceTaxAmt()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.CalcServiceTaxAmt()" + sysex.Message, sysex);
             }
         }
 
@@ -653,7 +653,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetServiceTaxRate()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.CalculatorBL.GetServiceTaxRate()" + sysex.Message, sysex);
             }
         }
  

@@ -49,7 +49,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             catch (SystemException sysex)
             {
-                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.LookUpBL.LookUpData()" + sysex.Message, (System.Exception)sysex);
+                throw new Bralerio.AppServices.Exception.Exception("SYSTEM EXCEPTION occured in Bralerio.AppServices.BusinessLogic.VMGold.MI.LookUpBL.LookUpData()" + sysex.Message, sysex);
             }
         }
     }
