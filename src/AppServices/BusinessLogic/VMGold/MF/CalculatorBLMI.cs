@@ -813,7 +813,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             LookUpBridgeFactoryMI commLookUp = null; //Initalizing LookUp Factory
 
             System.Data.DataTable dtPremiumSchedule = null;
-            bool IsRTD = false;
             DataTable dtCategoryResult = null;
             int premTerm = 0;
             int distallotedCnt = 1;
@@ -854,8 +853,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     if (Convert.ToByte(dr["ProdGrouId"]) == Convert.ToByte(ProductCategory.RTD3)
                         || Convert.ToByte(dr["ProdGrouId"]) == Convert.ToByte(ProductCategory.RTD4))
                     {
-                        IsRTD = true;
-
                         IsRTDFlag = 1;
                         break;
                     }
