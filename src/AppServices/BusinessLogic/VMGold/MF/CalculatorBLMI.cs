@@ -151,8 +151,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 // For example, commencement 29-Feb-2020 with a premium term of 1 gives
                 // 28-Feb-2021, because AddMonths clamps the day.
-                System.DateTime proposalDate = commDate.AddMonths(12 * PremTerm);
-                return proposalDate;
+                System.DateTime premEndDate = commDate.AddMonths(12 * PremTerm);
+                return premEndDate;
             }
             catch (Bralerio.AppServices.Exception.Exception agex)
             {
