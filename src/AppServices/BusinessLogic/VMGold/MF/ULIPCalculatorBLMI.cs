@@ -66,7 +66,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             string incrMode = "";
             string incrUnit = "";
             double incrRate = 0;
-            DateTime startDate;
             string sqlStr = "";
             double notExceedsAmt = 0;            
 
@@ -98,7 +97,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             // current culture, so it only round-trips where day/month/year order is accepted.
             calcStartDate = Convert.ToDateTime(calcDate.Day.ToString() + "/" + calcDate.Month.ToString() + "/" + calcDate.Year.ToString());
             dtSpecificDate = calcStartDate;
-            startDate = calcStartDate;
 
             // polMonCount keeps running across policy years. It is the policy month number (1, 2,
             // … term × 12) that is compared against the InitCharFromMont/InitCharToMont windows.
