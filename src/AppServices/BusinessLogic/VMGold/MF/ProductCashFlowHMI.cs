@@ -40,8 +40,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <returns>Returns the datatable with the cash flow rows.</returns>
         internal DataTable GetPolicyCashFlow(int cashFlowRuleID, DateTime commDate, DateTime DOB, byte Term, byte PPT, double SumAssured, double Premium, string Mode)
         {
-            // This instance is never used.
-            ProductCashFlowHMI iProductCashFlow = new ProductCashFlowHMI(dataLibrary);
             DataTable cashFlowRuleTable = null;
             DataTable cashFlowTable = null;
             DataRowCollection cashFlowRulesRows = null;
