@@ -911,7 +911,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             // The monthly rate compounds to the annual growth scenario. Example: 8 gives
             // 1.08^(1/12) − 1 ≈ 0.006434, and twelve months of that return 8%.
-            monthlyRate = Math.Pow((1 + (growthSenario / 100)), 0.08333333333333333) - 1;
+            monthlyRate = Math.Pow((1 + (growthSenario / 100)), 1.0 / 12) - 1;
             CreateDALInstance();
             DataTable dtUlipRules = iULIPCalculatorDAL.GetUlipCalcRule(prodID);
 
