@@ -81,7 +81,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             UnitsCalculated = 0;
             Decimal Amount;
             Amount = 0;
-            Decimal Reduction, UnitsBalance = 0;
+            Decimal UnitsBalance = 0;
             double AvgCost = 0;
             Decimal AvgCostUnits;
             AvgCostUnits = 0;
@@ -169,7 +169,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
             double tmp2 = 0;
 
             try
@@ -235,7 +234,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 DateTime absReturnDate = new DateTime(1900, 1, 1);
                 TimeSpan timeSpan;
                 double timeInYears = 0;
-                double tmp1 = 0;
                 double tmp2 = 0;
 
                 try
@@ -290,7 +288,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
             double tmp2 = 0;
 
             try
@@ -345,7 +342,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
             double tmp2 = 0;
 
             try
@@ -401,7 +397,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
             double tmp2 = 0;
 
             try
@@ -457,7 +452,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
             double tmp2 = 0;
 
             try
@@ -512,7 +506,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate;
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
             double tmp2 = 0;
 
             try
