@@ -169,7 +169,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -194,10 +194,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         // Absolute return example: a NAV moving from 10 to 11 gives 10.00. Results
                         // above 9999999.99 are stored as 0 to fit the column.
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs1Week"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs1Week"] = returnPercent;
 
                         timeSpan = currentNAVDate - absReturnDate;
                         // Uses a 365-day year regardless of leap years. If both dates are equal,
@@ -207,13 +207,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         // Compounded annual return. Example: 10 to 11 over 7 days gives
                         // (1.1)^(365/7) - 1. That is far above the cap, so it is stored as 0.
                         // Infinity or NaN are not caught by the cap.
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
                         // The annualised cap is 99999.99 here. One-month and five-year returns use
                         // 9999999.99 instead.
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu1Week"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu1Week"] = returnPercent;
                     }
                 }
             }
@@ -234,7 +234,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 DateTime absReturnDate = new DateTime(1900, 1, 1);
                 TimeSpan timeSpan;
                 double timeInYears = 0;
-                double tmp2 = 0;
+                double returnPercent = 0;
 
                 try
                 {
@@ -255,19 +255,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         }
                         else
                         {
-                            tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                            if (tmp2 > 9999999.99)
-                                tmp2 = 0;
-                            eachRow["Abs1Month"] = tmp2;
+                            returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                            if (returnPercent > 9999999.99)
+                                returnPercent = 0;
+                            eachRow["Abs1Month"] = returnPercent;
 
                             timeSpan = currentNAVDate - absReturnDate;
                             timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                            tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                            returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
-                            if (tmp2 > 9999999.99)
-                                tmp2 = 0.00;
-                            eachRow["Anu1Month"] = tmp2;
+                            if (returnPercent > 9999999.99)
+                                returnPercent = 0.00;
+                            eachRow["Anu1Month"] = returnPercent;
                         }
                     }
                 }
@@ -288,7 +288,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -309,19 +309,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs3Month"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs3Month"] = returnPercent;
 
                         timeSpan = currentNAVDate - absReturnDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu3Month"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu3Month"] = returnPercent;
                     }
                 }
             }
@@ -342,7 +342,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -363,19 +363,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs6Month"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs6Month"] = returnPercent;
 
                         timeSpan = currentNAVDate - absReturnDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu6Month"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu6Month"] = returnPercent;
                     }
                 }
             }
@@ -397,7 +397,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -418,19 +418,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if(tmp2 > 9999999.99)
-                            tmp2=0;
-                        eachRow["Abs1Year"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        if(returnPercent > 9999999.99)
+                            returnPercent=0;
+                        eachRow["Abs1Year"] = returnPercent;
 
                         timeSpan = currentNAVDate - absReturnDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu1Year"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu1Year"] = returnPercent;
                     }
                 }
             }
@@ -452,7 +452,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -473,19 +473,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs3Year"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs3Year"] = returnPercent;
 
                         timeSpan = currentNAVDate - absReturnDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu3Year"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu3Year"] = returnPercent;
                     }
                 }
             }
@@ -506,7 +506,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DateTime absReturnDate;
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -527,19 +527,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs5Year"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs5Year"] = returnPercent;
 
                         timeSpan = currentNAVDate - absReturnDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu5Year"] = tmp2;
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu5Year"] = returnPercent;
                     }
                 }
             }
