@@ -165,8 +165,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
            
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
             double returnPercent = 0;
@@ -180,12 +180,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Week1NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Week1NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
                     // A zero starting NAV would divide by zero, so both returns are stored as 0
                     // instead.
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs1Week"] = 0;
                         eachRow["Anu1Week"] = 0;
@@ -194,12 +194,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         // Absolute return example: a NAV moving from 10 to 11 gives 10.00. Results
                         // above 9999999.99 are stored as 0 to fit the column.
-                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                         if (returnPercent > 9999999.99)
                             returnPercent = 0;
                         eachRow["Abs1Week"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         // Uses a 365-day year regardless of leap years. If both dates are equal,
                         // this is 0 and the exponent becomes infinite.
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
@@ -207,7 +207,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         // Compounded annual return. Example: 10 to 11 over 7 days gives
                         // (1.1)^(365/7) - 1. That is far above the cap, so it is stored as 0.
                         // Infinity or NaN are not caught by the cap.
-                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         // The annualised cap is 99999.99 here. One-month and five-year returns use
                         // 9999999.99 instead.
@@ -230,8 +230,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
                  string[] navDateSplitter;
-                double absReturn = 0;
-                DateTime absReturnDate = new DateTime(1900, 1, 1);
+                double startNAV = 0;
+                DateTime startNAVDate = new DateTime(1900, 1, 1);
                 TimeSpan timeSpan;
                 double timeInYears = 0;
                 double returnPercent = 0;
@@ -245,25 +245,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     if (eachRow["Month1NAV"] != DBNull.Value)
                     {
                         navDateSplitter = Convert.ToString(eachRow["Month1NAV"]).Split(new Char[] { '|' });
-                        absReturn = Convert.ToDouble(navDateSplitter[0]);
-                        absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                        startNAV = Convert.ToDouble(navDateSplitter[0]);
+                        startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                        if (absReturn == 0)
+                        if (startNAV == 0)
                         {
                             eachRow["Abs1Month"] = 0;
                             eachRow["Anu1Month"] = 0;
                         }
                         else
                         {
-                            returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                            returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                             if (returnPercent > 9999999.99)
                                 returnPercent = 0;
                             eachRow["Abs1Month"] = returnPercent;
 
-                            timeSpan = currentNAVDate - absReturnDate;
+                            timeSpan = currentNAVDate - startNAVDate;
                             timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                            returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                            returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                             if (returnPercent > 9999999.99)
                                 returnPercent = 0.00;
@@ -284,8 +284,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
             double returnPercent = 0;
@@ -299,25 +299,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Month3NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Month3NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs3Month"] = 0;
                         eachRow["Anu3Month"] = 0;
                     }
                     else
                     {
-                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                         if (returnPercent > 9999999.99)
                             returnPercent = 0;
                         eachRow["Abs3Month"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         if (returnPercent > 99999.99)
                             returnPercent = 0.00;
@@ -338,8 +338,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
             double returnPercent = 0;
@@ -353,25 +353,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Month6NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Month6NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs6Month"] = 0;
                         eachRow["Anu6Month"] = 0;
                     }
                     else
                     {
-                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                         if (returnPercent > 9999999.99)
                             returnPercent = 0;
                         eachRow["Abs6Month"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         if (returnPercent > 99999.99)
                             returnPercent = 0.00;
@@ -393,8 +393,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
             double returnPercent = 0;
@@ -408,25 +408,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Year1NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Year1NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs1Year"] = 0;
                         eachRow["Anu1Year"] = 0;
                     }
                     else
                     {
-                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                         if(returnPercent > 9999999.99)
                             returnPercent=0;
                         eachRow["Abs1Year"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         if (returnPercent > 99999.99)
                             returnPercent = 0.00;
@@ -448,8 +448,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
             double returnPercent = 0;
@@ -463,25 +463,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Year3NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Year3NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs3Year"] = 0;
                         eachRow["Anu3Year"] = 0;
                     }
                     else
                     {
-                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                         if (returnPercent > 9999999.99)
                             returnPercent = 0;
                         eachRow["Abs3Year"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         if (returnPercent > 99999.99)
                             returnPercent = 0.00;
@@ -502,8 +502,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate;
+            double startNAV = 0;
+            DateTime startNAVDate;
             TimeSpan timeSpan;
             double timeInYears = 0;
             double returnPercent = 0;
@@ -517,25 +517,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Year5NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Year5NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs5Year"] = 0;
                         eachRow["Anu5Year"] = 0;
                     }
                     else
                     {
-                        returnPercent = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
                         if (returnPercent > 9999999.99)
                             returnPercent = 0;
                         eachRow["Abs5Year"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        returnPercent = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         if (returnPercent > 9999999.99)
                             returnPercent = 0.00;
