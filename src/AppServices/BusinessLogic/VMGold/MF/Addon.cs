@@ -32,7 +32,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 {
                     if (dataRow["AddoMenuID"] != System.DBNull.Value)
                     {
-                        addonType = (AddonLicenseType)(byte)Convert.ToInt32(dataRow["AddoMenuID"]);
+                        addonType = (AddonLicenseType)Convert.ToInt32(dataRow["AddoMenuID"]);
                         addonLicenseRow = addonLicenseInfo.GetAddonLicenseInfo(addonType);
                     }
 
@@ -75,7 +75,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         if (dataRow["AddoMenuID"] != System.DBNull.Value)
                         {
-                            addonType = (AddonLicenseType)(byte)Convert.ToInt32(dataRow["AddoMenuID"]);
+                            addonType = (AddonLicenseType)Convert.ToInt32(dataRow["AddoMenuID"]);
                             addonLicenseRow = addonLicenseInfo.GetAddonLicenseInfo(addonType);
                         }
 
