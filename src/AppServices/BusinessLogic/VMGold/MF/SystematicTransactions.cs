@@ -449,7 +449,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                                 if (!isDuplicate)
                                 {
-                                    inwardTransactionRow["Index"] = (Object)index;
+                                    inwardTransactionRow["Index"] = index;
 
                                     // Specific-day rows are only added once noOfDays2 has gone
                                     // past 0. Every other frequency adds the row on every pass.
@@ -683,7 +683,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     dbParametersCreate = this.SetDBParametersForSTP(drPlanMaster);
                     // WithBasi must be 1 (amount) or 2 (units). Any other value leaves both the
                     // amount and the units as read from the plan.
-                    this.withdrawlBasis = (SystematicTransactionsData.WithdrawlBasis)(Byte)Convert.ToInt32(dbParametersCreate.Item("WithBasi").Value);
+                    this.withdrawlBasis = (SystematicTransactionsData.WithdrawlBasis)Convert.ToInt32(dbParametersCreate.Item("WithBasi").Value);
                     tempDate = sTPDate;
                     success = true;
 
@@ -752,7 +752,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // for the units-to-amount conversion and for the outward row.
                             recoveryLoad = objCommonLibDAL.CalculateNettNAVForSWP(fromNAV, exitLoad);
 
-                            this.withdrawlBasis = (SystematicTransactionsData.WithdrawlBasis)(Byte)Convert.ToInt32(dbParametersCreate.Item("WithBasi").Value);
+                            this.withdrawlBasis = (SystematicTransactionsData.WithdrawlBasis)Convert.ToInt32(dbParametersCreate.Item("WithBasi").Value);
                             // On a units basis, the amount is worked out from the fixed units. On
                             // an amount basis, the units are worked out from the fixed amount. The
                             // result is written into the shared parameters that the rows are built
