@@ -81,7 +81,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             UnitsCalculated = 0;
             Decimal Amount;
             Amount = 0;
-            Decimal Reduction, UnitsBalance = 0;
+            Decimal UnitsBalance = 0;
             double AvgCost = 0;
             Decimal AvgCostUnits;
             AvgCostUnits = 0;
@@ -165,12 +165,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
            
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -181,12 +180,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Week1NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Week1NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
                     // A zero starting NAV would divide by zero, so both returns are stored as 0
                     // instead.
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs1Week"] = 0;
                         eachRow["Anu1Week"] = 0;
@@ -195,12 +194,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         // Absolute return example: a NAV moving from 10 to 11 gives 10.00. Results
                         // above 9999999.99 are stored as 0 to fit the column.
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs1Week"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs1Week"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         // Uses a 365-day year regardless of leap years. If both dates are equal,
                         // this is 0 and the exponent becomes infinite.
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
@@ -208,13 +207,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         // Compounded annual return. Example: 10 to 11 over 7 days gives
                         // (1.1)^(365/7) - 1. That is far above the cap, so it is stored as 0.
                         // Infinity or NaN are not caught by the cap.
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
                         // The annualised cap is 99999.99 here. One-month and five-year returns use
                         // 9999999.99 instead.
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu1Week"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu1Week"] = returnPercent;
                     }
                 }
             }
@@ -231,12 +230,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
                  string[] navDateSplitter;
-                double absReturn = 0;
-                DateTime absReturnDate = new DateTime(1900, 1, 1);
+                double startNAV = 0;
+                DateTime startNAVDate = new DateTime(1900, 1, 1);
                 TimeSpan timeSpan;
                 double timeInYears = 0;
-                double tmp1 = 0;
-                double tmp2 = 0;
+                double returnPercent = 0;
 
                 try
                 {
@@ -247,29 +245,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     if (eachRow["Month1NAV"] != DBNull.Value)
                     {
                         navDateSplitter = Convert.ToString(eachRow["Month1NAV"]).Split(new Char[] { '|' });
-                        absReturn = Convert.ToDouble(navDateSplitter[0]);
-                        absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                        startNAV = Convert.ToDouble(navDateSplitter[0]);
+                        startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                        if (absReturn == 0)
+                        if (startNAV == 0)
                         {
                             eachRow["Abs1Month"] = 0;
                             eachRow["Anu1Month"] = 0;
                         }
                         else
                         {
-                            tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                            if (tmp2 > 9999999.99)
-                                tmp2 = 0;
-                            eachRow["Abs1Month"] = tmp2;
+                            returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                            if (returnPercent > 9999999.99)
+                                returnPercent = 0;
+                            eachRow["Abs1Month"] = returnPercent;
 
-                            timeSpan = currentNAVDate - absReturnDate;
+                            timeSpan = currentNAVDate - startNAVDate;
                             timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                            tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                            returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
-                            if (tmp2 > 9999999.99)
-                                tmp2 = 0.00;
-                            eachRow["Anu1Month"] = tmp2;
+                            if (returnPercent > 9999999.99)
+                                returnPercent = 0.00;
+                            eachRow["Anu1Month"] = returnPercent;
                         }
                     }
                 }
@@ -286,12 +284,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -302,29 +299,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Month3NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Month3NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs3Month"] = 0;
                         eachRow["Anu3Month"] = 0;
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs3Month"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs3Month"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu3Month"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu3Month"] = returnPercent;
                     }
                 }
             }
@@ -341,12 +338,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -357,29 +353,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Month6NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Month6NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs6Month"] = 0;
                         eachRow["Anu6Month"] = 0;
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs6Month"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs6Month"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu6Month"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu6Month"] = returnPercent;
                     }
                 }
             }
@@ -397,12 +393,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -413,29 +408,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Year1NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Year1NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs1Year"] = 0;
                         eachRow["Anu1Year"] = 0;
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if(tmp2 > 9999999.99)
-                            tmp2=0;
-                        eachRow["Abs1Year"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                        if(returnPercent > 9999999.99)
+                            returnPercent=0;
+                        eachRow["Abs1Year"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu1Year"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu1Year"] = returnPercent;
                     }
                 }
             }
@@ -453,12 +448,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate = new DateTime(1900, 1, 1);
+            double startNAV = 0;
+            DateTime startNAVDate = new DateTime(1900, 1, 1);
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -469,29 +463,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Year3NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Year3NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs3Year"] = 0;
                         eachRow["Anu3Year"] = 0;
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs3Year"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs3Year"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 99999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu3Year"] = tmp2;
+                        if (returnPercent > 99999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu3Year"] = returnPercent;
                     }
                 }
             }
@@ -508,12 +502,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
 
             string[] navDateSplitter;
-            double absReturn = 0;
-            DateTime absReturnDate;
+            double startNAV = 0;
+            DateTime startNAVDate;
             TimeSpan timeSpan;
             double timeInYears = 0;
-            double tmp1 = 0;
-            double tmp2 = 0;
+            double returnPercent = 0;
 
             try
             {
@@ -524,29 +517,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (eachRow["Year5NAV"] != DBNull.Value)
                 {
                     navDateSplitter = Convert.ToString(eachRow["Year5NAV"]).Split(new Char[] { '|' });
-                    absReturn = Convert.ToDouble(navDateSplitter[0]);
-                    absReturnDate = Convert.ToDateTime(navDateSplitter[1]);
+                    startNAV = Convert.ToDouble(navDateSplitter[0]);
+                    startNAVDate = Convert.ToDateTime(navDateSplitter[1]);
 
-                    if (absReturn == 0)
+                    if (startNAV == 0)
                     {
                         eachRow["Abs5Year"] = 0;
                         eachRow["Anu5Year"] = 0;
                     }
                     else
                     {
-                        tmp2 = Math.Round(((currentNAV - absReturn) / absReturn) * 100, 2);
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0;
-                        eachRow["Abs5Year"] = tmp2;
+                        returnPercent = Math.Round(((currentNAV - startNAV) / startNAV) * 100, 2);
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0;
+                        eachRow["Abs5Year"] = returnPercent;
 
-                        timeSpan = currentNAVDate - absReturnDate;
+                        timeSpan = currentNAVDate - startNAVDate;
                         timeInYears = Convert.ToDouble(timeSpan.TotalDays / 365);
 
-                        tmp2 = Math.Round((Math.Pow((currentNAV / absReturn), (1 / timeInYears)) - 1) * 100, 2);
+                        returnPercent = Math.Round((Math.Pow((currentNAV / startNAV), (1 / timeInYears)) - 1) * 100, 2);
 
-                        if (tmp2 > 9999999.99)
-                            tmp2 = 0.00;
-                        eachRow["Anu5Year"] = tmp2;
+                        if (returnPercent > 9999999.99)
+                            returnPercent = 0.00;
+                        eachRow["Anu5Year"] = returnPercent;
                     }
                 }
             }
