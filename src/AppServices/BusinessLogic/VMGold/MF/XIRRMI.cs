@@ -252,7 +252,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         // returned and is positive. Every other type, including Switching and
                         // Adjustment, is negative. For example, a premium of 5000 adds -5000 and a
                         // withdrawal of 800 adds +800.
-                        if (Convert.ToByte(dr["TranTypeID"]) == 3)
+                        if ((MIUlipTransactionTypeMI)Convert.ToByte(dr["TranTypeID"]) == MIUlipTransactionTypeMI.Withdrawal)
                         {
                             transactionAmt = Convert.ToDouble(dr["Amount"]);
                         }
