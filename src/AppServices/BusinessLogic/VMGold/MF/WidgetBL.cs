@@ -148,9 +148,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 dal = CreateDALInstance();
 
-                DataTable dtUserList = dal.GetUserList();
-
-                return dtUserList;
+                return dal.GetUserList();
             }
             catch
             {
@@ -170,9 +168,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 dal = CreateDALInstance();
 
-                DataTable dataTemplate = dal.GetAllTemplate();
-
-                return dataTemplate;
+                return dal.GetAllTemplate();
             }
             catch
             {
