@@ -252,7 +252,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     // The closing market value is always added as a positive flow. With
                     // marketValue 0 the series contains only the transactions.
                     values.Add(new XIRRValue(lastWithdrawalDate,
-                                            Convert.ToDouble(marketValue)));
+                                            marketValue));
 
                     // Financial.XIRR needs flows of both signs to solve. Its behaviour when they
                     // are all one sign is decided inside Financial.

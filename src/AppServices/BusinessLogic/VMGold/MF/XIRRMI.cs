@@ -266,7 +266,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     // The market value is the closing positive flow on lastWithdrawalDate.
                     values.Add(new XIRRValue(lastWithdrawalDate,
-                        Convert.ToDouble(marketValue)));
+                        marketValue));
 
                     xirrVal = fin.XIRR(values);
                 }
