@@ -6,7 +6,7 @@ using Bralerio.Shared.VMGold.MF;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B2, jobs 28 to 32: WMPRO app content (banners, posters, theme, launcher, logos, domain,
+    /// WMPRO app content (banners, posters, theme, launcher, logos, domain,
     /// menus) and its widgets and layouts. An ID of 0 reads all rows; saving with ID 0 adds a row.
     /// </summary>
     public partial class CommonLibDAL

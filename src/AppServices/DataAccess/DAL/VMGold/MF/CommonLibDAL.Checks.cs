@@ -6,7 +6,7 @@ using Bralerio.Shared.VMGold.MF;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part A: duplicate checks, folio and transaction-entry checks.
+    /// Duplicate checks, folio and transaction-entry checks.
     /// </summary>
     public partial class CommonLibDAL
     {

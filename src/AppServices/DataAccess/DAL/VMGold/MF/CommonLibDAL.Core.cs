@@ -9,7 +9,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// MF core: NAVs, settings, FIFO lots, fund returns, average cost and the rows of back-dated
+    /// NAVs, settings, FIFO lots, fund returns, average cost and the rows of back-dated
     /// SIP/STP transactions.
     /// </summary>
     public partial class CommonLibDAL : ICommonLibDAL

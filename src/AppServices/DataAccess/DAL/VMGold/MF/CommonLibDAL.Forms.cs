@@ -6,7 +6,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part A: form locking, add-on menus and the licence register, mobile sync and IFA
+    /// Form locking, add-on menus and the licence register, mobile sync and IFA
     /// requests, the customer transaction extract.
     /// </summary>
     public partial class CommonLibDAL

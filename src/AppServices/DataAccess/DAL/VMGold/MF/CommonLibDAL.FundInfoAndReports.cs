@@ -6,7 +6,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B2, jobs 19 to 24: fund and market info, other-investment banks, the book-profit /
+    /// Fund and market info, other-investment banks, the book-profit /
     /// stop-loss widget, scheduled reports, the report mail-back queue and report options.
     /// </summary>
     public partial class CommonLibDAL

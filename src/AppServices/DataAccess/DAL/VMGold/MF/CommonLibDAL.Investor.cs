@@ -5,7 +5,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B2, jobs 25 to 27: investor onboarding and eKYC, risk profile, financial health check.
+    /// Investor onboarding and eKYC, risk profile, financial health check.
     /// </summary>
     public partial class CommonLibDAL
     {

@@ -6,8 +6,8 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B1 of the common library's data access: mail texts, advisor (IFA) databases and the
-    /// investor mobile app. Its other jobs are in the CommonLibDAL.PartB1.*.cs files.
+    /// Mail texts, advisor (IFA) databases and the investor mobile app; also the row, id, schema
+    /// and transaction-update helpers the other partial files use.
     /// </summary>
     public partial class CommonLibDAL
     {

@@ -6,7 +6,7 @@ using Bralerio.Shared.VMGold;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part A: application metadata shared by MF and MI (database version and integrity, scheme
+    /// Application metadata shared by MF and MI (database version and integrity, scheme
     /// data, theme and letterhead).
     /// </summary>
     public partial class CommonLibDAL

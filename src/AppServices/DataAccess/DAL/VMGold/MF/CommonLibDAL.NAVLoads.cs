@@ -5,7 +5,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part A: NAV look-ups, entry and exit loads, STT, stamp duty, minimum size, brokerage and
+    /// NAV look-ups, entry and exit loads, STT, stamp duty, minimum size, brokerage and
     /// receivable masters.
     /// </summary>
     public partial class CommonLibDAL

@@ -5,8 +5,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B1 of the common library's data access: health-insurance quotes, SIP maintenance,
-    /// model portfolios and recommended funds.
+    /// Health-insurance quotes, SIP maintenance, model portfolios and recommended funds.
     /// </summary>
     public partial class CommonLibDAL
     {

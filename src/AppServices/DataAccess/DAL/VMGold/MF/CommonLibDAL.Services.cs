@@ -5,7 +5,7 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B2, jobs 33 to 36: devices and WhatsApp log, SOA requests, CAMS360 security answers,
+    /// Devices and WhatsApp log, SOA requests, CAMS360 security answers,
     /// external storage and import passwords.
     /// </summary>
     public partial class CommonLibDAL

@@ -4,8 +4,8 @@ using System.Data;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B1 of the common library's data access: the members the MF library shares with the
-    /// MI one, answered by CommonLibDALMI on the same data library.
+    /// The members the MF library shares with the MI one, answered by CommonLibDALMI on the same
+    /// data library.
     /// </summary>
     public partial class CommonLibDAL
     {

@@ -6,8 +6,8 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B1 of the common library's data access: common filters, transaction corrections,
-    /// AUM reconciliation, ARN correction, and units, NAV and cost look-ups.
+    /// Common filters, transaction corrections, AUM reconciliation, ARN correction, and units,
+    /// NAV and cost look-ups.
     /// </summary>
     public partial class CommonLibDAL
     {

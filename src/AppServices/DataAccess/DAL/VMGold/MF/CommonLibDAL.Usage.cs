@@ -5,8 +5,8 @@ using Bralerio.Shared;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// Part B1 of the common library's data access: app usage logs and analytics, downloads,
-    /// subscriptions and add-on modules, alerts, version notes and consent.
+    /// App usage logs and analytics, downloads, subscriptions and add-on modules, alerts, version
+    /// notes and consent.
     /// </summary>
     public partial class CommonLibDAL
     {

@@ -8,7 +8,7 @@ using Bralerio.Shared.VMGold.MF;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// MF core: the cash-flow rows behind an XIRR, read from the application schema (SetAppDBName).
+    /// The cash-flow rows behind an XIRR, read from the application schema (SetAppDBName).
     /// Each row is one transaction: TranID, FoliID, FundID, AMCID, MembID, GrouID, TranTypeID,
     /// IsInward (1 = money paid in), TranDate (a date), Amount, Units; oldest first.
     /// Rules shared by the overloads: an ID of 0 (or an empty/"0" list) is no filter;
