@@ -14,7 +14,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
     /// </summary>
     public partial class CommonLibDAL : ICommonLibDAL
     {
-        #region MF core: Constants
+        #region Constants
 
         /// <summary>
         /// Transaction types (TranTypeID) the generated rows carry: SIP purchase, STP transfer in,
@@ -43,7 +43,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: Application database
+        #region Application database
 
         /// <summary>
         /// The per-advisor schema the XIRR queries and GetLastNAVDate read; empty = default schema.
@@ -81,7 +81,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: NAV
+        #region NAV
 
         /// <summary>
         /// The funds of the user's NAV ticker (NAVTick) with their latest NAV: FundFullName, NAV.
@@ -176,7 +176,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: Settings
+        #region Settings
 
         /// <summary>
         /// The user's settings in the application: SettMastID, SettValue.
@@ -203,7 +203,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: FIFO and units
+        #region FIFO and units
 
         /// <summary>
         /// Tables[0]: the inward lots of the folio and fund up to tranDate (AdjUnits 0, as FIFO
@@ -434,7 +434,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: Fund returns and average cost
+        #region Fund returns and average cost
 
         /// <summary>
         /// One row per fund with a NAV: FundID, CurrNAV and CurrNAVDate (its latest NAV), and
@@ -560,7 +560,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: Systematic transactions
+        #region Systematic transactions
 
         /// <summary>
         /// A detached new row of inwardTable for one instalment on tranDate at nav. SIP reads
@@ -755,7 +755,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: Private helpers
+        #region Private helpers
 
         /// <summary>
         /// The value of the caller's parameter of that name, or DBNull when it is not given.

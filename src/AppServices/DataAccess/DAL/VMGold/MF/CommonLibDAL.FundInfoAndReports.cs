@@ -693,7 +693,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region Part B2 Helpers
+        #region Private helpers
 
         /// <summary>
         /// The value of the caller's parameter of that name, or null when there is none or it is DBNull.

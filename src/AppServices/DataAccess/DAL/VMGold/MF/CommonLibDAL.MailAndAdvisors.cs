@@ -11,7 +11,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
     /// </summary>
     public partial class CommonLibDAL
     {
-        #region Part B1 Helpers
+        #region Helpers
 
         /// <summary>
         /// The row's value of that column, or DBNull when the table has no such column.

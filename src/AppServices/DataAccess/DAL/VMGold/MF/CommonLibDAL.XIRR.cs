@@ -19,7 +19,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
     /// </summary>
     public partial class CommonLibDAL : ICommonLibDAL
     {
-        #region MF core: XIRR
+        #region XIRR
 
         /// <summary>
         /// Transactions of the AMC, folio and fund.
@@ -239,7 +239,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: XIRR private
+        #region XIRR private helpers
 
         /// <summary>
         /// What the XIRR rows are taken over; 0, null and ' ' mean no filter.

@@ -18,7 +18,7 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
 
         #endregion
 
-        #region Part B2
+        #region Reports, App Content and Investor Services
 
         // Fund and market info, watch list
         DataTable GetFundFactSheet(DBParameters param);
@@ -129,7 +129,7 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
 
         #endregion
 
-        #region MF core
+        #region NAV, XIRR, FIFO, Fund Returns and Systematic Transactions
 
         DataTable GetNAVTicker(object userID);
         double GetNAV(int fundID, DateTime transactionDate, double NAV);
@@ -175,7 +175,7 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
         DateTime GetTransactionDate(DateTime nextDate, DateTime planStartDate);
         #endregion
 
-        #region Part B1
+        #region Mail, Advisors, App Usage, Transactions and SIPs
 
         DataSet GetMailText(Bralerio.Shared.DBParameters parameters);
         void SaveMailText(Bralerio.Shared.DBParameters parameters);
@@ -266,7 +266,7 @@ namespace Bralerio.AppServices.DataAccess.IDAL.VMGold.MF
 
         #endregion
 
-        #region Part A
+        #region Metadata, Loads, Brokerage, Entry Checks and Form Locks
 
         DataTable GetCurrentDBVersion();
         DataTable GetMinDBVersion(byte applMajorVer, byte applMinorVer, byte applBuildVersion);
