@@ -16,7 +16,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// <summary>
         /// The row's value of that column, or DBNull when the table has no such column.
         /// </summary>
-        internal static object B1RowValue(DataRow row, string column)
+        internal static object RowValue(DataRow row, string column)
         {
             return row.Table.Columns.Contains(column) && row[column] != null ? row[column] : DBNull.Value;
         }
@@ -24,7 +24,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// <summary>
         /// An id handed over as object, or 0 when none is given.
         /// </summary>
-        private static int B1ObjectID(object id)
+        private static int ObjectID(object id)
         {
             return id == null || id == DBNull.Value || id.ToString().Trim() == "" ? 0 : Convert.ToInt32(id);
         }
@@ -33,7 +33,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// The quoted schema name with its dot for an advisor database (DBUsed), or "" for the
         /// default schema.
         /// </summary>
-        private static string B1SchemaPrefix(string dbUsed)
+        private static string SchemaPrefix(string dbUsed)
         {
             return string.IsNullOrEmpty(dbUsed) ? "" : "\"" + dbUsed.Replace("\"", "\"\"") + "\".";
         }
@@ -42,7 +42,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// Updates a transaction's columns from name/value pairs: only names that are MFTran
         /// columns (other than TranID) are written. Returns the rows updated.
         /// </summary>
-        private int B1UpdateTran(object tranID, IEnumerable<KeyValuePair<string, object>> values, IDbTransaction trans)
+        private int UpdateTran(object tranID, IEnumerable<KeyValuePair<string, object>> values, IDbTransaction trans)
         {
             DBParameters dbParameters = new DBParameters();
             DataTable columns = null;
@@ -87,7 +87,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// Mail texts of a category for a user, the user's own text of a type before the default
         /// text (UserID 0): MailType, Subject, MailBody, UserID.
         /// </summary>
-        private DataSet B1GetMailText(DBParameters parameters, string mailCate)
+        private DataSet GetMailTextByCategory(DBParameters parameters, string mailCate)
         {
             DBParameters dbParameters = new DBParameters();
             try
@@ -114,7 +114,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public DataSet GetMailText(DBParameters parameters)
         {
-            return B1GetMailText(parameters, "G");
+            return GetMailTextByCategory(parameters, "G");
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public DataSet GetIntimationMailText(DBParameters parameters)
         {
-            return B1GetMailText(parameters, "I");
+            return GetMailTextByCategory(parameters, "I");
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public DataSet GetSerRequMailText(DBParameters parameters)
         {
-            return B1GetMailText(parameters, "S");
+            return GetMailTextByCategory(parameters, "S");
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             try
             {
                 dbParameters.Add(new DBParameter("GrouID", GroupID));
-                object password = dataLibrary.ExecuteScalar("SELECT Password FROM " + B1SchemaPrefix(DBUsed) + "MobiAppUser WHERE GrouID = @GrouID", dbParameters);
+                object password = dataLibrary.ExecuteScalar("SELECT Password FROM " + SchemaPrefix(DBUsed) + "MobiAppUser WHERE GrouID = @GrouID", dbParameters);
                 return password == null ? null : password.ToString();
             }
             catch
@@ -431,7 +431,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         public DataTable GetMobileInvite(int GroupID, string DBUsed)
         {
             DBParameters dbParameters = new DBParameters();
-            string schema = B1SchemaPrefix(DBUsed);
+            string schema = SchemaPrefix(DBUsed);
             try
             {
                 dbParameters.Add(new DBParameter("GrouID", GroupID));
@@ -459,7 +459,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             try
             {
                 dbParameters.Add(new DBParameter("LogoID", ID));
-                object imagePath = dataLibrary.ExecuteScalar("SELECT LogoPath FROM " + B1SchemaPrefix(DBUsed) + "MobiSMSLogo WHERE LogoID = @LogoID", dbParameters);
+                object imagePath = dataLibrary.ExecuteScalar("SELECT LogoPath FROM " + SchemaPrefix(DBUsed) + "MobiSMSLogo WHERE LogoID = @LogoID", dbParameters);
                 return imagePath == null ? null : imagePath.ToString();
             }
             catch
@@ -481,7 +481,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             try
             {
                 dbParameters.Add(new DBParameter("LogoID", ID));
-                object imageName = dataLibrary.ExecuteScalar("SELECT LogoName FROM " + B1SchemaPrefix(DBUsed) + "MobiSMSLogo WHERE LogoID = @LogoID", dbParameters);
+                object imageName = dataLibrary.ExecuteScalar("SELECT LogoName FROM " + SchemaPrefix(DBUsed) + "MobiSMSLogo WHERE LogoID = @LogoID", dbParameters);
                 return imageName == null ? null : imageName.ToString();
             }
             catch

@@ -15,7 +15,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// Saves one quote enquiry with the members of the table's rows and returns its QuotID.
         /// Columns read: GrouID, SumInsu, PoliType (from the first row), MembID (each row).
         /// </summary>
-        private int B1SaveHealInsuQuote(DataTable dtHealInsuQuote)
+        private int SaveHealInsuQuote(DataTable dtHealInsuQuote)
         {
             DBParameters dbParameters = new DBParameters();
             IDbTransaction trans = null;
@@ -30,7 +30,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 first = dtHealInsuQuote.Rows[0];
                 foreach (string column in new string[] { "GrouID", "SumInsu", "PoliType" })
                 {
-                    dbParameters.Add(new DBParameter(column, B1RowValue(first, column)));
+                    dbParameters.Add(new DBParameter(column, RowValue(first, column)));
                 }
                 trans = dataLibrary.Connection.BeginTransaction();
                 quotID = Convert.ToInt32(dataLibrary.ExecuteScalar("INSERT INTO HealInsuQuote (GrouID, SumInsu, PoliType) VALUES "
@@ -39,7 +39,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 {
                     dbParameters = new DBParameters();
                     dbParameters.Add(new DBParameter("QuotID", quotID));
-                    dbParameters.Add(new DBParameter("MembID", B1RowValue(quoteMemb, "MembID")));
+                    dbParameters.Add(new DBParameter("MembID", RowValue(quoteMemb, "MembID")));
                     dataLibrary.ExecuteNonQuery("INSERT INTO HealInsuQuoteMemb (QuotID, MembID) SELECT @QuotID, @MembID::int "
                         + "WHERE @MembID::int IS NOT NULL ON CONFLICT DO NOTHING", dbParameters, trans);
                 }
@@ -67,7 +67,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public bool HealthInsuQuote(DataTable dtHealInsuQuote)
         {
-            return B1SaveHealInsuQuote(dtHealInsuQuote) > 0;
+            return SaveHealInsuQuote(dtHealInsuQuote) > 0;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public int InsertHealthInsuQuote(DataTable dtHealInsuQuote)
         {
-            return B1SaveHealInsuQuote(dtHealInsuQuote);
+            return SaveHealInsuQuote(dtHealInsuQuote);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DataTable master = null;
             try
             {
-                dbParameters.Add(new DBParameter("ModelID", B1ObjectID(quotationID)));
+                dbParameters.Add(new DBParameter("ModelID", ObjectID(quotationID)));
                 master = dataLibrary.FillDataTable("SELECT ModelID, ModelName, ModelDesc, ModiDate FROM ModePortMast WHERE ModelID = @ModelID", dbParameters);
                 return master.Rows.Count > 0 ? master.Rows[0] : master.NewRow();
             }
@@ -355,10 +355,10 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             int modelID = 0;
             try
             {
-                modelID = B1ObjectID(B1RowValue(detailRow, "ModelID"));
+                modelID = ObjectID(RowValue(detailRow, "ModelID"));
                 dbParameters.Add(new DBParameter("ModelID", modelID));
-                dbParameters.Add(new DBParameter("ModelName", B1RowValue(detailRow, "ModelName")));
-                dbParameters.Add(new DBParameter("ModelDesc", B1RowValue(detailRow, "ModelDesc")));
+                dbParameters.Add(new DBParameter("ModelName", RowValue(detailRow, "ModelName")));
+                dbParameters.Add(new DBParameter("ModelDesc", RowValue(detailRow, "ModelDesc")));
                 trans = dataLibrary.Connection.BeginTransaction();
                 if (modelID == 0)
                 {
@@ -436,7 +436,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("ModelID", B1ObjectID(ModelID)));
+                dbParameters.Add(new DBParameter("ModelID", ObjectID(ModelID)));
                 return dataLibrary.ExecuteNonQuery("DELETE FROM ModePortMast WHERE ModelID = @ModelID", dbParameters) > 0;
             }
             catch
@@ -467,7 +467,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     dbParameters = new DBParameters();
                     foreach (string column in new string[] { "FundID", "Remarks", "RecoDate" })
                     {
-                        dbParameters.Add(new DBParameter(column, B1RowValue(recommended, column)));
+                        dbParameters.Add(new DBParameter(column, RowValue(recommended, column)));
                     }
                     dataLibrary.ExecuteNonQuery("INSERT INTO RecoFund (FundID, Remarks, RecoDate) VALUES (@FundID::int, @Remarks::varchar, "
                         + "COALESCE(@RecoDate::date, current_date)) ON CONFLICT (FundID) DO UPDATE SET Remarks = EXCLUDED.Remarks, "
@@ -493,7 +493,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             DBParameters dbParameters = new DBParameters();
             try
             {
-                dbParameters.Add(new DBParameter("RecoFundID", B1ObjectID(RecodFundID)));
+                dbParameters.Add(new DBParameter("RecoFundID", ObjectID(RecodFundID)));
                 return dataLibrary.FillDataSet("SELECT r.RecoFundID, r.FundID, f.FundFullName, f.AMCID, a.AMCName, f.FundCateID, c.FundCateName, "
                     + "r.Remarks, r.RecoDate FROM RecoFund r JOIN FundMast f ON f.FundID = r.FundID JOIN AMCMast a ON a.AMCID = f.AMCID "
                     + "LEFT JOIN FundCate c ON c.FundCateID = f.FundCateID WHERE @RecoFundID IN (0, r.RecoFundID) "
@@ -520,8 +520,8 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 foreach (DataRow recommended in dtDeleteRecommended.Rows)
                 {
                     dbParameters = new DBParameters();
-                    dbParameters.Add(new DBParameter("RecoFundID", B1RowValue(recommended, "RecoFundID")));
-                    dbParameters.Add(new DBParameter("FundID", B1RowValue(recommended, "FundID")));
+                    dbParameters.Add(new DBParameter("RecoFundID", RowValue(recommended, "RecoFundID")));
+                    dbParameters.Add(new DBParameter("FundID", RowValue(recommended, "FundID")));
                     dataLibrary.ExecuteNonQuery("DELETE FROM RecoFund WHERE RecoFundID = @RecoFundID::int "
                         + "OR (@RecoFundID::int IS NULL AND FundID = @FundID::int)", dbParameters);
                 }

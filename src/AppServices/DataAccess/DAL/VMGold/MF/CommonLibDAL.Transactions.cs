@@ -84,7 +84,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 {
                     values.Add(new KeyValuePair<string, object>(parameter.Name, parameter.Value));
                 }
-                return B1UpdateTran(ParamValue(param, "TranID"), values, null) > 0;
+                return UpdateTran(ParamValue(param, "TranID"), values, null) > 0;
             }
             catch
             {
@@ -116,7 +116,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 + "WHERE COALESCE(@DistID::int, 0) IN (0, a.DistID)";
             try
             {
-                dbParameters.Add(new DBParameter("DistID", B1ObjectID(DistId)));
+                dbParameters.Add(new DBParameter("DistID", ObjectID(DistId)));
                 return dataLibrary.FillDataSet("SELECT AUMMisID, DistID, FoliID, FoliNumb, FundID, FundFullName, AsOnDate, RTAUnits, BalUnits, "
                     + "RTAUnits - BalUnits AS DiffUnits FROM (" + misMatch + ") x WHERE RTAUnits <> BalUnits ORDER BY FoliNumb, FundFullName; "
                     + "SELECT x.AMCID, c.AMCName, count(*) AS MisMatchCount FROM (" + misMatch + ") x JOIN AMCMast c ON c.AMCID = x.AMCID "
@@ -203,7 +203,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     {
                         values.Add(new KeyValuePair<string, object>(column.ColumnName, tranDeta[column]));
                     }
-                    B1UpdateTran(tranDeta["TranID"], values, trans);
+                    UpdateTran(tranDeta["TranID"], values, trans);
                 }
                 trans.Commit();
                 return true;
@@ -264,7 +264,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 {
                     dbParameters.Add(new DBParameter(name, ParamValue(dbparam, name)));
                 }
-                if (B1ObjectID(ParamValue(dbparam, "ARNCorrID")) == 0)
+                if (ObjectID(ParamValue(dbparam, "ARNCorrID")) == 0)
                 {
                     return dataLibrary.ExecuteNonQuery("INSERT INTO ARNCorrection (FoliID, OldARN, NewARN, FromDate, ToDate) VALUES "
                         + "(@FoliID::int, @OldARN::varchar, @NewARN::varchar, @FromDate::date, @ToDate::date)", dbParameters) > 0;
@@ -307,7 +307,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// The transactions an ARN correction covers: the folio's transactions between its dates
         /// carrying its old ARN.
         /// </summary>
-        private const string B1ARNCorrTran = "FROM MFTran t JOIN ARNCorrection a ON a.FoliID = t.FoliID "
+        private const string ARNCorrTran = "FROM MFTran t JOIN ARNCorrection a ON a.FoliID = t.FoliID "
             + "WHERE a.ARNCorrID = @ARNCorrID::int AND (a.OldARN IS NULL OR t.ARN = a.OldARN) "
             + "AND (a.FromDate IS NULL OR t.TranDate >= a.FromDate) AND (a.ToDate IS NULL OR t.TranDate <= a.ToDate)";
 
@@ -322,7 +322,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
             {
                 dbParameters.Add(new DBParameter("ARNCorrID", ParamValue(dbparam, "ARNCorrID")));
                 return dataLibrary.FillDataSet("SELECT t.TranID, t.TranDate, t.FundID, m.FundFullName, t.TranTypeID, t.Amount, t.Units, t.ARN, a.NewARN "
-                    + B1ARNCorrTran.Replace("FROM MFTran t", "FROM MFTran t JOIN FundMast m ON m.FundID = t.FundID") + " ORDER BY t.TranDate, t.TranID", dbParameters);
+                    + ARNCorrTran.Replace("FROM MFTran t", "FROM MFTran t JOIN FundMast m ON m.FundID = t.FundID") + " ORDER BY t.TranDate, t.TranID", dbParameters);
             }
             catch
             {
@@ -348,7 +348,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 dbParameters.Add(new DBParameter("ARNCorrID", ParamValue(dbparam, "ARNCorrID")));
                 trans = dataLibrary.Connection.BeginTransaction();
                 dataLibrary.ExecuteNonQuery("UPDATE MFTran SET ARN = x.NewARN, DistID = COALESCE((SELECT min(d.DistID) FROM DistMast d "
-                    + "WHERE d.ARN = x.NewARN), MFTran.DistID), ModiDate = now() FROM (SELECT t.TranID, a.NewARN " + B1ARNCorrTran + ") x "
+                    + "WHERE d.ARN = x.NewARN), MFTran.DistID), ModiDate = now() FROM (SELECT t.TranID, a.NewARN " + ARNCorrTran + ") x "
                     + "WHERE MFTran.TranID = x.TranID", dbParameters, trans);
                 bool applied = dataLibrary.ExecuteNonQuery("UPDATE ARNCorrection SET AppliDate = now() WHERE ARNCorrID = @ARNCorrID::int", dbParameters, trans) > 0;
                 trans.Commit();
@@ -458,7 +458,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// redemptions of its folio and fund up to that date matched against their lots by
         /// TranDate, TranTypeID, TranID, as CalculateFIFO does.
         /// </summary>
-        private const string B1LotBalance = "(SELECT l.*, GREATEST(0, LEAST(l.Units, sum(l.Units) OVER (PARTITION BY l.FoliID, l.FundID "
+        private const string LotBalance = "(SELECT l.*, GREATEST(0, LEAST(l.Units, sum(l.Units) OVER (PARTITION BY l.FoliID, l.FundID "
             + "ORDER BY l.TranDate, l.TranTypeID, l.TranID) - COALESCE((SELECT sum(r.Units) FROM MFTran r WHERE r.FoliID = l.FoliID "
             + "AND r.FundID = l.FundID AND r.IsInward = 0 AND r.TranDate <= @UptoDate), 0))) AS BalanceUnits "
             + "FROM MFTran l WHERE l.IsInward = 1 AND l.TranDate <= @UptoDate)";
@@ -478,7 +478,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                 dbParameters.Add(new DBParameter("UptoDate", transactionsUpTo.Date));
                 object avgCost = dataLibrary.ExecuteScalar("SELECT sum(CASE WHEN TranTypeID = 5 THEN 0 WHEN BalanceUnits = Units THEN Amount "
                     + "ELSE BalanceUnits * COALESCE(NAV, CASE WHEN Units <> 0 THEN round(Amount / Units, 4) END, 0) END) / NULLIF(sum(BalanceUnits), 0) "
-                    + "FROM " + B1LotBalance + " l WHERE FoliID = @FoliID AND FundID = @FundID", dbParameters);
+                    + "FROM " + LotBalance + " l WHERE FoliID = @FoliID AND FundID = @FundID", dbParameters);
                 return avgCost == null ? 0 : Convert.ToDouble(avgCost);
             }
             catch
@@ -499,7 +499,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// the switch-out folios when it has rows. FlagCategoryType 1 keeps switch-ins into funds
         /// of fundCateID, 2 leaves them out, others keep all. IsNotRedeemed without
         /// IncludeRedeemedUnits keeps switch-ins with units left (BalanceUnits, the units FIFO leaves
-        /// the switch-in up to Date, see B1LotBalance). Tables[0] SwtOutTranID,
+        /// the switch-in up to Date, see LotBalance). Tables[0] SwtOutTranID,
         /// SwtOutFoliID, SwtOutFundID, SwtOutFundName, SwtInTranID, SwtInFoliID, SwtInFundID,
         /// SwtInFundName, TranDate, SwtOutAmount, SwtOutUnits, SwtInAmount, SwtInUnits,
         /// BalanceUnits, MembID.
@@ -532,7 +532,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     + "fi.FundFullName AS SwtInFundName, o.TranDate, o.Amount AS SwtOutAmount, o.Units AS SwtOutUnits, "
                     + "i.Amount AS SwtInAmount, i.Units AS SwtInUnits, i.BalanceUnits, mo.MembID "
                     + "FROM MFTran o JOIN FoliMast mo ON mo.FoliID = o.FoliID JOIN MembMast mb ON mb.MembID = mo.MembID "
-                    + "JOIN " + B1LotBalance + " i ON i.TranTypeID = 4 AND i.IsInward = 1 AND i.AMCID = o.AMCID AND i.TranDate = o.TranDate AND i.TranID <> o.TranID "
+                    + "JOIN " + LotBalance + " i ON i.TranTypeID = 4 AND i.IsInward = 1 AND i.AMCID = o.AMCID AND i.TranDate = o.TranDate AND i.TranID <> o.TranID "
                     + "JOIN FoliMast mi ON mi.FoliID = i.FoliID AND mi.MembID = mo.MembID "
                     + "JOIN FundMast fo ON fo.FundID = o.FundID JOIN FundMast fi ON fi.FundID = i.FundID "
                     + "WHERE o.TranTypeID = 4 AND o.IsInward = 0 AND o.TranDate <= @UptoDate "

@@ -26,7 +26,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     dbParameters = new DBParameters();
                     foreach (string column in new string[] { "GrouID", "MembID", "MenuID", "MenuName", "MenuType", "AcceDate", "DeviType" })
                     {
-                        dbParameters.Add(new DBParameter(column, B1RowValue(menuLog, column)));
+                        dbParameters.Add(new DBParameter(column, RowValue(menuLog, column)));
                     }
                     dataLibrary.ExecuteNonQuery("INSERT INTO WMPROMenuLog (GrouID, MembID, MenuID, MenuName, MenuType, AcceDate, DeviType) "
                         + "VALUES (@GrouID::int, @MembID::int, @MenuID::int, @MenuName::varchar, @MenuType::varchar, "
@@ -58,7 +58,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     dbParameters = new DBParameters();
                     foreach (string column in new string[] { "GrouID", "MembID", "LogiDate", "DeviType", "AppVers" })
                     {
-                        dbParameters.Add(new DBParameter(column, B1RowValue(logiLog, column)));
+                        dbParameters.Add(new DBParameter(column, RowValue(logiLog, column)));
                     }
                     dataLibrary.ExecuteNonQuery("INSERT INTO WMPROLogiLog (GrouID, MembID, LogiDate, DeviType, AppVers) "
                         + "VALUES (@GrouID::int, @MembID::int, COALESCE(@LogiDate::timestamp, now()), @DeviType::varchar, @AppVers::varchar)", dbParameters);
@@ -274,7 +274,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// Counts of a log's rows over the last 1, 7, 30 and 90 days (today included):
         /// NoofDays, Period, a count column.
         /// </summary>
-        private DataTable B1PeriodCount(string table, string dateColumn, string countColumn)
+        private DataTable PeriodCount(string table, string dateColumn, string countColumn)
         {
             try
             {
@@ -293,7 +293,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public DataTable GetAppChatInitCount()
         {
-            return B1PeriodCount("WMPROChatInitLog", "InitDate", "InitCount");
+            return PeriodCount("WMPROChatInitLog", "InitDate", "InitCount");
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         /// </summary>
         public DataTable GetBannerClickCount()
         {
-            return B1PeriodCount("WMPROBannClickLog", "ClickDate", "ClickCount");
+            return PeriodCount("WMPROBannClickLog", "ClickDate", "ClickCount");
         }
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     dbParameters = new DBParameters();
                     foreach (string column in new string[] { "DocuID", "GrouID", "MembID", "DocuName", "DownDate" })
                     {
-                        dbParameters.Add(new DBParameter(column, B1RowValue(download, column)));
+                        dbParameters.Add(new DBParameter(column, RowValue(download, column)));
                     }
                     dataLibrary.ExecuteNonQuery("INSERT INTO Downloads (DocuID, GrouID, MembID, DocuName, DownDate) VALUES "
                         + "(@DocuID::int, @GrouID::int, @MembID::int, @DocuName::varchar, COALESCE(@DownDate::timestamp, now()))", dbParameters);
@@ -478,7 +478,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     dbParameters = new DBParameters();
                     foreach (string column in new string[] { "IFAID", "ModuID", "StarDate", "EndDate" })
                     {
-                        dbParameters.Add(new DBParameter(column, B1RowValue(addon, column)));
+                        dbParameters.Add(new DBParameter(column, RowValue(addon, column)));
                     }
                     dataLibrary.ExecuteNonQuery("INSERT INTO IFAAddonModule (IFAID, ModuID, StarDate, EndDate, IsTrial) VALUES "
                         + "(@IFAID::int, @ModuID::int, COALESCE(@StarDate::date, current_date), @EndDate::date, true) "

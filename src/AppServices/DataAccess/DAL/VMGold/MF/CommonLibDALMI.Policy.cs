@@ -160,7 +160,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
                     "AnnuPremFrom", "AnnuPremTo", "AgeFrom", "AgeTo", "PaymMode" })
                 {
                     slab += " AND " + column + " IS NOT DISTINCT FROM @" + column;
-                    dbParameters.Add(new DBParameter(column, CommonLibDAL.B1RowValue(masterRow, column)));
+                    dbParameters.Add(new DBParameter(column, CommonLibDAL.RowValue(masterRow, column)));
                 }
                 return Convert.ToBoolean(dataLibrary.ExecuteScalar(
                     "SELECT EXISTS (SELECT 1 FROM CommRateMast WHERE ProdID = @ProdID AND InsuID = @InsuID AND WEFDate = @WEFDate AND CommID <> @CommID" + slab + ")",
