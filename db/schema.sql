@@ -23,7 +23,7 @@ CREATE TABLE MembMast (MembID serial PRIMARY KEY, GrouID int REFERENCES GrouMast
     ShorName varchar(30), MembBirtDate date, Gender char(1), Addr1 varchar(200), Addr2 varchar(200), City varchar(50),
     PinCode varchar(10), EmaiID varchar(100), MobiNumb varchar(20), PAN varchar(10));
 
--- ===== MF core =====
+-- ===== Mutual funds: AMCs, funds, folios, NAVs, transactions, SIP/STP/SWP plans, user settings =====
 
 -- AMCs, fund categories (FundCateID 2 = liquid), fund types, fund classes and funds.
 CREATE TABLE AMCMast (AMCID serial PRIMARY KEY, AMCName varchar(100) NOT NULL, AMCShorName varchar(30));
@@ -81,7 +81,7 @@ CREATE TABLE UserSett (UserID int NOT NULL, ApplID int NOT NULL, SettMastID int 
 -- ===== Add-on licences =====
 -- Issued by the vendor: ScheDeta is the encrypted "schemeKey~addon" lookup value.
 CREATE TABLE AddonLice (AddoLiceID serial PRIMARY KEY, ScheType varchar(50), ScheDeta text NOT NULL, NAVUpto varchar(50));
--- ===== MF core: ticker, fund returns =====
+-- ===== Mutual funds: NAV ticker and fund returns =====
 
 -- Funds shown in each user's NAV ticker.
 CREATE TABLE NAVTick (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
@@ -92,10 +92,10 @@ CREATE TABLE FundRetu (FundID int PRIMARY KEY, CurrNAV numeric(18,4) NOT NULL, C
     Abs3Month numeric(12,2), Anu3Month numeric(12,2), Abs6Month numeric(12,2), Anu6Month numeric(12,2),
     Abs1Year numeric(12,2), Anu1Year numeric(12,2), Abs3Year numeric(12,2), Anu3Year numeric(12,2),
     Abs5Year numeric(12,2), Anu5Year numeric(12,2), ModiDate timestamp NOT NULL DEFAULT now());
--- TranTypeID codes of the rows the MF core builds: 2 SIP purchase, 6 STP transfer in, 7 STP transfer out, 8 SWP;
+-- TranTypeID codes of the SIP/STP/SWP rows the data layer builds: 2 SIP purchase, 6 STP transfer in, 7 STP transfer out, 8 SWP;
 -- the business logic itself treats 4 as a flow XIRR nets out (dividend reinvestment) and 5 as zero cost (bonus).
 -- EntrMode of generated rows: 2 back-dated generation, 3 SIP posting.
--- ===== CommonLibBL part B1 =====
+-- ===== Mail texts, advisors, investor app and its usage, subscriptions, AUM/ARN corrections, quotes, model portfolios, recommended funds =====
 
 -- Mail texts: MailCate G general, I intimation, S service request; UserID 0 holds the default texts.
 CREATE TABLE MailText (MailTextID serial PRIMARY KEY, UserID int NOT NULL DEFAULT 0, MailCate char(1) NOT NULL DEFAULT 'G',
@@ -243,7 +243,7 @@ CREATE TABLE ImpoStru (StruID serial PRIMARY KEY, StruName varchar(100) NOT NULL
 -- The last ID handed out by GetNewID (one row).
 CREATE TABLE MINewID (LastID int NOT NULL);
 INSERT INTO MINewID (LastID) VALUES (0);
--- ===== CommonLibBL part A =====
+-- ===== Database versions and checksums, scheme data, theme and letterhead =====
 
 -- Database versions: DBVersion holds one row per upgrade applied (the newest is current);
 -- MinDBVersion holds, per application version, the lowest database version it can run on.
@@ -313,6 +313,8 @@ CREATE TABLE FundPerf (FundID int NOT NULL, PerfMonth smallint NOT NULL, Perf nu
 -- Funds shown in each user's NAV ticker.
 CREATE TABLE NAVTickFund (UserID int NOT NULL, FundID int NOT NULL, PRIMARY KEY (UserID, FundID));
 
+-- ===== Mutual funds: loads, STT, stamp duty, minimum size, brokerage, receivables, folio sharing, form locks, mobile-data requests =====
+
 -- Entry-load slabs (AmouTo NULL = no upper limit) and exit-load periods in days (PeriTo NULL = no
 -- upper limit), each from its EffeFrom date; the default exit load of a fund.
 CREATE TABLE EntrLoad (EntrLoadID serial PRIMARY KEY, FundID int NOT NULL, TranTypeID int NOT NULL, EffeFrom date NOT NULL,
@@ -357,7 +359,7 @@ CREATE TABLE MobiRequ (RequID serial PRIMARY KEY, IFAID int NOT NULL, RequDate t
 CREATE TABLE MobiRequProc (RequProcID serial PRIMARY KEY, RequID int NOT NULL REFERENCES MobiRequ,
     ProcDate timestamp NOT NULL DEFAULT now(), DateMo timestamp);
 
--- ===== CommonLibBL part B2 =====
+-- ===== Fund and market info, reports and mail-back, WMPRO app content, onboarding, investor services =====
 
 -- Fund and market info: fund factsheets, exchange schemes by ISIN, Sensex/Nifty closing values,
 -- and each user's watch list of funds.
