@@ -8,7 +8,7 @@ using Bralerio.Shared.VMGold.MF;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// MF core: the cash-flow rows behind an XIRR, read from the application schema (SetAppDBName).
+    /// The cash-flow rows behind an XIRR, read from the application schema (SetAppDBName).
     /// Each row is one transaction: TranID, FoliID, FundID, AMCID, MembID, GrouID, TranTypeID,
     /// IsInward (1 = money paid in), TranDate (a date), Amount, Units; oldest first.
     /// Rules shared by the overloads: an ID of 0 (or an empty/"0" list) is no filter;
@@ -19,7 +19,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
     /// </summary>
     public partial class CommonLibDAL : ICommonLibDAL
     {
-        #region MF core: XIRR
+        #region XIRR
 
         /// <summary>
         /// Transactions of the AMC, folio and fund.
@@ -239,7 +239,7 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 
         #endregion
 
-        #region MF core: XIRR private
+        #region XIRR private helpers
 
         /// <summary>
         /// What the XIRR rows are taken over; 0, null and ' ' mean no filter.
