@@ -9,7 +9,7 @@ using Bralerio.Shared.DataAccess;
 namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
 {
     /// <summary>
-    /// PostgreSQL data access of the multi-insurer common library. Its jobs are split into
+    /// PostgreSQL data access of the multi-insurer common library. Its members are split into
     /// partial files by group.
     /// </summary>
     public partial class CommonLibDALMI : ICommonLibDALMI
