@@ -14,7 +14,7 @@ namespace Bralerio.Tests
     /// average cost and fund returns, back-dated SIP/STP rows, XIRR. IDs 7000-7999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLMFCoreTests : IDisposable
+    public class CommonLibBLSIPDatesCostAndXIRRTests : IDisposable
     {
         private static readonly DateTime Valuation = new DateTime(2018, 6, 1);
         private readonly DataLib dataLib = Database.NewDataLib();

@@ -13,7 +13,7 @@ namespace Bralerio.Tests
     /// CommonLibBL part B, jobs 19 to 36, on PostgreSQL. IDs 9000-9999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLPartB2Tests
+    public class CommonLibBLReportsWidgetsAndContentTests
     {
         /// <summary>
         /// One connection for the tests of this file, which run one at a time.

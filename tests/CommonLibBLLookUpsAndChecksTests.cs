@@ -13,7 +13,7 @@ namespace Bralerio.Tests
     /// CommonLibBL part A (look-ups, checks, metadata, licence data) on PostgreSQL. IDs 6000-6999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLPartATests : IDisposable
+    public class CommonLibBLLookUpsAndChecksTests : IDisposable
     {
         /// <summary>
         /// The test's data library, closed after the test so its connection goes back to the pool.

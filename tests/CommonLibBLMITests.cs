@@ -13,7 +13,7 @@ namespace Bralerio.Tests
     /// The multi-insurer facade (CommonLibBLMI, XIRRMI) on PostgreSQL. IDs 3000-3999.
     /// </summary>
     [Collection("Database")]
-    public class MIFacadeTests
+    public class CommonLibBLMITests
     {
         /// <summary>
         /// Group 3000 (head 3001) with members 3001 and 3002, member 3003 alone; the LIC insurer 3000 and

@@ -9,7 +9,7 @@ using Xunit;
 namespace Bralerio.Tests
 {
     [Collection("Database")]
-    public class FoundationTests
+    public class WidgetEncryptionCommissionHolidayTests
     {
         [Fact]
         public void WidgetTemplateIsSavedMappedReadAndDeleted()

@@ -11,7 +11,7 @@ namespace Bralerio.Tests
     /// CommonLibBL part B, jobs 1-18 (mail texts to recommended funds), on PostgreSQL. IDs 8000-8999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLPartB1Tests : IDisposable
+    public class CommonLibBLMailAppUsageAndSIPTests : IDisposable
     {
         /// <summary>
         /// The caller's data library of each test, closed after it so that its connection goes back to the pool.
