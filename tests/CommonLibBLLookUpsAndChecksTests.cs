@@ -10,7 +10,7 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// CommonLibBL part A (look-ups, checks, metadata, licence data) on PostgreSQL. IDs 6000-6999.
+    /// CommonLibBL's look-ups, checks, metadata and licence data on PostgreSQL. IDs 6000-6999.
     /// </summary>
     [Collection("Database")]
     public class CommonLibBLLookUpsAndChecksTests : IDisposable

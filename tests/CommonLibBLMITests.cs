@@ -10,7 +10,7 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// The multi-insurer facade (CommonLibBLMI, XIRRMI) on PostgreSQL. IDs 3000-3999.
+    /// The multi-insurer business logic CommonLibBLMI and XIRRMI on PostgreSQL. IDs 3000-3999.
     /// </summary>
     [Collection("Database")]
     public class CommonLibBLMITests

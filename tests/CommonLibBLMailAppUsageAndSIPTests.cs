@@ -8,7 +8,7 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// CommonLibBL part B, jobs 1-18 (mail texts to recommended funds), on PostgreSQL. IDs 8000-8999.
+    /// CommonLibBL's mail texts, advisor databases, mobile app, usage, SIP maintenance and recommended funds on PostgreSQL. IDs 8000-8999.
     /// </summary>
     [Collection("Database")]
     public class CommonLibBLMailAppUsageAndSIPTests : IDisposable
@@ -138,7 +138,7 @@ namespace Bralerio.Tests
                     Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'B1_Ifa8000'"));
                 Assert.Equal(1, Database.Exec("INSERT INTO \"B1_Ifa8000\".MobiSMSLogo (LogoName) VALUES ('x') RETURNING LogoID"));
                 Assert.Equal(0L, Database.Exec("SELECT count(*) FROM \"B1_Ifa8000\".GrouMast"));
-                // The XIRR jobs and the last NAV date read the advisor's own tables.
+                // XIRR and the last NAV date read the advisor's own tables.
                 Database.Exec("SET search_path = \"B1_Ifa8000\"; INSERT INTO MembMast (MembID, MembName) VALUES (8001, 'Asha');"
                     + "INSERT INTO FundMast (FundID, AMCID, FundFullName) VALUES (8000, 8000, 'Kappa');"
                     + "INSERT INTO FoliMast (FoliID, AMCID, MembID, FoliNumb) VALUES (8000, 8000, 8001, 'F');"

@@ -10,7 +10,7 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// CommonLibBL part B, jobs 19 to 36, on PostgreSQL. IDs 9000-9999.
+    /// CommonLibBL's fund information, widgets, reports, onboarding and app content on PostgreSQL. IDs 9000-9999.
     /// </summary>
     [Collection("Database")]
     public class CommonLibBLReportsWidgetsAndContentTests

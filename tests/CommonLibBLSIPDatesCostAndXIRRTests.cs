@@ -10,7 +10,7 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// CommonLibBL's MF core jobs (part A J5, J7, J9 to J17): holidays and SIP dates, FIFO lots,
+    /// CommonLibBL's mutual fund calculations: holidays and SIP dates, FIFO lots,
     /// average cost and fund returns, back-dated SIP/STP rows, XIRR. IDs 7000-7999.
     /// </summary>
     [Collection("Database")]
