@@ -53,7 +53,7 @@ namespace Bralerio.Tests
                 + amount + ", " + units + ", 10" + values + ")");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void NAVLookUpsAndTicker()

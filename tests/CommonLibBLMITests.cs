@@ -53,7 +53,7 @@ namespace Bralerio.Tests
                 + ") ON CONFLICT (SettName) DO UPDATE SET SettValue = EXCLUDED.SettValue");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void NAVDatesNAVAndTicker()

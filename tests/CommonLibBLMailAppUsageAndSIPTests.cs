@@ -88,7 +88,7 @@ namespace Bralerio.Tests
             return Assert.Single(table.Select(filter));
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void MailTemplates()

@@ -86,7 +86,7 @@ namespace Bralerio.Tests
                 + " LEFT JOIN DistMast d ON d.DistID = s.DistID WHERE s.SIPID IN (" + string.Join(",", sipIDs) + ") ORDER BY s.SIPID");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void HolidaysAndSIPScheduleDates()

@@ -58,7 +58,7 @@ namespace Bralerio.Tests
                 commDate, birthDate ?? new DateTime(1985, 6, 1), paymMode, "80C");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void PolicyDatesFollowTheCommencementDayAndMode()
