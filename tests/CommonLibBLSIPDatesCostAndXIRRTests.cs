@@ -10,11 +10,11 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// CommonLibBL's MF core jobs (part A J5, J7, J9 to J17): holidays and SIP dates, FIFO lots,
+    /// CommonLibBL's mutual fund calculations: holidays and SIP dates, FIFO lots,
     /// average cost and fund returns, back-dated SIP/STP rows, XIRR. IDs 7000-7999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLMFCoreTests : IDisposable
+    public class CommonLibBLSIPDatesCostAndXIRRTests : IDisposable
     {
         private static readonly DateTime Valuation = new DateTime(2018, 6, 1);
         private readonly DataLib dataLib = Database.NewDataLib();
@@ -86,7 +86,7 @@ namespace Bralerio.Tests
                 + " LEFT JOIN DistMast d ON d.DistID = s.DistID WHERE s.SIPID IN (" + string.Join(",", sipIDs) + ") ORDER BY s.SIPID");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void HolidaysAndSIPScheduleDates()

@@ -10,10 +10,10 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// CommonLibBL part A (look-ups, checks, metadata, licence data) on PostgreSQL. IDs 6000-6999.
+    /// CommonLibBL's look-ups, checks, metadata and licence data on PostgreSQL. IDs 6000-6999.
     /// </summary>
     [Collection("Database")]
-    public class CommonLibBLPartATests : IDisposable
+    public class CommonLibBLLookUpsAndChecksTests : IDisposable
     {
         /// <summary>
         /// The test's data library, closed after the test so its connection goes back to the pool.
@@ -53,7 +53,7 @@ namespace Bralerio.Tests
                 + amount + ", " + units + ", 10" + values + ")");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void NAVLookUpsAndTicker()

@@ -10,10 +10,10 @@ using Xunit;
 namespace Bralerio.Tests
 {
     /// <summary>
-    /// The multi-insurer facade (CommonLibBLMI, XIRRMI) on PostgreSQL. IDs 3000-3999.
+    /// The multi-insurer business logic CommonLibBLMI and XIRRMI on PostgreSQL. IDs 3000-3999.
     /// </summary>
     [Collection("Database")]
-    public class MIFacadeTests
+    public class CommonLibBLMITests
     {
         /// <summary>
         /// Group 3000 (head 3001) with members 3001 and 3002, member 3003 alone; the LIC insurer 3000 and
@@ -53,7 +53,7 @@ namespace Bralerio.Tests
                 + ") ON CONFLICT (SettName) DO UPDATE SET SettValue = EXCLUDED.SettValue");
         }
 
-        #region Jobs
+        #region Features
 
         [Fact]
         public void NAVDatesNAVAndTicker()
