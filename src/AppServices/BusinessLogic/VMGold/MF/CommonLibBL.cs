@@ -102,7 +102,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
             try
             {
-                // The catch blocks across this class rethrow with a bare throw, so callers see the
+                // Most catch blocks across this class rethrow with a bare throw, so callers see the
                 // data-layer exception with its original stack.
                 dalObj = CreateDALInstance();
                 return dalObj.GetNextDayNAV(fundID, transactionDate);
@@ -448,12 +448,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// </summary>
         public DateTime GetSIPNextDate(int fundID, DateTime nextSIPDate, char frequency, bool isConsiderSaturdaySundayHoliday, bool isConsiderHoliday)
         {
-            NextExecutionDateData nextExecutionDate = null;
+            NextExecutionDateData nextExecutionDateData = null;
 
             try
             {
-                nextExecutionDate = new NextExecutionDateData(dataLibrary);
-                return nextExecutionDate.GetSIPNextDate(fundID, nextSIPDate, frequency, isConsiderSaturdaySundayHoliday, isConsiderHoliday);
+                nextExecutionDateData = new NextExecutionDateData(dataLibrary);
+                return nextExecutionDateData.GetSIPNextDate(fundID, nextSIPDate, frequency, isConsiderSaturdaySundayHoliday, isConsiderHoliday);
             }
             catch
             {
@@ -461,7 +461,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             finally
             {
-                nextExecutionDate = null;
+                nextExecutionDateData = null;
             }
         }
 
@@ -3065,13 +3065,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public string GetIFADBName(string emaiID)
         {
             ICommonLibDAL dalObj = null;
-            string ifaDBName = "";
             
             try
             {
                 dalObj = CreateDALInstance();
-                ifaDBName = dalObj.GetIFADBName(emaiID);
-                return ifaDBName;
+                return dalObj.GetIFADBName(emaiID);
             }
             catch
             {
@@ -3144,13 +3142,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public string GetIFADBNameForMobile(int IFAID)
         {
             ICommonLibDAL dalObj = null;
-            string ifaDBName = "";
 
             try
             {
                 dalObj = CreateDALInstance();
-                ifaDBName = dalObj.GetIFADBNameForMobile(IFAID);
-                return ifaDBName;
+                return dalObj.GetIFADBNameForMobile(IFAID);
             }
             catch
             {
@@ -3165,13 +3161,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public string GetPasswordForMobile(int GroupID, string DBUsed)
         {
             ICommonLibDAL dalObj = null;
-            string pasword = "";
 
             try
             {
                 dalObj = CreateDALInstance();
-                pasword = dalObj.GetPasswordForMobile(GroupID, DBUsed);
-                return pasword;
+                return dalObj.GetPasswordForMobile(GroupID, DBUsed);
             }
             catch
             {
@@ -3186,13 +3180,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public DataTable GetMobileInvite(int GroupID, string DBUsed)
         {
             ICommonLibDAL dalObj = null;
-            DataTable mobileData = null;
 
             try
             {
                 dalObj = CreateDALInstance();
-                mobileData = dalObj.GetMobileInvite(GroupID, DBUsed);
-                return mobileData;
+                return dalObj.GetMobileInvite(GroupID, DBUsed);
             }
             catch
             {
@@ -3207,13 +3199,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public string GetMobilesmsLogo(int ID, string DBUsed)
         {
             ICommonLibDAL dalObj = null;
-            string imagepath = "";
 
             try
             {
                 dalObj = CreateDALInstance();
-                imagepath = dalObj.GetMobilesmsLogo(ID, DBUsed);
-                return imagepath;
+                return dalObj.GetMobilesmsLogo(ID, DBUsed);
             }
             catch
             {
@@ -3228,13 +3218,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public string GetMobilesmsLogoName(int ID, string DBUsed)
         {
             ICommonLibDAL dalObj = null;
-            string imagepath = "";
 
             try
             {
                 dalObj = CreateDALInstance();
-                imagepath = dalObj.GetMobilesmsLogoName(ID, DBUsed);
-                return imagepath;
+                return dalObj.GetMobilesmsLogoName(ID, DBUsed);
             }
             catch
             {
@@ -3249,12 +3237,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public decimal GetBalanceUnitsBeforeDividend(int membID, int foliID, int fundID, DateTime diviDate)
         {
             ICommonLibDAL dalObj = null;
-            decimal balUnits = 0;
             try
             {
                 dalObj = CreateDALInstance();
-                balUnits = dalObj.GetBalanceUnitsBeforeDividend(membID, foliID, fundID, diviDate);
-                return balUnits;
+                return dalObj.GetBalanceUnitsBeforeDividend(membID, foliID, fundID, diviDate);
             }
             catch
             {
