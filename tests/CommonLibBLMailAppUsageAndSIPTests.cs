@@ -29,15 +29,15 @@ namespace Bralerio.Tests
         /// </summary>
         private CommonLibBL Seed()
         {
-            Database.Exec("INSERT INTO UserMaster (UserID, UserName) VALUES (8000, 'B1 Advisor') ON CONFLICT DO NOTHING;"
+            Database.Exec("INSERT INTO UserMaster (UserID, UserName) VALUES (8000, 'Advisor') ON CONFLICT DO NOTHING;"
                 + "INSERT INTO GrouMast (GrouID, GrouCode, GrouName, HeadMembID) VALUES (8000, 'G8000', 'Iyer Family', 8001) ON CONFLICT DO NOTHING;"
                 + "INSERT INTO MembMast (MembID, GrouID, MembName, MembBirtDate, Gender, City) VALUES (8001, 8000, 'Asha Iyer', '1980-01-01', 'F', 'Pune'),"
                 + " (8002, 8000, 'Ravi Iyer', '1978-06-01', 'M', 'Pune') ON CONFLICT DO NOTHING;"
                 + "INSERT INTO AMCMast (AMCID, AMCName, AMCShorName) VALUES (8000, 'Kappa Mutual Fund', 'Kappa') ON CONFLICT DO NOTHING;"
-                + "INSERT INTO FundCate (FundCateID, FundCateName) VALUES (8000, 'B1 Equity') ON CONFLICT DO NOTHING;"
+                + "INSERT INTO FundCate (FundCateID, FundCateName) VALUES (8000, 'Equity') ON CONFLICT DO NOTHING;"
                 + "INSERT INTO FundMast (FundID, AMCID, FundFullName, FundCateID) VALUES (8000, 8000, 'Kappa Equity Fund', 8000),"
                 + " (8001, 8000, 'Kappa Liquid Fund', NULL) ON CONFLICT DO NOTHING;"
-                + "INSERT INTO DistMast (DistID, DistName, ARN) VALUES (8000, 'B1 Dist', 'ARN-8000'), (8001, 'B1 Dist Two', 'ARN-8001') ON CONFLICT DO NOTHING;");
+                + "INSERT INTO DistMast (DistID, DistName, ARN) VALUES (8000, 'Dist', 'ARN-8000'), (8001, 'Dist Two', 'ARN-8001') ON CONFLICT DO NOTHING;");
             return new CommonLibBL(dataLib);
         }
 
@@ -94,23 +94,23 @@ namespace Bralerio.Tests
         public void MailTemplates()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO MailText (UserID, MailType, Subject) VALUES (0, 'B1SIPDue', 'Default'), (0, 'B1Birthday', 'Happy');"
+            Database.Exec("INSERT INTO MailText (UserID, MailType, Subject) VALUES (0, 'SIPDue', 'Default'), (0, 'Birthday', 'Happy');"
                 + "INSERT INTO UserMailID (UserID, EmaiID) VALUES (8000, 'ops@kappa.in');"
                 + "INSERT INTO MailSMSQuota VALUES (8000, 'E', 100, 100), (8000, 'S', 50, 10);");
-            bl.SaveMailText(P("UserID", 8000, "MailType", "B1SIPDue", "Subject", "Mine", "MailBody", "Body"));
-            bl.SaveMailText(P("UserID", 8000, "MailType", "B1SIPDue", "Subject", "Mine v2", "MailBody", "Body"));
-            bl.SaveMailText(P("UserID", 8000, "MailCate", "I", "MailType", "B1Redeem", "Subject", "Intimation", "MailBody", "x"));
-            bl.SaveMailText(P("UserID", 8000, "MailCate", 'S', "MailType", "B1SOA", "Subject", "Request", "MailBody", "y"));
+            bl.SaveMailText(P("UserID", 8000, "MailType", "SIPDue", "Subject", "Mine", "MailBody", "Body"));
+            bl.SaveMailText(P("UserID", 8000, "MailType", "SIPDue", "Subject", "Mine v2", "MailBody", "Body"));
+            bl.SaveMailText(P("UserID", 8000, "MailCate", "I", "MailType", "Redeem", "Subject", "Intimation", "MailBody", "x"));
+            bl.SaveMailText(P("UserID", 8000, "MailCate", 'S', "MailType", "SOA", "Subject", "Request", "MailBody", "y"));
 
             DataTable general = bl.GetMailText(P("UserID", 8000)).Tables[0];
-            Assert.Equal("Mine v2", One(general, "MailType = 'B1SIPDue'")["Subject"]);
-            Assert.Equal("Happy", One(general, "MailType = 'B1Birthday'")["Subject"]);
-            Assert.Equal("Default", One(bl.GetMailText(P("UserID", 8001, "MailType", "B1SIPDue")).Tables[0], "")["Subject"]);
-            Assert.Equal("Intimation", One(bl.GetIntimationMailText(P("UserID", 8000)).Tables[0], "MailType LIKE 'B1%'")["Subject"]);
-            Assert.Equal("Request", One(bl.GetSerRequMailText(P("UserID", 8000, "MailType", "B1SOA")).Tables[0], "")["Subject"]);
+            Assert.Equal("Mine v2", One(general, "MailType = 'SIPDue'")["Subject"]);
+            Assert.Equal("Happy", One(general, "MailType = 'Birthday'")["Subject"]);
+            Assert.Equal("Default", One(bl.GetMailText(P("UserID", 8001, "MailType", "SIPDue")).Tables[0], "")["Subject"]);
+            Assert.Equal("Intimation", One(bl.GetIntimationMailText(P("UserID", 8000)).Tables[0], "")["Subject"]);
+            Assert.Equal("Request", One(bl.GetSerRequMailText(P("UserID", 8000, "MailType", "SOA")).Tables[0], "")["Subject"]);
             Assert.Equal("ops@kappa.in", One(bl.GetMultipleEmailIDForMail(8000), "")["EmaiID"]);
             DataSet exhausted = bl.SMSEmailExhaustAlert();
-            Assert.Equal("B1 Advisor", One(exhausted.Tables[0], "UserID = 8000")["UserName"]);
+            Assert.Equal("Advisor", One(exhausted.Tables[0], "UserID = 8000")["UserName"]);
             Assert.Empty(exhausted.Tables[1].Select("UserID = 8000"));
         }
 
@@ -118,39 +118,39 @@ namespace Bralerio.Tests
         public void AdvisorDatabases()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO IFADBList (IFADBID, DBName) VALUES (8000, 'b1_ifa8000');"
+            Database.Exec("INSERT INTO IFADBList (IFADBID, DBName) VALUES (8000, 'ifa8000');"
                 + "INSERT INTO IFALogiMast VALUES (8000, 'IFA 8000', 'Ifa8000@kappa.in', 8000, 'KEY8000');"
-                + "INSERT INTO DBLockMode (LockType, IsLocked) VALUES ('B1WalkIn', true), ('B1Import', false);");
+                + "INSERT INTO DBLockMode (LockType, IsLocked) VALUES ('WalkIn', true), ('Import', false);");
 
             Assert.Equal(8000, One(bl.GetLoginIFAID("ifa8000@KAPPA.in"), "")["IFAID"]);
-            Assert.Equal("b1_ifa8000", One(bl.GetLoginIFADBName(8000), "")["DBName"]);
-            Assert.Equal("b1_ifa8000", bl.GetIFADBName("ifa8000@kappa.in"));
+            Assert.Equal("ifa8000", One(bl.GetLoginIFADBName(8000), "")["DBName"]);
+            Assert.Equal("ifa8000", bl.GetIFADBName("ifa8000@kappa.in"));
             Assert.Equal("", bl.GetIFADBName("none@kappa.in"));
             Assert.Equal("KEY8000", bl.GetDBKey(8000, "ifa8000@kappa.in"));
             Assert.Null(bl.GetDBKey(8000, "other@kappa.in"));
-            Assert.True(bl.IsLockedDWTDataUpdateMode(P("LockType", "B1WalkIn")));
-            Assert.False(bl.IsLockedDWTDataUpdateMode(P("LockType", "B1Import")));
+            Assert.True(bl.IsLockedDWTDataUpdateMode(P("LockType", "WalkIn")));
+            Assert.False(bl.IsLockedDWTDataUpdateMode(P("LockType", "Import")));
             try
             {
-                Assert.True(bl.CreateNewDatabase("", "B1_Ifa8000"));
-                Assert.False(bl.CreateNewDatabase("", "B1_Ifa8000"));
+                Assert.True(bl.CreateNewDatabase("", "Ifa8000"));
+                Assert.False(bl.CreateNewDatabase("", "Ifa8000"));
                 Assert.Equal(Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'public'"),
-                    Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'B1_Ifa8000'"));
-                Assert.Equal(1, Database.Exec("INSERT INTO \"B1_Ifa8000\".MobiSMSLogo (LogoName) VALUES ('x') RETURNING LogoID"));
-                Assert.Equal(0L, Database.Exec("SELECT count(*) FROM \"B1_Ifa8000\".GrouMast"));
+                    Database.Exec("SELECT count(*) FROM information_schema.tables WHERE table_schema = 'Ifa8000'"));
+                Assert.Equal(1, Database.Exec("INSERT INTO \"Ifa8000\".MobiSMSLogo (LogoName) VALUES ('x') RETURNING LogoID"));
+                Assert.Equal(0L, Database.Exec("SELECT count(*) FROM \"Ifa8000\".GrouMast"));
                 // XIRR and the last NAV date read the advisor's own tables.
-                Database.Exec("SET search_path = \"B1_Ifa8000\"; INSERT INTO MembMast (MembID, MembName) VALUES (8001, 'Asha');"
+                Database.Exec("SET search_path = \"Ifa8000\"; INSERT INTO MembMast (MembID, MembName) VALUES (8001, 'Asha');"
                     + "INSERT INTO FundMast (FundID, AMCID, FundFullName) VALUES (8000, 8000, 'Kappa');"
                     + "INSERT INTO FoliMast (FoliID, AMCID, MembID, FoliNumb) VALUES (8000, 8000, 8001, 'F');"
                     + "INSERT INTO NAVHist VALUES (8000, '2023-01-01', 10), (8000, '2024-01-01', 12);"
                     + "INSERT INTO MFTran (AMCID, FoliID, FundID, TranTypeID, IsInward, TranDate, Units, Amount) VALUES (8000, 8000, 8000, 1, 1, '2023-01-01', 100, 1000)");
-                CommonLibBL advisor = new CommonLibBL("B1_Ifa8000", dataLib);
+                CommonLibBL advisor = new CommonLibBL("Ifa8000", dataLib);
                 Assert.Equal(new DateTime(2024, 1, 1), advisor.GetLastNAVDate());
                 Assert.Equal(20, advisor.GetXIRR(true, 8000, 8000, 8000, 1200), 2);
             }
             finally
             {
-                Database.Exec("DROP SCHEMA IF EXISTS \"B1_Ifa8000\" CASCADE");
+                Database.Exec("DROP SCHEMA IF EXISTS \"Ifa8000\" CASCADE");
             }
         }
 
@@ -158,19 +158,19 @@ namespace Bralerio.Tests
         public void InvestorMobileApp()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO IFADBList (IFADBID, DBName) VALUES (8003, 'b1_ifa8003');"
+            Database.Exec("INSERT INTO IFADBList (IFADBID, DBName) VALUES (8003, 'ifa8003');"
                 + "INSERT INTO IFALogiMast (IFAID, EmaiID, IFADBID) VALUES (8003, 'ifa8003@kappa.in', 8003);"
                 + "INSERT INTO MobiAppUser (GrouID, Password) VALUES (8000, 'pw-default');");
             try
             {
-                Assert.True(bl.CreateNewDatabase("", "b1_ifa8003"));
-                Database.Exec("INSERT INTO b1_ifa8003.GrouMast (GrouID, GrouCode, GrouName, HeadMembID) VALUES (8003, 'G8003', 'Das Family', 8003);"
-                    + "INSERT INTO b1_ifa8003.MembMast (MembID, GrouID, MembName, MobiNumb) VALUES (8003, 8003, 'Anil Das', '9800008003');"
-                    + "INSERT INTO b1_ifa8003.MobiAppUser VALUES (8003, 'pw-8003', true, '2026-01-02');"
-                    + "INSERT INTO b1_ifa8003.MobiSMSLogo (LogoID, LogoName, LogoPath) VALUES (8003, 'das.png', '/logos/das.png');");
+                Assert.True(bl.CreateNewDatabase("", "ifa8003"));
+                Database.Exec("INSERT INTO ifa8003.GrouMast (GrouID, GrouCode, GrouName, HeadMembID) VALUES (8003, 'G8003', 'Das Family', 8003);"
+                    + "INSERT INTO ifa8003.MembMast (MembID, GrouID, MembName, MobiNumb) VALUES (8003, 8003, 'Anil Das', '9800008003');"
+                    + "INSERT INTO ifa8003.MobiAppUser VALUES (8003, 'pw-8003', true, '2026-01-02');"
+                    + "INSERT INTO ifa8003.MobiSMSLogo (LogoID, LogoName, LogoPath) VALUES (8003, 'das.png', '/logos/das.png');");
                 string db = bl.GetIFADBNameForMobile(8003);
 
-                Assert.Equal("b1_ifa8003", db);
+                Assert.Equal("ifa8003", db);
                 Assert.Equal("pw-8003", bl.GetPasswordForMobile(8003, db));
                 Assert.Equal("pw-default", bl.GetPasswordForMobile(8000, ""));
                 DataRow invite = One(bl.GetMobileInvite(8003, db), "");
@@ -183,7 +183,7 @@ namespace Bralerio.Tests
             }
             finally
             {
-                Database.Exec("DROP SCHEMA IF EXISTS b1_ifa8003 CASCADE");
+                Database.Exec("DROP SCHEMA IF EXISTS ifa8003 CASCADE");
             }
         }
 
@@ -192,14 +192,14 @@ namespace Bralerio.Tests
         {
             CommonLibBL bl = Seed();
             Assert.True(bl.AllDetailWMPROMenuLogSave(Table("GrouID,MembID,MenuID,MenuName,MenuType,DeviType",
-                new object[] { 8000, 8001, 8000, "B1 Portfolio", "B1Menu", "Android" },
-                new object[] { 8000, 8001, 8000, "B1 Portfolio", "B1Menu", "Android" },
+                new object[] { 8000, 8001, 8000, "Portfolio", "Menu", "Android" },
+                new object[] { 8000, 8001, 8000, "Portfolio", "Menu", "Android" },
                 new object[] { 8000, 8002, 8004, "LI Quote", "LIQuote", "iOS" })));
             Assert.True(bl.WMPROLogiLogSave(Table("GrouID,MembID,DeviType,AppVers", new object[] { 8000, 8001, "Android", "5.1" })));
 
             Assert.Equal("Iyer Family", One(bl.GetLoginRecords(), "GrouID = 8000")["GrouName"]);
             Assert.Equal(1L, One(bl.GetAppUsageCountDetail("Login", 7), "GrouID = 8000")["UsageCount"]);
-            Assert.Equal(2L, One(bl.GetAppUsageCountDetail("B1Menu", 1), "GrouID = 8000")["UsageCount"]);
+            Assert.Equal(2L, One(bl.GetAppUsageCountDetail("Menu", 1), "GrouID = 8000")["UsageCount"]);
             Assert.Equal(2L, One(bl.GetAppUsageMenuDetail(8000), "MenuID = 8000")["AcceCount"]);
             Assert.Equal("Ravi Iyer", One(bl.GetAppUsageLIQuotesUserDetails(8004), "")["MembName"]);
         }
@@ -208,17 +208,17 @@ namespace Bralerio.Tests
         public void UsageAnalytics()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO WMPROMenuLog (GrouID, MenuID, MenuName, MenuType, AcceDate) VALUES (8050, 8050, 'B1 Briefcase', 'B1Feat', now()),"
-                + " (8050, 8050, 'B1 Briefcase', 'B1Feat', now() - interval '10 days');"
+            Database.Exec("INSERT INTO WMPROMenuLog (GrouID, MenuID, MenuName, MenuType, AcceDate) VALUES (8050, 8050, 'Briefcase', 'Feat', now()),"
+                + " (8050, 8050, 'Briefcase', 'Feat', now() - interval '10 days');"
                 + "INSERT INTO WMPROLogiLog (GrouID, LogiDate) VALUES (8050, now() - interval '1 day');"
                 + "INSERT INTO WMPROChatInitLog (GrouID, InitDate) VALUES (8050, now()), (8050, now() - interval '20 days');"
                 + "INSERT INTO WMPROBannClickLog (BannerID, ClickDate) VALUES (8050, now()), (8050, now() - interval '40 days');");
 
             DataTable history = bl.GetUserwiseUsageHist(8050);
-            Assert.Equal(new object[] { "B1 Briefcase", "Login", "B1 Briefcase" }, new[] { history.Rows[0]["Activity"], history.Rows[1]["Activity"], history.Rows[2]["Activity"] });
-            Assert.Equal(2, bl.GetFeatwiseUsageLog(8050, "B1Feat").Rows.Count);
+            Assert.Equal(new object[] { "Briefcase", "Login", "Briefcase" }, new[] { history.Rows[0]["Activity"], history.Rows[1]["Activity"], history.Rows[2]["Activity"] });
+            Assert.Equal(2, bl.GetFeatwiseUsageLog(8050, "Feat").Rows.Count);
             Assert.Equal(2L, One(bl.GetMostAcceFeature(), "MenuID = 8050")["AcceCount"]);
-            Assert.Equal(2L, One(bl.GetMostAcceFeatureDrill1(8050, "B1Feat"), "GrouID = 8050")["AcceCount"]);
+            Assert.Equal(2L, One(bl.GetMostAcceFeatureDrill1(8050, "Feat"), "GrouID = 8050")["AcceCount"]);
             Assert.Equal(4, bl.GetAppChatInitCount().Rows.Count);
             Assert.Equal(1L, One(bl.GetAppChatInitDrill1(7), "GrouID = 8050")["InitCount"]);
             Assert.Equal(2L, One(bl.GetAppChatInitDrill1(30), "GrouID = 8050")["InitCount"]);
@@ -243,7 +243,7 @@ namespace Bralerio.Tests
         {
             CommonLibBL bl = Seed();
             Database.Exec("INSERT INTO IFASubscription (IFAID, PlanName, StarDate, EndDate) VALUES (8007, 'Gold', current_date - 300, current_date + 65);"
-                + "INSERT INTO AddonModule (ModuID, ModuName) VALUES (8007, 'B1 Goal Planner'), (8008, 'B1 Insurance');");
+                + "INSERT INTO AddonModule (ModuID, ModuName) VALUES (8007, 'Goal Planner'), (8008, 'Insurance');");
             DateTime remind = DateTime.Today.AddDays(7);
 
             Assert.True(bl.AddonTrialModuleSave(Table("IFAID,ModuID,EndDate", new object[] { 8007, 8007, DateTime.Today.AddDays(15) })));
@@ -265,11 +265,11 @@ namespace Bralerio.Tests
         {
             CommonLibBL bl = Seed();
             Trans(8008, new object[] { 8008, 8000, 1, 1, "2024-01-05", 10, 100 });
-            Database.Exec("INSERT INTO HomePageAlert (UserID, AlertText, StarDate, EndDate) VALUES (8008, 'B1 SIP due', current_date, current_date + 1),"
-                + " (8008, 'B1 old', current_date - 9, current_date - 1);"
-                + "INSERT INTO VersionNote (VersNumb, ReleDate, NoteText) VALUES ('80.8', current_date, 'B1 notes');");
+            Database.Exec("INSERT INTO HomePageAlert (UserID, AlertText, StarDate, EndDate) VALUES (8008, 'SIP due', current_date, current_date + 1),"
+                + " (8008, 'old', current_date - 9, current_date - 1);"
+                + "INSERT INTO VersionNote (VersNumb, ReleDate, NoteText) VALUES ('80.8', current_date, 'notes');");
 
-            Assert.Equal("B1 SIP due", One(bl.GetHomePageAlertData(P("UserID", 8008)).Tables[0], "AlertText LIKE 'B1%'")["AlertText"]);
+            Assert.Equal("SIP due", One(bl.GetHomePageAlertData(P("UserID", 8008)).Tables[0], "")["AlertText"]);
             Assert.Equal(false, One(bl.GetUpdatedVersionDetails(P("IFAID", 8008)), "")["IsViewed"]);
             Assert.True(bl.UpdateVersionViewStatus(8008));
             Assert.Equal(true, One(bl.GetUpdatedVersionDetails(P("IFAID", 8008, "VersNumb", "80.8")), "")["IsViewed"]);
@@ -383,9 +383,9 @@ namespace Bralerio.Tests
         public void InsuranceLookups()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO InsuMast (InsuID, InsuName) VALUES (8000, 'B1 Life');"
-                + "INSERT INTO ProdGrou (ProdGrouId, ProdGrouName) VALUES (8000 % 256, 'B1 Endowment') ON CONFLICT DO NOTHING;"
-                + "INSERT INTO ProdMast (ProdID, InsuID, ProdName, ProdGrouId) VALUES (8000, 8000, 'B1 Plan', 8000 % 256);"
+            Database.Exec("INSERT INTO InsuMast (InsuID, InsuName) VALUES (8000, 'Life');"
+                + "INSERT INTO ProdGrou (ProdGrouId, ProdGrouName) VALUES (8000 % 256, 'Endowment') ON CONFLICT DO NOTHING;"
+                + "INSERT INTO ProdMast (ProdID, InsuID, ProdName, ProdGrouId) VALUES (8000, 8000, 'Plan', 8000 % 256);"
                 + "INSERT INTO PoliMast (PoliKey, InsuID, PoliNumb, ProdID, MembID, CommDate, Term, PremTerm, IsVMPro) VALUES (8000, 8000, 'P8000', 8000, 8001, '2020-04-01', 10, 10, true);"
                 + "INSERT INTO PoliSurvBene (PoliKey, DueDate, Amount) VALUES (8000, '2024-04-01', 20000), (8000, '2027-04-01', 20000);"
                 + "INSERT INTO PoliTran (PoliKey, TranTypeID, TranDate, Amount) VALUES (8000, 3, '2025-01-10', 800);");
@@ -463,7 +463,7 @@ namespace Bralerio.Tests
         {
             CommonLibBL bl = Seed();
             DataRow master = bl.GetMasterRow(null);
-            master["ModelName"] = "B1 Aggressive";
+            master["ModelName"] = "Aggressive";
             DataSet detail = new DataSet();
             detail.Tables.Add(Table("FundID,AlloPerc", new object[] { 8000, 70 }, new object[] { 8001, 30 }));
 
@@ -472,10 +472,10 @@ namespace Bralerio.Tests
             Assert.Equal(new object[] { 8000, 70m, "Kappa Mutual Fund" }, new[] { funds.Rows[0]["FundID"], funds.Rows[0]["AlloPerc"], funds.Rows[0]["AMCName"] });
             Assert.Equal(2, funds.Rows.Count);
             master = bl.GetMasterRow(modelID);
-            master["ModelName"] = "B1 Liquid";
+            master["ModelName"] = "Liquid";
             detail.Tables[0].Rows[0].Delete();
             Assert.Equal(modelID, bl.SaveModelPortFolio(master, detail));
-            Assert.Equal("B1 Liquid", One(bl.GetModelPortFolio(modelID), "FundID = 8001")["ModelName"]);
+            Assert.Equal("Liquid", One(bl.GetModelPortFolio(modelID), "FundID = 8001")["ModelName"]);
             Assert.True(bl.DeleteModelDetail(modelID));
             Assert.Empty(bl.GetModelPortFolio(modelID).Rows);
             Assert.False(bl.DeleteModelDetail(modelID.ToString()));
@@ -490,7 +490,7 @@ namespace Bralerio.Tests
 
             int recoID = Convert.ToInt32(One(bl.GetRecoFund(null).Tables[0], "FundID = 8000")["RecoFundID"]);
             DataRow reco = One(bl.GetRecoFund(recoID).Tables[0], "");
-            Assert.Equal(new object[] { "Core v2", "Kappa Mutual Fund", "B1 Equity" }, new[] { reco["Remarks"], reco["AMCName"], reco["FundCateName"] });
+            Assert.Equal(new object[] { "Core v2", "Kappa Mutual Fund", "Equity" }, new[] { reco["Remarks"], reco["AMCName"], reco["FundCateName"] });
             Assert.Equal(2L, One(bl.GetAMCListInfo("kappa"), "AMCID = 8000")["RecoFundCount"]);
             bl.DeleteRecommendedFund(Table("RecoFundID", new object[] { recoID }));
             bl.DeleteRecommendedFund(Table("FundID", new object[] { 8001 }));

@@ -76,12 +76,12 @@ namespace Bralerio.Tests
         public void OtherInvestmentBankIsAddedOnceThenDeleted()
         {
             CommonLibBL bl = Seed();
-            bl.SaveBankForOtherInvestment("T3 Canara Bank");
-            bl.SaveBankForOtherInvestment("t3 canara bank");
+            bl.SaveBankForOtherInvestment("Canara Bank");
+            bl.SaveBankForOtherInvestment("canara bank");
 
             DataRow[] banks = bl.GetBankDetailsForOtherInvestment().Rows.Cast<DataRow>()
-                .Where(r => ((string)r["IssuedByName"]).ToLower() == "t3 canara bank").ToArray();
-            Assert.Equal("T3 Canara Bank", Assert.Single(banks)["IssuedByName"]);
+                .Where(r => ((string)r["IssuedByName"]).ToLower() == "canara bank").ToArray();
+            Assert.Equal("Canara Bank", Assert.Single(banks)["IssuedByName"]);
             bl.DeleteBankFromOtherInvestment(Convert.ToInt32(banks[0]["IssuedByID"]));
             Assert.Empty(bl.GetBankDetailsForOtherInvestment().Select("IssuedByID = " + banks[0]["IssuedByID"]));
         }
@@ -292,14 +292,14 @@ namespace Bralerio.Tests
         public void BannerIsAddedEditedAndDeleted()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO WMPROMenuMast (MenuID, MenuName) VALUES (9028, 'T3 Offers')");
+            Database.Exec("INSERT INTO WMPROMenuMast (MenuID, MenuName) VALUES (9028, 'Offers')");
 
-            Assert.True(bl.EditUpdateBannerDeta(0, "T3 Diwali", "Festive", "Offer", 0, null, "/b/d.png", 0, 9000, 0));
-            int id = Convert.ToInt32(bl.GetBannerDeta(0).Select("BannerName = 'T3 Diwali'").Single()["BannerID"]);
-            Assert.True(bl.EditUpdateBannerDeta(id, "T3 Diwali 2", "Festive", "Offer", 9028, "http://x/d", "/b/d2.png", 1, 0, 9));
-            Assert.False(bl.EditUpdateBannerDeta(9999, "T3 None", null, null, 0, null, null, 0, 0, 9));
+            Assert.True(bl.EditUpdateBannerDeta(0, "Diwali", "Festive", "Offer", 0, null, "/b/d.png", 0, 9000, 0));
+            int id = Convert.ToInt32(bl.GetBannerDeta(0).Select("BannerName = 'Diwali'").Single()["BannerID"]);
+            Assert.True(bl.EditUpdateBannerDeta(id, "Diwali 2", "Festive", "Offer", 9028, "http://x/d", "/b/d2.png", 1, 0, 9));
+            Assert.False(bl.EditUpdateBannerDeta(9999, "None", null, null, 0, null, null, 0, 0, 9));
             DataRow banner = bl.GetBannerDeta(id).Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "T3 Diwali 2", "T3 Offers", 9000, 9 }, new[] { banner["BannerName"], banner["MenuName"], banner["CBy"], banner["MBy"] });
+            Assert.Equal(new object[] { "Diwali 2", "Offers", 9000, 9 }, new[] { banner["BannerName"], banner["MenuName"], banner["CBy"], banner["MBy"] });
             bl.DeleteBannerDetail(id);
             Assert.Empty(bl.GetBannerDeta(id).Rows);
         }
@@ -308,13 +308,13 @@ namespace Bralerio.Tests
         public void PosterIsAddedEditedAndDeleted()
         {
             CommonLibBL bl = Seed();
-            Assert.True(bl.EditUpdatePosterMaster(0, "T3 New year", "/p/ny.png", 0, 9000, 0));
-            int id = Convert.ToInt32(bl.GetPosterDeta(0).Select("PosterDesc = 'T3 New year'").Single()["PosterID"]);
+            Assert.True(bl.EditUpdatePosterMaster(0, "New year", "/p/ny.png", 0, 9000, 0));
+            int id = Convert.ToInt32(bl.GetPosterDeta(0).Select("PosterDesc = 'New year'").Single()["PosterID"]);
 
-            Assert.True(bl.EditUpdatePosterMaster(id, "T3 New year 2026", "/p/ny2.png", 1, 0, 9));
-            Assert.False(bl.EditUpdatePosterMaster(9999, "T3 None", null, 0, 0, 9));
+            Assert.True(bl.EditUpdatePosterMaster(id, "New year 2026", "/p/ny2.png", 1, 0, 9));
+            Assert.False(bl.EditUpdatePosterMaster(9999, "None", null, 0, 0, 9));
             DataRow poster = bl.GetPosterDeta(id).Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "T3 New year 2026", "/p/ny2.png", 1, 9 }, new[] { poster["PosterDesc"], poster["PosterImage"], poster["SystemPoster"], poster["MBy"] });
+            Assert.Equal(new object[] { "New year 2026", "/p/ny2.png", 1, 9 }, new[] { poster["PosterDesc"], poster["PosterImage"], poster["SystemPoster"], poster["MBy"] });
             bl.DeletePosterDetail(id);
             Assert.Empty(bl.GetPosterDeta(id).Rows);
         }
@@ -323,7 +323,7 @@ namespace Bralerio.Tests
         public void ThemeLauncherLogosAndDomain()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO ThemeMast VALUES (9000, 'T3 Blue', 'Subject to market risks');"
+            Database.Exec("INSERT INTO ThemeMast VALUES (9000, 'Blue', 'Subject to market risks');"
                 + "INSERT INTO WMPRODomain VALUES (9000, 'iyer-wealth', 'https://iyer.example.in')");
 
             Assert.Equal("Subject to market risks", bl.GetThemeMasterData(9000).Rows[0]["BottText"]);
@@ -332,9 +332,9 @@ namespace Bralerio.Tests
             Assert.True(bl.EditUpdateLaucherData(logoID, "/l/9-logo2.png", "/l/9-lau2.png", 0, 8, 0, 9));
             DataRow launcher = bl.GetLauncherData(logoID).Rows[0];
             Assert.Equal(new object[] { "/l/9-lau2.png", 9000, 8, 9 }, new[] { launcher["LauImage"], launcher["LogoCBy"], launcher["LogoMBy"], launcher["LauMBy"] });
-            Assert.True(bl.UpdateAdminPanelLogo("T3Panel", "/a/1.png"));
-            Assert.True(bl.UpdateAdminPanelLogo("T3Panel", "/a/2.png"));
-            Assert.Equal("/a/2.png", bl.GetWMPROLogo().Select("LogoType = 'T3Panel'").Single()["LogoPath"]);
+            Assert.True(bl.UpdateAdminPanelLogo("Panel", "/a/1.png"));
+            Assert.True(bl.UpdateAdminPanelLogo("Panel", "/a/2.png"));
+            Assert.Equal("/a/2.png", bl.GetWMPROLogo().Select("LogoType = 'Panel'").Single()["LogoPath"]);
             Assert.Equal("https://iyer.example.in", bl.GetWMPRODomain().Tables[0].Select("DomainID = 9000").Single()["DomainURL"]);
         }
 
@@ -342,41 +342,41 @@ namespace Bralerio.Tests
         public void MenuIsCustomisedAndListed()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO WMPROMenuMast (MenuID, MenuName, MenuOrde) VALUES (9031, 'T3 Reports', 1)");
+            Database.Exec("INSERT INTO WMPROMenuMast (MenuID, MenuName, MenuOrde) VALUES (9031, 'Reports', 1)");
 
-            Assert.True(bl.EditUpdateMenuCustomization(9031, "T3 My Reports", "All reports", "/i/r.png", 0, 9, 0));
-            Assert.True(bl.EditUpdateMenuCustomization(0, "T3 Goals", "Goal planner", "/i/g.png", 9000, 0, 1));
-            Assert.False(bl.EditUpdateMenuCustomization(9999, "T3 None", null, null, 0, 9, 1));
+            Assert.True(bl.EditUpdateMenuCustomization(9031, "My Reports", "All reports", "/i/r.png", 0, 9, 0));
+            Assert.True(bl.EditUpdateMenuCustomization(0, "Goals", "Goal planner", "/i/g.png", 9000, 0, 1));
+            Assert.False(bl.EditUpdateMenuCustomization(9999, "None", null, null, 0, 9, 1));
             DataRow menu = bl.GetWMProMenuMast(9031).Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "T3 My Reports", "/i/r.png", 0, 9 }, new[] { menu["MenuName"], menu["MenuIcon"], menu["MenuView"], menu["MBy"] });
+            Assert.Equal(new object[] { "My Reports", "/i/r.png", 0, 9 }, new[] { menu["MenuName"], menu["MenuIcon"], menu["MenuView"], menu["MBy"] });
             DataTable list = bl.GetWMPROMenuList();
             Assert.Equal(0, list.Select("MenuID = 9031").Single()["MenuView"]);
-            Assert.Single(list.Select("MenuName = 'T3 Goals'"));
+            Assert.Single(list.Select("MenuName = 'Goals'"));
         }
 
         [Fact]
         public void WidgetsLayoutsAndPresetTemplates()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO WidgetMaster (WidgID, WidgName) VALUES (9032, 'T3 AUM');"
-                + "INSERT INTO WidgTempMast VALUES (9032, 'T3 Starter'); INSERT INTO WidgTempMapp VALUES (9032, 9032, 1, 9000)");
+            Database.Exec("INSERT INTO WidgetMaster (WidgID, WidgName) VALUES (9032, 'AUM');"
+                + "INSERT INTO WidgTempMast VALUES (9032, 'Starter'); INSERT INTO WidgTempMapp VALUES (9032, 9032, 1, 9000)");
 
-            Assert.True(bl.SaveWidgetMaster(new WidgetMaster { WidgetTitle = "T3 Birthdays", WidgetSetting = "{\"days\":7}", CBy = 9000 }));
-            int widgID = Convert.ToInt32(bl.GetWidget(0).Select("WidgName = 'T3 Birthdays'").Single()["WidgID"]);
-            Assert.True(bl.EditUpdateWidgetSettings(widgID, "T3 Client birthdays", "{}", 0, 9, "/w/b.png"));
+            Assert.True(bl.SaveWidgetMaster(new WidgetMaster { WidgetTitle = "Birthdays", WidgetSetting = "{\"days\":7}", CBy = 9000 }));
+            int widgID = Convert.ToInt32(bl.GetWidget(0).Select("WidgName = 'Birthdays'").Single()["WidgID"]);
+            Assert.True(bl.EditUpdateWidgetSettings(widgID, "Client birthdays", "{}", 0, 9, "/w/b.png"));
             DataRow widget = bl.GetWidget(widgID).Rows[0];
-            Assert.Equal(new object[] { "T3 Birthdays", "T3 Client birthdays", "/w/b.png", 9 }, new[] { widget["WidgName"], widget["WidgTitle"], widget["WidgThumb"], widget["MBy"] });
+            Assert.Equal(new object[] { "Birthdays", "Client birthdays", "/w/b.png", 9 }, new[] { widget["WidgName"], widget["WidgTitle"], widget["WidgThumb"], widget["MBy"] });
 
-            Assert.True(bl.SaveLayoutMaster(new Layout_AppConfig_Master { LayoutName = "T3 Sub", LayoutType = 2, WidgetIDs = new[] { widgID, 9032 }, CBy = 9000 }));
+            Assert.True(bl.SaveLayoutMaster(new Layout_AppConfig_Master { LayoutName = "Sub", LayoutType = 2, WidgetIDs = new[] { widgID, 9032 }, CBy = 9000 }));
             DataSet layouts = bl.GetLayout();
-            object layoID = layouts.Tables[0].Select("LayoName = 'T3 Sub'").Single()["LayoID"];
+            object layoID = layouts.Tables[0].Select("LayoName = 'Sub'").Single()["LayoID"];
             Assert.Equal(new object[] { widgID, 9032 }, layouts.Tables[1].Select("LayoID = " + layoID, "WidgOrde").Select(r => r["WidgID"]).ToArray());
             Assert.Equal(1, bl.GetWidgetList(2).Select("WidgID = " + widgID).Single()["WidgOrde"]);
             Assert.Empty(bl.GetWidgetList(1).Select("WidgID = " + widgID));
 
             bl.InsertLayoutTemplate(9032);
             DataSet presets = bl.GetPresetLayoutData();
-            object presetID = presets.Tables[0].Select("LayoName = 'T3 Starter'").Single()["LayoID"];
+            object presetID = presets.Tables[0].Select("LayoName = 'Starter'").Single()["LayoID"];
             Assert.Equal(9032, presets.Tables[1].Select("LayoID = " + presetID).Single()["WidgID"]);
             Assert.Empty(presets.Tables[0].Select("LayoID = " + layoID));
         }
@@ -432,7 +432,7 @@ namespace Bralerio.Tests
         public void GoogleDriveFlagAWSSettingsAndImportPasswords()
         {
             CommonLibBL bl = Seed();
-            Database.Exec("INSERT INTO AWSConf VALUES (9000, 'bucket-9', 'AKIA-T3', 'secret-9', 'ap-south-1');"
+            Database.Exec("INSERT INTO AWSConf VALUES (9000, 'bucket-9', 'AKIA-9', 'secret-9', 'ap-south-1');"
                 + "INSERT INTO ImpoFilePass VALUES (9000, 'KARVY', 'k@9'), (9000, 'CAMS', 'c@9')");
 
             Assert.True(bl.UpdateGoogleDriveConfigured(true, 9000));
